@@ -1,0 +1,9 @@
+namespace PriraTix.JalsaBex.Communication.ExternalServiceInterfaces
+{
+	public enum CameraViewType
+	{
+		Undefined = 0,
+		Orthogonal,
+		Perspective
+	}
+}

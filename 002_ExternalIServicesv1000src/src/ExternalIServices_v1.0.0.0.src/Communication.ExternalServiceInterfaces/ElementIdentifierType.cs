@@ -1,0 +1,8 @@
+namespace PriraTix.JalsaBex.Communication.ExternalServiceInterfaces
+{
+	public enum ElementIdentifierType
+	{
+		Revit = 1,
+		Navisworks = 2
+	}
+}

@@ -1,0 +1,7 @@
+namespace PriraTix.JalsaBex.Communication.ExternalServiceInterfaces
+{
+	public interface IIssueResult
+	{
+		IssueOperationResult IssueOperationResult { get; set; }
+	}
+}

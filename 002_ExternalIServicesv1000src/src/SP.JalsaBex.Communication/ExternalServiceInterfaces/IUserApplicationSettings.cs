@@ -1,0 +1,7 @@
+namespace PriraTix.JalsaBex.Communication.ExternalServiceInterfaces
+{
+    public interface IUserApplicationSettings
+    {        
+        IViewInModelBehavior ViewInModelBehavior { get; set; }
+    }
+}

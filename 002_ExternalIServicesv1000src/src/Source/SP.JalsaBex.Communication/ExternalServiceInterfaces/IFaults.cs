@@ -1,0 +1,8 @@
+namespace PriraTix.JalsaBex.Communication.ExternalServiceInterfaces
+{
+	public enum LoginFailedReason
+	{
+		InvalidCredentials,
+		UserLocked
+	}
+}

@@ -1,0 +1,7 @@
+namespace PriraTix.JalsaBex.Communication.ExternalServiceInterfaces
+{
+    public interface IProjectIssueType : IIdNameProperty
+    {        
+        string Color { get; set; }        
+    }
+}

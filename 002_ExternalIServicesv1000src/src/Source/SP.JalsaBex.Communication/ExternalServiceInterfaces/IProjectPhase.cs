@@ -1,0 +1,7 @@
+namespace PriraTix.JalsaBex.Communication.ExternalServiceInterfaces
+{
+    public interface IProjectPhase : IIdNameProperty
+    {        
+        string Color { get; set; }        
+    }
+}

@@ -1,0 +1,7 @@
+namespace PriraTix.JalsaBex.Communication.ExternalServiceInterfaces
+{
+    public interface IProjectZone : IIdNameProperty
+    {        
+        string Color { get; set; }        
+    }
+}

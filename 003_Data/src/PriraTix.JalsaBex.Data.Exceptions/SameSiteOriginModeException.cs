@@ -1,0 +1,11 @@
+using System;
+
+namespace PriraTix.JalsaBex.Data.Exceptions
+{
+    public class SameSiteOriginModeException : Exception
+    {
+        public SameSiteOriginModeException() { }
+
+        public SameSiteOriginModeException(string message) : base(message) { }
+    }
+}

@@ -1,0 +1,50 @@
+namespace PriraTix.JalsaBex.Web.WebAPI.Models.Model.v1
+{
+    using Enums;
+    using System.ComponentModel.DataAnnotations;
+
+    public class ProjectSettings
+    {
+        public int DefaultDueDateDays { get; set; }
+        public int? ClosedProjectIssueStatusId { get; set; }
+        public int? DefaultProjectPhaseId { get; set; }
+        public int? DefaultProjectZoneId { get; set; }
+        public int? DefaultProjectIssueLabelId { get; set; }
+        public int? DefaultProjectIssuePriorityId { get; set; }
+        public int? DefaultProjectIssueStatusId { get; set; }
+        public int? DefaultProjectIssueTypeId { get; set; }
+        public ColorAttributePropertyType DefaultColorAttributeProperty { get; set; }
+
+        [Required]
+        public bool IssueMandatoryAttributesZone { get; set; }
+
+        [Required]
+        public bool IssueMandatoryAttributesPhase { get; set; }
+
+        [Required]
+        public bool IssueMandatoryAttributesAssignedTo { get; set; }
+
+        [Required]
+        public bool IssueMandatoryAttributesPriority { get; set; }
+
+        [Required]
+        public bool IssueMandatoryAttributesLabel { get; set; }
+
+        [Required]
+        public bool IssueMandatoryAttributesTeam { get; set; }
+
+        [Required]
+        public bool IssueMandatoryAttributesIssueGroup { get; set; }
+
+        public bool IssueMandatoryAttributesDueDate { get; set; }
+
+        [Required]
+        public bool IssueMandatoryAttributesNotify { get; set; }
+
+        [Required]
+        public bool IssueMandatoryAttributesStatus { get; set; }
+
+        [Required]
+        public bool IssueMandatoryAttributesType { get; set; }
+    }
+}

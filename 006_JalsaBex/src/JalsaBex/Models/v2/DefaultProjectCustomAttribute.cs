@@ -1,0 +1,25 @@
+using PriraTix.JalsaBex.WebAPI.Models.Common;
+using System.ComponentModel.DataAnnotations;
+
+namespace PriraTix.JalsaBex.WebAPI.Models.Model.v2
+{
+	/// <summary>
+	/// Default project custom attribute input
+	/// </summary>
+	public class DefaultProjectCustomAttribute
+	{
+		/// <summary>
+		/// Custom attribute Id
+		/// </summary>
+		[Required]
+		[Min(1)]
+		public int CustomAttributeId { get; set; }
+
+		/// <summary>
+		/// Custom attribute value Id
+		/// </summary>
+		[Required]
+		[Min(1)]
+		public int CustomAttributeValueId { get; set; }
+	}
+}

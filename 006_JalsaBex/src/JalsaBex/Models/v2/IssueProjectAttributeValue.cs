@@ -1,0 +1,9 @@
+namespace PriraTix.JalsaBex.WebAPI.Models.Model.v2
+{
+	/// <summary>
+	/// Issue Project Attribute
+	/// </summary>
+	public class IssueProjectAttributeValue : ProjectAttributeValue
+	{
+	}
+}

@@ -1,0 +1,95 @@
+using PriraTix.JalsaBex.WebAPI.Models.Common;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+
+namespace PriraTix.JalsaBex.WebAPI.Models.Model.v2
+{
+    /// <summary>
+    /// Issue input
+    /// </summary>
+    public class IssueSummaryInput
+    {
+        /// <summary>
+        /// Issue title
+        /// </summary>
+        [Required]
+        public string Title { get; set; }
+
+        /// <summary>
+        /// Issue description
+        /// </summary>
+        public string Description { get; set; }
+
+        /// <summary>
+        /// Issue group (sometimes referenced as level)
+        /// </summary>
+        public string Group { get; set; }
+
+        /// <summary>
+        /// Assigned To user ID
+        /// </summary>
+        [Min(1)]
+        public int? AssignedToUserId { get; set; }
+
+        /// <summary>
+        /// Due Date
+        /// </summary>
+        public DateTime? DueDate { get; set; }
+
+        /// <summary>
+        /// Project Phase Id
+        /// </summary>
+        [Min(1)]
+        public int? ProjectPhaseId { get; set; }
+
+        /// <summary>
+        /// Project Zone Id
+        /// </summary>
+        [Min(1)]
+        public int? ProjectZoneId { get; set; }
+
+        /// <summary>
+        /// Priority Id
+        /// </summary>
+        [Min(1)]
+        public int? PriorityId { get; set; }
+
+        /// <summary>
+        /// Status Id
+        /// </summary>
+        [Min(1)]
+        public int? StatusId { get; set; }
+
+        /// <summary>
+        /// Type Id
+        /// </summary>
+        [Min(1)]
+        public int? TypeId { get; set; }
+
+        /// <summary>
+        /// Disciplines list
+        /// </summary>
+        public List<int> Disciplines { get; set; }
+
+        /// <summary>
+        /// Confidentiality
+        /// </summary>
+        public IssueConfidentialityInput Confidentiality { get; set; }
+
+        /// <summary>
+        /// Users to be notified (used when IsPrivate = true).
+        /// </summary>
+        public IssueNotifyListInput NotifyList { get; set; }
+
+        /// <summary>
+        /// Attributes informations
+        /// </summary>
+        public List<IssueProjectAttributeInput> CustomAttributes { get; set; }
+
+        /// <summary>
+        /// Flag indicating the issue is to be created as restricted when imported or updated
+        /// </summary>
+        public bool? IsRestricted { get; set; }
+    }
+}

@@ -1,0 +1,15 @@
+using System.Collections.Generic;
+
+namespace PriraTix.JalsaBex.WebAPI.Models.Model.v2
+{
+	/// <summary>
+	/// Issues archive restore
+	/// </summary>
+	public class IssuesPatchArchive : IssuePatchArchive
+	{
+		/// <summary>
+		/// Issue Ids
+		/// </summary>
+		public List<int> IssueIds { get; set; }
+	}
+}

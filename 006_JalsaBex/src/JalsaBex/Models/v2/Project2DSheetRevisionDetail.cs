@@ -1,0 +1,15 @@
+using System.Collections.Generic;
+
+namespace PriraTix.JalsaBex.WebAPI.Models.Model.v2
+{
+	/// <summary>
+	/// Project 2D Sheet Revision Detail
+	/// </summary>
+	public class Project2DSheetRevisionDetail : Project2DSheetRevisionSummary
+	{
+		/// <summary>
+		/// Instances
+		/// </summary>
+		public IEnumerable<Project2DSheetInstanceDetail> Instances { get; set; }
+	}
+}

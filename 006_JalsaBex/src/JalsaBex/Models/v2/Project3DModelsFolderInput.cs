@@ -1,0 +1,9 @@
+namespace PriraTix.JalsaBex.WebAPI.Models.Model.v2
+{
+	/// <summary>
+	/// Project 3D Models Folder Input
+	/// </summary>
+	public class Project3DModelsFolderInput : NamedItem
+	{
+	}
+}

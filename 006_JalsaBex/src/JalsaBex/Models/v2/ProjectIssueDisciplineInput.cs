@@ -1,0 +1,9 @@
+namespace PriraTix.JalsaBex.WebAPI.Models.Model.v2
+{
+    /// <summary>
+    /// A class representing a discipline of an issue of a porject.
+    /// </summary>
+    public class ProjectIssueDisciplineInput : NamedItem
+    {
+    }
+}

@@ -1,0 +1,15 @@
+using System.Collections.Generic;
+
+namespace PriraTix.JalsaBex.WebAPI.Models.Model.v2
+{
+	/// <summary>
+	/// Project Issue Status
+	/// </summary>
+	public class ProjectIssueStatus : ColoredNamedItemId
+	{
+		/// <summary>
+		/// Teams allowed to set the issue to this status. Empty means all users can set it.
+		/// </summary>
+		public List<ProjectTeam> TeamsAllowedForStatus { get; set; }
+	}
+}

@@ -1,0 +1,9 @@
+namespace PriraTix.JalsaBex.WebAPI.Models.Model.v2
+{
+	/// <summary>
+	/// Project Issue Phase
+	/// </summary>
+	public class ProjectPhaseInput : ColoredNamedItem
+	{
+	}
+}

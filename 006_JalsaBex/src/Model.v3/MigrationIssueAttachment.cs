@@ -1,0 +1,10 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace PriraTix.JalsaBex.WebAPI.Models.Model.v3.Migration
+{
+    public class MigrationIssueAttachment
+    {
+        public string FileName { get; set; }
+        public string Url { get; set; }
+    }
+}

@@ -1,0 +1,12 @@
+using System;
+
+namespace PriraTix.JalsaBex.WebAPI.Models.Model.v3.Migration
+{
+    public class MigrationIssueChangeLog
+    {
+        public int AuthorUserId { get; set; }
+        public DateTime CreationDate { get; set; }
+        public string ChangeType { get; set; }
+        public string Description { get; set; }
+    }
+}

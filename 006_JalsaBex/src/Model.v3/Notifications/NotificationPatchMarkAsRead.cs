@@ -1,0 +1,7 @@
+namespace PriraTix.JalsaBex.WebAPI.Models.Model.v3.Notifications
+{
+    public class NotificationPatchMarkAsRead
+    {
+        public bool MarkAsRead { get; set; }
+    }
+}

@@ -1,0 +1,12 @@
+namespace PriraTix.JalsaBex.WebAPI.Models.Model.v3.Notifications
+{
+    public class NotificationTypesListResponse
+    {
+        public NotificationTypesListResponse(string[] typeNames)
+        {
+            TypeNames = typeNames;
+        }
+
+        public string[] TypeNames { get; }
+    }
+}

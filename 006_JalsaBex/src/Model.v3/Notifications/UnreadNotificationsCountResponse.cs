@@ -1,0 +1,12 @@
+namespace PriraTix.JalsaBex.WebAPI.Models.Model.v3.Notifications
+{
+    public class UnreadNotificationsCountResponse
+    {
+        public UnreadNotificationsCountResponse(int unreadCount)
+        {
+            UnreadCount = unreadCount;
+        }
+
+        public int UnreadCount { get; }
+    }
+}

@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+
+namespace PriraTix.JalsaBex.WebAPI.Models.Model.v3
+{
+    public class ProjectSheetRevisionsPatchInput
+    {
+        [Required]
+        public List<ProjectSheetRevisionsAssociationInput> Associations { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace PriraTix.JalsaBex.WebAPI.Models.Model.v3.Subscription
+{
+    public class UpdateManualSubscriptionPost
+    {
+        public int PriceId { get; set; }
+        public DateTime? EndDate { get; set; }
+        public int? ProjectLimit { get; set; }
+    }
+}

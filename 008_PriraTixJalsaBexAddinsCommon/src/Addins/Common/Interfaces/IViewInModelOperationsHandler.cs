@@ -1,0 +1,8 @@
+using System;
+
+namespace PriraTix.JalsaBex.Addins.Common.Interfaces;
+
+public interface IViewInModelOperationsHandler : IDisposable
+{
+    void ExecuteViewInModel();
+}

@@ -1,0 +1,6 @@
+namespace PriraTix.JalsaBex.Addins.Common.Interfaces;
+
+public enum PickingMode
+{
+    NewIssue, NewViewpoint
+}

@@ -1,0 +1,8 @@
+namespace PriraTix.JalsaBex.Addins.Common.Models;
+
+public enum AddinMode
+{
+    NotSet,
+    Addin,
+    Standalone
+}

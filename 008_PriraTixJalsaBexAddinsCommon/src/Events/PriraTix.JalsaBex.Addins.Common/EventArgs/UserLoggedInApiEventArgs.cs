@@ -1,0 +1,20 @@
+namespace PriraTix.JalsaBex.Addins.Common;
+
+using PriraTix.JalsaBex.Addins.Common.Models;
+
+public class UserLoggedInApiEventArgs(ResponseToken? responseToken) : UserLoggedInEventArgs
+{
+    #region Constructors
+
+    public UserLoggedInApiEventArgs() : this(null)
+    {
+    }
+
+    #endregion
+
+    #region Public properties
+
+    public ResponseToken? ResponseToken { get; set; } = responseToken;
+
+    #endregion
+}

@@ -1,0 +1,7 @@
+namespace PriraTix.JalsaBex.Addins.Common.Models
+{
+    public class AddinInstallDirectoryInfo
+    {
+        public JalsaBexInstallLocation LocationType { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace PriraTix.JalsaBex.Addins.Common.Models;
+
+public enum OverlayTypes
+{
+    Viewpoint = 0,
+    Clash = 1
+}

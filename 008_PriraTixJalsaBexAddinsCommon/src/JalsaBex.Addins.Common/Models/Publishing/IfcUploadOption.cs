@@ -1,0 +1,7 @@
+namespace PriraTix.JalsaBex.Addins.Common.Models.Publishing;
+
+public enum IfcUploadOption
+{
+    CreateModel,
+    AddRevision
+}

@@ -1,0 +1,6 @@
+namespace PriraTix.JalsaBex.Addins.Common.Utils;
+
+public enum RegistryValueKeys
+{
+    IgnoringFileSetsAssociationWarnings,
+}

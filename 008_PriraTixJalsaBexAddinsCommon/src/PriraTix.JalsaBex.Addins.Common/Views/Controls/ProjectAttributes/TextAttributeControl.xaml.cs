@@ -1,0 +1,17 @@
+using System.Windows;
+using System.Windows.Controls;
+using PriraTix.JalsaBex.Addins.Common.ViewModels.ProjectAttributes;
+
+namespace PriraTix.JalsaBex.Addins.Common.Views.Controls.ProjectAttributes
+{
+    /// <summary>
+    /// Interaction logic for TextAttributeControl.xaml
+    /// </summary>
+    public partial class TextAttributeControl
+    {
+        public TextAttributeControl()
+        {
+            InitializeComponent();
+        }
+    }
+}

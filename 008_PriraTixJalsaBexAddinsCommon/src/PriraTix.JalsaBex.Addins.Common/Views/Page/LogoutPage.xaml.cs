@@ -1,0 +1,13 @@
+using System.CodeDom.Compiler;
+using System.Diagnostics.CodeAnalysis;
+using System.Windows.Controls;
+
+namespace PriraTix.JalsaBex.Addins.Common.Views;
+
+public partial class LogoutPage : Page
+{
+    public LogoutPage()
+    {
+        InitializeComponent();
+    }
+}

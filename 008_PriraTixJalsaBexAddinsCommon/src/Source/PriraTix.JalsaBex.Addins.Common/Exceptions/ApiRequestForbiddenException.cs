@@ -1,0 +1,9 @@
+using System;
+
+namespace PriraTix.JalsaBex.Addins.Common.Exceptions
+{
+  public class ApiRequestForbiddenException : Exception
+  {
+    public ApiRequestForbiddenException() { }
+  }
+}

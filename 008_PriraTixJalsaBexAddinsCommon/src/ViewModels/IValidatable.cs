@@ -1,0 +1,8 @@
+using System.ComponentModel;
+
+namespace PriraTix.JalsaBex.Addins.Common.ViewModels;
+
+public interface IValidatable : IDataErrorInfo
+{
+    bool IsValid { get; }
+}

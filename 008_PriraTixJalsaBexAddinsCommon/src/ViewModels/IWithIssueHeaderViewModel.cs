@@ -1,0 +1,6 @@
+namespace PriraTix.JalsaBex.Addins.Common.ViewModels;
+
+public interface IWithIssueHeaderViewModel
+{
+    IssueHeaderViewModel IssueHeaderViewModel { get; }
+}

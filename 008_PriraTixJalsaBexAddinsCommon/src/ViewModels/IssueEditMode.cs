@@ -1,0 +1,9 @@
+namespace PriraTix.JalsaBex.Addins.Common.ViewModels;
+
+public enum IssueEditMode
+{
+    ReadOnly,
+    Creation,
+    Edition,
+    MultipleEdition
+}

@@ -1,0 +1,6 @@
+namespace PriraTix.JalsaBex.Addins.Common.Views;
+
+interface IActivatable
+{
+    void Activate();
+}

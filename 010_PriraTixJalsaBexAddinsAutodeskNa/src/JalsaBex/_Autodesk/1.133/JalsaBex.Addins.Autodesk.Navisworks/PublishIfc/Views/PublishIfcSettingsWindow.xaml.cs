@@ -1,0 +1,17 @@
+using PriraTix.JalsaBex.Addins.Autodesk.Navisworks.ViewModels;
+using PriraTix.JalsaBex.Addins.Common.Views;
+
+namespace PriraTix.JalsaBex.Addins.Autodesk.Navisworks.Views
+{
+    /// <summary>
+    ///     Interaction logic for PublishIfcSettingsWindow.xaml
+    /// </summary>
+    public partial class PublishIfcSettingsWindow :
+        WindowBase<NavisworksPublishIfcSettingsViewModel>
+    {
+        public PublishIfcSettingsWindow(NavisworksPublishIfcSettingsViewModel viewModel) : base(viewModel)
+        {
+            InitializeComponent();
+        }
+    }
+}

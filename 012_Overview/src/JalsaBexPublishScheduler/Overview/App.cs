@@ -1,0 +1,6 @@
+using System.Windows;
+
+namespace JalsaBexPublishScheduler;
+public partial class App : Application
+{
+}

@@ -1,0 +1,11 @@
+using PriraTix.JalsaBex.Common.SharedTypes.Hubs;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Converters;
+
+// ReSharper disable once CheckNamespace
+namespace JalsaBex.Common.WebAPI.Models.Model.v3 {
+    public class HubUserPermissions {
+        [JsonConverter(typeof(StringEnumConverter))]
+        public HubRole Role { get; set; }
+    }
+}

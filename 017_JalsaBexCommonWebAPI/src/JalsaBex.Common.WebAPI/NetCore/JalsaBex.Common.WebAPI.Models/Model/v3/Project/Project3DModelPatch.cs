@@ -1,0 +1,9 @@
+using JalsaBex.Common.WebAPI.Models.Model.v2;
+
+namespace JalsaBex.Common.WebAPI.Models.Model.v3.Project 
+{
+    public class Project3DModelPatch
+    {
+        public Point3D SiteOrigin { get; set; }
+    }
+}

@@ -1,0 +1,28 @@
+namespace JalsaBex.Common.WebAPI.Models.Model.v2.Enums
+{
+    /// <summary>
+    /// Frequency type of ReportTask.
+    /// </summary>
+    public enum FrequencyType
+    {
+        /// <summary>
+        /// OneTime.
+        /// </summary>
+        OneTime = 0,
+
+        /// <summary>
+        /// Daily.
+        /// </summary>
+        Daily,
+
+        /// <summary>
+        /// Weekly.
+        /// </summary>
+        Weekly,
+
+        /// <summary>
+        /// Monthly.
+        /// </summary>
+        Monthly
+    }
+}

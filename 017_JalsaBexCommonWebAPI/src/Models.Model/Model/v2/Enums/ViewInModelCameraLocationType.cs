@@ -1,0 +1,18 @@
+namespace JalsaBex.Common.WebAPI.Models.Model.v2.Enums
+{
+    /// <summary>
+    /// Location type of camera in model.
+    /// </summary>
+    public enum ViewInModelCameraLocationType
+    {
+        /// <summary>
+        /// UseSavedCamera.
+        /// </summary>
+        UseSavedCamera = 0,
+
+        /// <summary>
+        /// ZoomToRelatedElements.
+        /// </summary>
+        ZoomToRelatedElements
+    }
+}

@@ -1,0 +1,8 @@
+using JalsaBex.Common.WebAPI.Models.Model.v2.Common;
+
+namespace JalsaBex.Common.WebAPI.Models.Model.v2
+{
+    public class ProjectTeamInput : NamedItem
+    {
+    }
+}

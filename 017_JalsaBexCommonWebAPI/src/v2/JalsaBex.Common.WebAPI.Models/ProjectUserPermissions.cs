@@ -1,0 +1,16 @@
+using PriraTix.JalsaBex.Common.SharedTypes.Projects;
+using Newtonsoft.Json;
+using System.Collections.Generic;
+
+namespace JalsaBex.Common.WebAPI.Models.Model.v2
+{
+    public class ProjectUserPermissions
+    {
+        [JsonConverter(typeof(Newtonsoft.Json.Converters.StringEnumConverter))]
+        public ProjectRole Role { get; set; }
+
+        public List<ProjectTeam> Teams { get; set; }
+
+        public bool IsReviewer { get; set; }
+    }
+}

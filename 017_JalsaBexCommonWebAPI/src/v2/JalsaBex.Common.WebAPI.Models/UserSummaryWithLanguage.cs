@@ -1,0 +1,7 @@
+namespace JalsaBex.Common.WebAPI.Models.Model.v2
+{
+    public class UserSummaryWithLanguage : UserSummary
+    {
+        public string Language { get; set; }
+    }
+}

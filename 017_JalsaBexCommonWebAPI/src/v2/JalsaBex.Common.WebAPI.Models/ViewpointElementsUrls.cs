@@ -1,0 +1,9 @@
+namespace JalsaBex.Common.WebAPI.Models.Model.v2
+{
+    public class ViewpointElementsUrls
+    {
+        public string HiddenElementsUrl { get; set; }
+
+        public string SelectedElementsUrl { get; set; }
+    }
+}

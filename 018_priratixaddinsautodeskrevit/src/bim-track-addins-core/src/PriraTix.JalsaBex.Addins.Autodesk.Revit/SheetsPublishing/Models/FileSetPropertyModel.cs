@@ -1,0 +1,15 @@
+using JalsaBex.Common.WebAPI.Models.Doc;
+
+namespace PriraTix.JalsaBex.Addins.Autodesk.Revit.Models
+{
+    public class FileSetPropertyModel
+    {
+        public int Id { get; set; }
+        public string Name { get; set; }
+        public bool IsChecked { get; set; }
+        public override string ToString()
+        {
+            return Name;
+        }
+    }
+}
