@@ -1,7 +1,7 @@
-using PriraTix.JalsaBex.WebAPI.Models.Common;
+using JalsaBex.Common.WebAPI.Models.Common;
 using System.Collections.Generic;
 
-namespace PriraTix.JalsaBex.WebAPI.Models.Model.v3.Migration
+namespace JalsaBex.Common.WebAPI.Models.Model.v3.Migration
 {
     public class MigrationIssueBulkInput
     {

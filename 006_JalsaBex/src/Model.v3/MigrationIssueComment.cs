@@ -1,6 +1,6 @@
 using System;
 
-namespace PriraTix.JalsaBex.WebAPI.Models.Model.v3.Migration
+namespace JalsaBex.Common.WebAPI.Models.Model.v3.Migration
 {
     public class MigrationIssueComment
     {

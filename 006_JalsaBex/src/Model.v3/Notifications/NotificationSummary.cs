@@ -3,7 +3,7 @@ using PriraTix.JalsaBex.Common.SharedTypes.Notifications;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 
-namespace PriraTix.JalsaBex.WebAPI.Models.Model.v3.Notifications
+namespace JalsaBex.Common.WebAPI.Models.Model.v3.Notifications
 {
     public class NotificationSummary
     {

@@ -1,4 +1,4 @@
-namespace PriraTix.JalsaBex.WebAPI.Models.Model.v3.Notifications
+namespace JalsaBex.Common.WebAPI.Models.Model.v3.Notifications
 {
     public class NotificationTypesListResponse
     {

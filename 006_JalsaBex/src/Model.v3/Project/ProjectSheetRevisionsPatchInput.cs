@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 
-namespace PriraTix.JalsaBex.WebAPI.Models.Model.v3
+namespace JalsaBex.Common.WebAPI.Models.Model.v3.Project
 {
     public class ProjectSheetRevisionsPatchInput
     {

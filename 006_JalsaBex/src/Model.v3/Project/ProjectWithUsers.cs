@@ -1,7 +1,7 @@
-using PriraTix.JalsaBex.WebAPI.Models.Model.v2;
+using JalsaBex.Common.WebAPI.Models.Model.v2;
 using System.Collections.Generic;
 
-namespace PriraTix.JalsaBex.WebAPI.Models.Model.v3
+namespace JalsaBex.Common.WebAPI.Models.Model.v3.Project
 {
     public class ProjectWithUsers : ProjectSummary
     {

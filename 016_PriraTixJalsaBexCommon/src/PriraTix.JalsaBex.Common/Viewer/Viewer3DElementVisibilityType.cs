@@ -5,6 +5,10 @@ namespace PriraTix.JalsaBex.Common.SharedTypes.Viewer
         KeepCurrentState = 0,
         RestoreViewpointElementVisibility = 1,
         IsolateSelectedElements = 2,
-        ShowAllElements = 3
+        ShowAllElements = 3,
+        StorageDefault = 4,
+        Hide3DElementsWhenNoIssue = 5,
+        ShowAll3DElements = 6,
+        HighlightAll = 7
     }
 }

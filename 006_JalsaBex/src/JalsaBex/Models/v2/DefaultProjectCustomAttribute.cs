@@ -1,7 +1,7 @@
-using PriraTix.JalsaBex.WebAPI.Models.Common;
+using JalsaBex.Common.WebAPI.Models.Common;
 using System.ComponentModel.DataAnnotations;
 
-namespace PriraTix.JalsaBex.WebAPI.Models.Model.v2
+namespace JalsaBex.Common.WebAPI.Models.Model.v2
 {
 	/// <summary>
 	/// Default project custom attribute input

@@ -1,9 +1,9 @@
-using PriraTix.JalsaBex.WebAPI.Models.Common;
+using JalsaBex.Common.WebAPI.Models.Common;
 using Newtonsoft.Json;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 
-namespace PriraTix.JalsaBex.WebAPI.Models.Model.v2
+namespace JalsaBex.Common.WebAPI.Models.Model.v2
 {
 	/// <summary>
 	/// Issue Project Attribute

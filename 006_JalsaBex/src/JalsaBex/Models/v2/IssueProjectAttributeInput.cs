@@ -1,8 +1,8 @@
-using PriraTix.JalsaBex.WebAPI.Models.Properties;
+using JalsaBex.Common.WebAPI.Models.Properties;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 
-namespace PriraTix.JalsaBex.WebAPI.Models.Model.v2
+namespace JalsaBex.Common.WebAPI.Models.Model.v2
 {
 	/// <summary>
 	/// Project Attribute

@@ -4,7 +4,7 @@ using Newtonsoft.Json.Converters;
 using System;
 using System.Collections.Generic;
 
-namespace PriraTix.JalsaBex.WebAPI.Models.Model.v2
+namespace JalsaBex.Common.WebAPI.Models.Model.v2
 {
     /// <summary>
     /// Issue summary

@@ -1,7 +1,7 @@
-using PriraTix.JalsaBex.WebAPI.Models.Model.v2.Enums;
+using JalsaBex.Common.WebAPI.Models.Model.v2.Enums;
 using System.Collections.Generic;
 
-namespace PriraTix.JalsaBex.WebAPI.Models.Model.v2
+namespace JalsaBex.Common.WebAPI.Models.Model.v2
 {
 	/// <summary>
 	/// Issue input

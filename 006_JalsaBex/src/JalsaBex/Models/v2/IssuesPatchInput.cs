@@ -1,10 +1,10 @@
-using PriraTix.JalsaBex.WebAPI.Models.Common;
-using PriraTix.JalsaBex.WebAPI.Models.Properties;
+using JalsaBex.Common.WebAPI.Models.Common;
+using JalsaBex.Common.WebAPI.Models.Properties;
 using Marvin.JsonPatch.Operations;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 
-namespace PriraTix.JalsaBex.WebAPI.Models.Model.v2
+namespace JalsaBex.Common.WebAPI.Models.Model.v2
 {
 	/// <summary>
 	/// Issues patch input

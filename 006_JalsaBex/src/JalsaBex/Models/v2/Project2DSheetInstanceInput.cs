@@ -1,6 +1,6 @@
-using PriraTix.JalsaBex.WebAPI.Models.Common;
+using JalsaBex.Common.WebAPI.Models.Common;
 
-namespace PriraTix.JalsaBex.WebAPI.Models.Model.v2
+namespace JalsaBex.Common.WebAPI.Models.Model.v2
 {
 	/// <summary>
 	/// Project 2D Sheet Instance Input

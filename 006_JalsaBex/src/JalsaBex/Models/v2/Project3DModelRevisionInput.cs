@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace PriraTix.JalsaBex.WebAPI.Models.Model.v2
+namespace JalsaBex.Common.WebAPI.Models.Model.v2
 {
 	/// <summary>
 	/// Update the details of a 3D model revision

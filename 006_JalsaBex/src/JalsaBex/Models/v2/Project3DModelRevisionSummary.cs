@@ -1,8 +1,8 @@
-using PriraTix.JalsaBex.WebAPI.Models.Common;
+using JalsaBex.Common.WebAPI.Models.Common;
 using System;
 using System.Collections.Generic;
 
-namespace PriraTix.JalsaBex.WebAPI.Models.Model.v2
+namespace JalsaBex.Common.WebAPI.Models.Model.v2
 {
 	/// <summary>
 	/// Project 3D Model Revision Summary

@@ -1,9 +1,10 @@
+using JalsaBex.Common.WebAPI.Models.Model.v2.Common;
 using PriraTix.JalsaBex.Common.SharedTypes.Projects;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using System.ComponentModel.DataAnnotations;
 
-namespace PriraTix.JalsaBex.WebAPI.Models.Model.v2
+namespace JalsaBex.Common.WebAPI.Models.Model.v2
 {
 	/// <summary>
 	/// Project Attribute Summary

@@ -1,4 +1,5 @@
-namespace PriraTix.JalsaBex.WebAPI.Models.Model.v2
+using JalsaBex.Common.WebAPI.Models.Model.v2.Common;
+namespace JalsaBex.Common.WebAPI.Models.Model.v2
 {
 	/// <summary>
 	/// Project Attribute Detail

@@ -1,6 +1,7 @@
+using JalsaBex.Common.WebAPI.Models.Model.v2.Common;
 using System.Collections.Generic;
 
-namespace PriraTix.JalsaBex.WebAPI.Models.Model.v2
+namespace JalsaBex.Common.WebAPI.Models.Model.v2
 {
 	/// <summary>
 	/// Project Issue Status Input

@@ -1,4 +1,4 @@
-namespace PriraTix.JalsaBex.WebAPI.Models.Model.v3
+namespace JalsaBex.Common.WebAPI.Models.Model.v3.Project
 {
     public class ProjectSummaryWithRequestingUserPermissions : v2.ProjectSummary
     {

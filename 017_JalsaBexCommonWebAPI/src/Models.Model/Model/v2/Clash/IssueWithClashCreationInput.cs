@@ -1,5 +1,3 @@
-using JalsaBex.Common.WebAPI.Models.Model.v2.Issue.AspNetCore;
-
 namespace JalsaBex.Common.WebAPI.Models.Model.v2.Clash
 {
     /// <summary>

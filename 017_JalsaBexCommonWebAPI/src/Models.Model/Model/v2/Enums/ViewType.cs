@@ -18,6 +18,11 @@ namespace JalsaBex.Common.WebAPI.Models.Model.v2.Enums
         /// <summary>
         /// ThreeD.
         /// </summary>
-        ThreeD
+        ThreeD,
+
+        /// <summary>
+        /// Floor plan.
+        /// </summary>
+        Floorplan
     }
 }

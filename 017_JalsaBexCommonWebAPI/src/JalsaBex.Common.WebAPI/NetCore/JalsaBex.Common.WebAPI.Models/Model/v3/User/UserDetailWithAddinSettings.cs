@@ -1,4 +1,3 @@
-using PriraTix.JalsaBex.Common.SharedTypes.Addins;
 using PriraTix.JalsaBex.Common.SharedTypes.Hubs;
 using JalsaBex.Common.WebAPI.Models.Model.v2;
 using Newtonsoft.Json;

@@ -1,0 +1,6 @@
+namespace PriraTix.JalsaBex.Communication.ExternalServiceInterfaces
+{
+    public interface IUser
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace JalsaBex.Common.WebAPI.Models.Model.v2
+{
+    public class IssuePatchArchive
+    {
+        public bool ArchiveIssue { get; set; }
+    }
+}

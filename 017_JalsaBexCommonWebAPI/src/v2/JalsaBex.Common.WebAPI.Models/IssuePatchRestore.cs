@@ -1,0 +1,7 @@
+namespace JalsaBex.Common.WebAPI.Models.Model.v2
+{
+    public class IssuePatchRestore
+    {
+        public bool RestoreIssue { get; set; }
+    }
+}
