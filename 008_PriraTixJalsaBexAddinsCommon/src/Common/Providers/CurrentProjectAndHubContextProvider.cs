@@ -1,6 +1,6 @@
 using PriraTix.JalsaBex.Addins.Common.Interfaces;
 using PriraTix.JalsaBex.Addins.Common.Models;
-using PriraTix.JalsaBex.Addins.Common.Models.Api;
+using JalsaBex.Common.WebAPI.Models.Model.v3;
 using PriraTix.JalsaBex.Data.ExternalServiceObjects;
 
 namespace PriraTix.JalsaBex.Addins.Common.Providers

@@ -45,5 +45,7 @@ namespace PriraTix.JalsaBex.Addins.Common.Models
         {
             get { return ConcatenateNameAndEmail; }
         }
+
+        public string SearchName => ConcatenateNameAndEmail;
     }
 }

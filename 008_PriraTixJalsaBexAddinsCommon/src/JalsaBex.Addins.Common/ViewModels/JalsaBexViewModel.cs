@@ -19,8 +19,7 @@ using PriraTix.JalsaBex.Addins.Common.Exceptions;
 using PriraTix.JalsaBex.Addins.Common.Extensions;
 using PriraTix.JalsaBex.Addins.Common.Interfaces;
 using PriraTix.JalsaBex.Addins.Common.Models;
-using PriraTix.JalsaBex.Addins.Common.Models.Api;
-using PriraTix.JalsaBex.Addins.Common.Models.Api.Properties;
+using JalsaBex.Common.WebAPI.Models.Model.v3;
 using PriraTix.JalsaBex.Addins.Common.PresentationUtils;
 using PriraTix.JalsaBex.Addins.Common.Properties;
 using PriraTix.JalsaBex.Addins.Common.Providers;
@@ -42,6 +41,7 @@ using ProjectIssuePriority = JalsaBex.Common.WebAPI.Models.Model.v2.ProjectIssue
 using IssueSortInfos = PriraTix.JalsaBex.Data.ExternalServiceObjects.IssueSortInfos;
 using ProjectIssueType = JalsaBex.Common.WebAPI.Models.Model.v2.ProjectIssueType;
 using ProjectUser = PriraTix.JalsaBex.Data.ExternalServiceObjects.ProjectUser;
+using ProjectSummary = PriraTix.JalsaBex.Data.ExternalServiceObjects.ProjectSummary;
 using ProjectLifecycleStatus = PriraTix.JalsaBex.Common.SharedTypes.Projects.ProjectStatus;
 
 namespace PriraTix.JalsaBex.Addins.Common.ViewModels

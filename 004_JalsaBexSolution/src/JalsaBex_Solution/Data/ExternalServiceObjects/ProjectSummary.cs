@@ -17,9 +17,19 @@ namespace PriraTix.JalsaBex.Data.ExternalServiceObjects
         public string Name { get; set; }
 
         /// <inheritdoc />
+        /// <summary>
+        /// Role of the current user in the project.
+        /// </summary>
         [DataMember]
+        public HubProjectRole Role { get; set; }
+
+        /// <inheritdoc />
         [Obsolete("2018-03-01: Use ProjectUser.Role instead.")]
-        public UserRole Role { get; set; }
+        UserRole IProjectSummary.Role
+        {
+            get => (UserRole)Role;
+            set => Role = (HubProjectRole)value;
+        }
 
         /// <inheritdoc />
         [DataMember]

@@ -1,5 +1,5 @@
 using PriraTix.JalsaBex.Addins.Common.Models;
-using PriraTix.JalsaBex.Addins.Common.Models.Api;
+using JalsaBex.Common.WebAPI.Models.Model.v3;
 using PriraTix.JalsaBex.Data.ExternalServiceObjects;
 
 namespace PriraTix.JalsaBex.Addins.Common.Interfaces;

@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using PriraTix.JalsaBex.Addins.Common.Authentication;
 using PriraTix.JalsaBex.Addins.Common.Interfaces;
 using PriraTix.JalsaBex.Addins.Common.Models;
-using PriraTix.JalsaBex.Addins.Common.Models.Api;
 using PriraTix.JalsaBex.Addins.Common.Models.Publishing;
 using PriraTix.JalsaBex.Addins.Common.Models.Schedule;
 using PriraTix.JalsaBex.Addins.Common.Properties;

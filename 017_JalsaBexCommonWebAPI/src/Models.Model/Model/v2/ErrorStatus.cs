@@ -18,6 +18,10 @@ namespace JalsaBex.Common.WebAPI.Models.Model.v2
         /// <summary>
         /// Render UI as expired subscription
         /// </summary>
-        EXPIRED_SUBSCRIPTION = 2
+        EXPIRED_SUBSCRIPTION = 2,
+
+        ProfileNotCreated = USER_PROFILE_NOT_CREATED,
+
+        SubscriptionIsNotActive = EXPIRED_SUBSCRIPTION
     }
 }

@@ -14,5 +14,9 @@ namespace JalsaBex.Common.WebAPI.Models.Model.v2.Enums
         /// Will include the clash group associated to Issue.
         /// </summary>
         ClashGroup,
+
+        IssueType,
+
+        Attachments,
     }
 }

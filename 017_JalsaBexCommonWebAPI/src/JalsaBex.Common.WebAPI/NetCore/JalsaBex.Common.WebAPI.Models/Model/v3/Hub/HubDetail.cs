@@ -11,6 +11,12 @@ namespace JalsaBex.Common.WebAPI.Models.Model.v3 {
         public Model.v2.Common.AttachmentWithThumbnail Image { get; set; }
         public DateTime? CreationDate { get; set; }
         public RegionSummary RegionSummary { get; set; }
+
+        public bool IsUserEntraIdSsoRestricted { get; set; }
+
+        public string RestrictedTenantId { get; set; }
+
+        public string RestrictedTenantDomain { get; set; }
     }
 
     public class HubDetailsWithGuid : HubDetail

@@ -1,0 +1,30 @@
+using System.Runtime.Serialization;
+
+namespace PriraTix.JalsaBex.Data.ExternalServiceObjects
+{
+    [DataContract(Name = "Point3D", Namespace = "http://JalsaBex.co/ExternalClientService/")]
+    public class Point3D
+    {
+        public Point3D()
+        {
+        }
+
+        public Point3D(double? x, double? y, double? z)
+        {
+            X = x;
+            Y = y;
+            Z = z;
+        }
+
+        [DataMember]
+        public double? X { get; set; }
+
+        [DataMember]
+        public double? Y { get; set; }
+
+        [DataMember]
+        public double? Z { get; set; }
+
+        public bool IsEmpty => X == null && Y == null && Z == null;
+    }
+}

@@ -1,0 +1,34 @@
+using PriraTix.JalsaBex.Addins.Common.Interfaces;
+using JalsaBex.Common.WebAPI.Models.Model.v2;
+
+namespace PriraTix.JalsaBex.Addins.Common.Models;
+
+/// <summary>
+/// A project user as the panel lists and notifies it.
+/// </summary>
+public class FrontEndUserModel : INotifiableEntity
+{
+    private readonly UserSummary user;
+
+    public FrontEndUserModel(ProjectUser projectUser)
+        : this(projectUser.User)
+    {
+    }
+
+    public FrontEndUserModel(UserSummary user)
+    {
+        this.user = user;
+    }
+
+    public int? Id => user.Id;
+
+    public string Email => user.Email;
+
+    public string DisplayName => $"{user.FirstName} {user.LastName}".Trim();
+
+    public string ConcatenateNameAndEmail => $"{DisplayName} ({Email})";
+
+    public string FullName => ConcatenateNameAndEmail;
+
+    public string SearchName => $"{DisplayName} {Email}";
+}

@@ -1,0 +1,47 @@
+namespace PriraTix.JalsaBex.Addins.Common.Models;
+
+/// <summary>
+/// What a host must read from its active view to build a viewpoint.
+/// </summary>
+public class ModelViewInformationRequested
+{
+    public ModelViewInformationRequested()
+    {
+    }
+
+    public ModelViewInformationRequested(IProgress<ReportProgress> progress)
+    {
+        Progress = progress;
+    }
+
+    public IProgress<ReportProgress> Progress { get; }
+
+    public bool SnapshotRequested { get; private set; }
+
+    public bool CameraInformationRequested { get; private set; }
+
+    public bool SelectedElementsRequested { get; private set; }
+
+    public bool ViewStateRequested { get; private set; }
+
+    public bool ViewCommentsRequested { get; private set; }
+
+    public ModelViewInformationRequested IncludeSnapshotAndCameraInformation(bool include = true)
+    {
+        SnapshotRequested = include;
+        CameraInformationRequested = include;
+        return this;
+    }
+
+    public ModelViewInformationRequested IncludeSelectedElements(bool include = true)
+    {
+        SelectedElementsRequested = include;
+        return this;
+    }
+
+    public ModelViewInformationRequested IncludeViewState(bool include = true)
+    {
+        ViewStateRequested = include;
+        return this;
+    }
+}

@@ -1,0 +1,12 @@
+namespace JalsaBex.Common.WebAPI.Models.Model.v2
+{
+    /// <summary>
+    /// Result of an issue creation or update.
+    /// </summary>
+    public class IssueModificationSummary
+    {
+        public int Id { get; set; }
+
+        public int Number { get; set; }
+    }
+}
