@@ -14,7 +14,6 @@ using System.Windows.Threading;
 using AsyncAwaitBestPractices.MVVM;
 using PriraTix.JalsaBex.Addins.Common.Authentication;
 using PriraTix.JalsaBex.Addins.Common.Commands;
-using PriraTix.JalsaBex.Addins.Common.CompositionRoots;
 using PriraTix.JalsaBex.Addins.Common.Exceptions;
 using PriraTix.JalsaBex.Addins.Common.Extensions;
 using PriraTix.JalsaBex.Addins.Common.Interfaces;

@@ -3,7 +3,6 @@ using System.Linq;
 using PriraTix.JalsaBex.Addins.Common.Exceptions;
 using PriraTix.JalsaBex.Addins.Common.Interfaces;
 using PriraTix.JalsaBex.Addins.Common.Models;
-using PriraTix.JalsaBex.Addins.Common.Models.Mapping;
 using PriraTix.JalsaBex.Addins.Common.Properties;
 using PriraTix.JalsaBex.Addins.Common.Services;
 using PriraTix.JalsaBex.Addins.Common.ViewModels;

@@ -1,5 +1,4 @@
 using PriraTix.JalsaBex.Addins.Common.Authentication;
-using PriraTix.JalsaBex.Addins.Common.Constants;
 using PriraTix.JalsaBex.Addins.Common.Exceptions;
 using PriraTix.JalsaBex.Addins.Common.Interfaces;
 using PriraTix.JalsaBex.Addins.Common.Models;

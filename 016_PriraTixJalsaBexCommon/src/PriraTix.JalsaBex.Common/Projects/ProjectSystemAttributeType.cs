@@ -14,6 +14,11 @@ namespace PriraTix.JalsaBex.Common.SharedTypes.Projects
         DueDate = 11,
         Notify = 12,
         Visibility = 13,
-        Confidentiality = 14
+        Confidentiality = 14,
+        Disciplines = Discipline,
+        Group = IssueGroup,
+        IssueStatus = Status,
+        IssueType = Type,
+        Teams = Team
     }
 }

@@ -55,6 +55,6 @@ namespace PriraTix.JalsaBex.Data.ExternalServiceObjects
         public bool IsRestricted { get; set; }
 
         [DataMember]
-        public List<IssueCustomAttribute> IssueProjectAttributes { get; set; }
+        public List<IssueProjectAttribute> IssueProjectAttributes { get; set; }
     }
 }

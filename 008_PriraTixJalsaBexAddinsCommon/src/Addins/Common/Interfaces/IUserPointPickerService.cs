@@ -1,5 +1,3 @@
-using PriraTix.JalsaBex.Addins.Common.Core.Settings;
-using PriraTix.JalsaBex.Addins.Common.Models.Attributes;
 using PriraTix.JalsaBex.Addins.Common.ViewModels;
 using System;
 

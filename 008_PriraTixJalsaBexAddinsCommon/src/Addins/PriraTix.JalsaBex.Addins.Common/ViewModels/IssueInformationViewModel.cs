@@ -19,7 +19,6 @@ using JalsaBex.Common.WebAPI.Models.Model.v2.Common;
 using PriraTix.JalsaBex.Data.Exceptions;
 using Newtonsoft.Json;
 using PriraTix.JalsaBex.Addins.Common.ViewModels.IssueProjectAttributes;
-using PriraTix.JalsaBex.Addins.Common.ViewModels.Snapshots;
 using System.Windows;
 
 namespace PriraTix.JalsaBex.Addins.Common.ViewModels

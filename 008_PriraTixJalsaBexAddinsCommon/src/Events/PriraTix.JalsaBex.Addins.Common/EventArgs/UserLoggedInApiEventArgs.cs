@@ -1,6 +1,7 @@
 namespace PriraTix.JalsaBex.Addins.Common;
 
 using PriraTix.JalsaBex.Addins.Common.Models;
+using ResponseToken = PriraTix.JalsaBex.Addins.Common.Models.Authentication.OAuthTokenResponse;
 
 public class UserLoggedInApiEventArgs(ResponseToken? responseToken) : UserLoggedInEventArgs
 {

@@ -3,6 +3,8 @@ using PriraTix.JalsaBex.Addins.Common.Models;
 using PriraTix.JalsaBex.Data.ExternalServiceObjects;
 using System.Linq;
 using JalsaBex.Common.WebAPI.Models.Model.v2;
+using IssueProjectAttribute = PriraTix.JalsaBex.Data.ExternalServiceObjects.IssueProjectAttribute;
+using IssueProjectAttributeValue = PriraTix.JalsaBex.Data.ExternalServiceObjects.IssueProjectAttributeValue;
 
 namespace PriraTix.JalsaBex.Addins.Common.ViewModels.IssueProjectAttributes
 {

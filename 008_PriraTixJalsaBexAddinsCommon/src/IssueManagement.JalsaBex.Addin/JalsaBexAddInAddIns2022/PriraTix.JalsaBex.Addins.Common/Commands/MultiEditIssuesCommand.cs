@@ -3,7 +3,6 @@ using System.Windows.Threading;
 using PriraTix.JalsaBex.Addins.Common.Interfaces;
 using PriraTix.JalsaBex.Addins.Common.Models;
 using PriraTix.JalsaBex.Addins.Common.Properties;
-using PriraTix.JalsaBex.Addins.Common.Serialization;
 using PriraTix.JalsaBex.Addins.Common.Services;
 using PriraTix.JalsaBex.Addins.Common.ViewModels;
 using PriraTix.JalsaBex.Addins.Common.Views;

@@ -4,7 +4,6 @@ using PriraTix.JalsaBex.Addins.Common.Exceptions;
 using PriraTix.JalsaBex.Addins.Common.Extensions;
 using PriraTix.JalsaBex.Addins.Common.Interfaces;
 using PriraTix.JalsaBex.Addins.Common.Models;
-using PriraTix.JalsaBex.Addins.Common.Serialization;
 using PriraTix.JalsaBex.Addins.Common.Services;
 using PriraTix.JalsaBex.Addins.Common.ViewModels;
 using PriraTix.JalsaBex.Addins.Common.Properties;

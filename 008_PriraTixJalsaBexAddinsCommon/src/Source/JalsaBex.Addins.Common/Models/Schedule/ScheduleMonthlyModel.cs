@@ -1,6 +1,5 @@
 using PriraTix.JalsaBex.Addins.Common.Extensions;
 using PriraTix.JalsaBex.Addins.Common.Properties;
-using PriraTix.JalsaBex.Addins.Common.Schedule;
 using PriraTix.JalsaBex.Addins.Common.ViewModels;
 using JalsaBex.Common.Scheduling;
 using System;

@@ -13,7 +13,6 @@ using PriraTix.ComponentModel.Annotations.Extensions;
 using JalsaBex.Common.WebAPI.Models.Model.v2;
 using JalsaBex.Common.WebAPI.Models.Model.v2.Common;
 using JalsaBex.Common.WebAPI.Models.Model.v2.Enums;
-using JalsaBex.Common.WebAPI.Models.Model.v2.Projects;
 
 namespace PriraTix.JalsaBex.Addins.Common.ViewModels
 {

@@ -1,7 +1,6 @@
 using System.Linq;
 using PriraTix.JalsaBex.Addins.Common.Extensions;
 using PriraTix.JalsaBex.Data.ExternalServiceObjects;
-using PriraTix.JalsaBex.Data.ExternalServiceObjects.SerializationHelpers;
 using PriraTix.ComponentModel.Annotations.Extensions;
 using JalsaBex.Common.WebAPI.Models.Model.v2;
 

@@ -3,7 +3,7 @@ using System.Runtime.Serialization;
 namespace PriraTix.JalsaBex.Data.ExternalServiceObjects
 {
     [DataContract(Name = "IssueProjectAttribute", Namespace = "http://JalsaBex.co/ExternalClientService/")]
-    public class IssueCustomAttribute
+    public class IssueProjectAttribute
     {
         [DataMember]
         public int Id { get; set; }
@@ -12,20 +12,23 @@ namespace PriraTix.JalsaBex.Data.ExternalServiceObjects
         public string Name { get; set; }
 
         [DataMember]
-        public string TextValue { get; set; }
+        public bool IsMandatory { get; set; }
 
+        /// <summary>Value of a text attribute.</summary>
         [DataMember]
-        public IssueCustomAttributeValue IssueProjectAttributeValue { get; set; }
+        public string FreeFormValue { get; set; }
+
+        /// <summary>Chosen value of a predefined attribute.</summary>
+        [DataMember]
+        public IssueProjectAttributeValue IssueProjectAttributeValue { get; set; }
     }
 
     [DataContract(Name = "IssueProjectAttributeValue", Namespace = "http://JalsaBex.co/ExternalClientService/")]
-    public class IssueCustomAttributeValue
+    public class IssueProjectAttributeValue
     {
+        /// <summary>Id of the chosen project attribute value.</summary>
         [DataMember]
-        public int Id { get; set; }
-
-        [DataMember]
-        public string Name { get; set; }
+        public int Value { get; set; }
 
         [DataMember]
         public string Color { get; set; }

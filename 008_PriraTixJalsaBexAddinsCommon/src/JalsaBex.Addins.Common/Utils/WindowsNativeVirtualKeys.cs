@@ -1,0 +1,11 @@
+namespace PriraTix.JalsaBex.Addins.Common.Utils;
+
+/// <summary>
+/// Windows virtual-key codes of the modifier keys.
+/// </summary>
+internal enum WindowsNativeVirtualKeys
+{
+    Shift = 0x10,
+    Control = 0x11,
+    Alt = 0x12
+}
