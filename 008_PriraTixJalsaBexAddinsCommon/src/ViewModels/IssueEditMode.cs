@@ -5,5 +5,7 @@ public enum IssueEditMode
     ReadOnly,
     Creation,
     Edition,
-    MultipleEdition
+    MultipleEdition,
+    ViewOnly = ReadOnly,
+    NoEdition = ReadOnly
 }

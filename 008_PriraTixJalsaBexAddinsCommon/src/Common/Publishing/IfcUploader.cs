@@ -37,7 +37,7 @@ namespace PriraTix.JalsaBex.Addins.Common.Publishing
         private async Task<IfcUploadResult> UploadIfcAsync(IfcFileInfo ifcFileInfo, IfcUploadSettings uploadSettings, Stream ifcFileStream)
         {
             var apiContext = this.apiContextFactory.CreateProjectApiContext();
-            var model = new JalsaBex.Common.WebAPI.Models.Model.v2.Project3DModelInput()
+            var model = new global::JalsaBex.Common.WebAPI.Models.Model.v2.Project3DModelInput()
             {
                 LabelIds = uploadSettings.LabelIds
             };

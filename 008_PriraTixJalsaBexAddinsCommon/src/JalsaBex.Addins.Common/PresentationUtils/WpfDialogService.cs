@@ -111,7 +111,7 @@ namespace PriraTix.JalsaBex.Addins.Common.PresentationUtils
                 Resources.Error_GenericErrorWindowTitle,
                 MessageType.Error,
                 MessageButton.OK,
-                windowWidth: 350)
+                width: 350)
             {
                 ContentMessage = message,
                 ExpandedInformation = expandedInformation

@@ -42,6 +42,7 @@ using ProjectIssueType = JalsaBex.Common.WebAPI.Models.Model.v2.ProjectIssueType
 using ProjectUser = PriraTix.JalsaBex.Data.ExternalServiceObjects.ProjectUser;
 using ProjectSummary = PriraTix.JalsaBex.Data.ExternalServiceObjects.ProjectSummary;
 using ProjectLifecycleStatus = PriraTix.JalsaBex.Common.SharedTypes.Projects.ProjectStatus;
+using ProjectDetail = JalsaBex.Common.WebAPI.Models.Model.v3.Project.ProjectDetail;
 
 namespace PriraTix.JalsaBex.Addins.Common.ViewModels
 {
@@ -1624,7 +1625,7 @@ namespace PriraTix.JalsaBex.Addins.Common.ViewModels
                         if (CurrentUser == null || selectedProject == null) return;
 
                         selectedProject.ProjectUser = ProjectUsers.First(pu => pu.User.Id == CurrentUser.Id);
-                        selectedProject.Role = selectedProject.ProjectUser.Role;
+                        selectedProject.Role = (HubProjectRole)selectedProject.ProjectUser.Role;
                     });
 
                 currentProjectAndHubProvider.SetSelectedProjectDetails(Project);

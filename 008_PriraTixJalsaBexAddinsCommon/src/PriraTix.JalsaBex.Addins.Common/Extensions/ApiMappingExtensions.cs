@@ -1,3 +1,4 @@
+using PriraTix.JalsaBex.Addins.Common.Models;
 using PriraTix.JalsaBex.Addins.Common.ViewModels;
 using JalsaBex.Common.WebAPI.Models.Model.v2;
 using ExternalServiceObjects = PriraTix.JalsaBex.Data.ExternalServiceObjects;
@@ -70,5 +71,13 @@ public static class ApiMappingExtensions
         Email = user.Email,
         FirstName = user.FirstName,
         LastName = user.LastName
+    };
+
+    public static AttachmentViewModel ToExternalAttachmentViewModel(this global::JalsaBex.Common.WebAPI.Models.Model.v2.Common.Attachment attachment) => new()
+    {
+        Id = attachment.Id,
+        Name = attachment.Name,
+        Size = attachment.Size ?? 0,
+        Url = attachment.Url
     };
 }

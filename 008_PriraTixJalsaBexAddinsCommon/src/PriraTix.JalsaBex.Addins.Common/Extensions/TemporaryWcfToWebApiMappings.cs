@@ -37,7 +37,7 @@ public static class TemporaryWcfToWebApiMappings
                      {
                          ViewName = viewpoint.ViewName,
                          ModelName = viewpoint.ModelName,
-                         ViewType = viewpoint.ViewType,
+                         ViewType = viewpoint.ViewType.CastEnum<Model.v2.Enums.ViewType>(),
                          OrthogonalCamera = viewpoint.CameraInformation is { } ? viewpoint.CameraInformation.ToWebApiOrthogonalCamera() : null,
                          PerspectiveCamera = viewpoint.CameraInformation is { } ? viewpoint.CameraInformation.ToWebApiPerspectiveCamera() : null,
                          Comment = viewpointComment,
@@ -52,7 +52,7 @@ public static class TemporaryWcfToWebApiMappings
         return issueViewState is not null
                    ? new ViewpointViewStateDetail
                      {
-                         ClipMode = issueViewState.ClipMode.GetValueOrDefault(),
+                         ClipMode = issueViewState.ClipMode.GetValueOrDefault().CastEnum<Model.v2.Enums.ViewpointClipMode>(),
                          ClippingPlanes = issueViewState.ClipPlanes?.Select(cp => cp.ToWebApiClippingPlane()).ToList(),
                          SectionBox = issueViewState.SectionBox.ToWebApiSectionBox()
                      }

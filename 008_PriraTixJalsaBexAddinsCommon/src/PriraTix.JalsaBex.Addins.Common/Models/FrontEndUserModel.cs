@@ -1,5 +1,5 @@
 using PriraTix.JalsaBex.Addins.Common.Interfaces;
-using JalsaBex.Common.WebAPI.Models.Model.v2;
+using PriraTix.JalsaBex.Data.ExternalServiceObjects;
 
 namespace PriraTix.JalsaBex.Addins.Common.Models;
 
@@ -8,14 +8,14 @@ namespace PriraTix.JalsaBex.Addins.Common.Models;
 /// </summary>
 public class FrontEndUserModel : INotifiableEntity
 {
-    private readonly UserSummary user;
+    private readonly User user;
 
     public FrontEndUserModel(ProjectUser projectUser)
         : this(projectUser.User)
     {
     }
 
-    public FrontEndUserModel(UserSummary user)
+    public FrontEndUserModel(User user)
     {
         this.user = user;
     }

@@ -1,3 +1,5 @@
+using PriraTix.JalsaBex.Data.ExternalServiceObjects;
+
 namespace PriraTix.JalsaBex.Addins.Common.Models;
 
 /// <summary>
@@ -22,9 +24,11 @@ public class ModelViewInformationRequested
 
     public bool SelectedElementsRequested { get; private set; }
 
-    public bool ViewStateRequested { get; private set; }
+    public bool ViewStateRequested { get; set; }
 
     public bool ViewCommentsRequested { get; private set; }
+
+    public Point3D ManualLocation { get; private set; }
 
     public ModelViewInformationRequested IncludeSnapshotAndCameraInformation(bool include = true)
     {
@@ -42,6 +46,12 @@ public class ModelViewInformationRequested
     public ModelViewInformationRequested IncludeViewState(bool include = true)
     {
         ViewStateRequested = include;
+        return this;
+    }
+
+    public ModelViewInformationRequested IncludeManualLocation(Point3D manualLocation)
+    {
+        ManualLocation = manualLocation;
         return this;
     }
 }

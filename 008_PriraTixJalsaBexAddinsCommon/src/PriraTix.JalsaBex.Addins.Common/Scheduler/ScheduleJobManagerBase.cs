@@ -183,7 +183,7 @@ namespace PriraTix.JalsaBex.Addins.Common.Scheduler
         {
             if (taskDefinition.Triggers.Count == 0)
             {
-                Trigger trigger = job.MapToWindowsSchedulerTrigger();
+                var trigger = job.MapToWindowsSchedulerTrigger();
                 taskDefinition.Triggers.Add(trigger);
             }
         }

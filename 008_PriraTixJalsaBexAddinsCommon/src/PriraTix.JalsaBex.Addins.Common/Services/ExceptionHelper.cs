@@ -1,6 +1,8 @@
 using PriraTix.JalsaBex.Data.Exceptions;
 using System;
+using System.Reflection;
 using System.ServiceModel;
+using System.Windows.Markup;
 
 namespace PriraTix.JalsaBex.Addins.Common.Services
 {
@@ -26,6 +28,19 @@ namespace PriraTix.JalsaBex.Addins.Common.Services
 			}
 
 			return isPermissionException;
+		}
+
+		/// <summary>
+		/// The exception behind the wrappers that reflection, tasks and XAML loading put around it.
+		/// </summary>
+		public static Exception Unwrap(Exception exception)
+		{
+			while (exception is TargetInvocationException or AggregateException or XamlParseException && exception.InnerException != null)
+			{
+				exception = exception.InnerException;
+			}
+
+			return exception;
 		}
 	}
 }

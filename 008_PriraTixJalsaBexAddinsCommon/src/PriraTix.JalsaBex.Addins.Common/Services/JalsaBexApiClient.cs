@@ -31,6 +31,7 @@ using PriraTix.JalsaBex.Common.SharedTypes.Projects;
 using System.IO;
 using JalsaBex.Common.WebAPI.Models.Model.v3.Issue;
 using JalsaBex.Common.WebAPI.Models.Model.v3;
+using AdditionalInclude = JalsaBex.Common.WebAPI.Models.Model.v3.Enums.Project.ProjectSheetAdditionalInclude;
 using Newtonsoft.Json;
 
 namespace PriraTix.JalsaBex.Addins.Common.Services

@@ -15,7 +15,7 @@ namespace PriraTix.JalsaBex.Addins.Common.ViewModels
 
         public RelayCommand(Action execute, Predicate<object> canExecute)
         {
-            System.ArgumentNullException.ThrowIfNull(execute, nameof(execute));
+            _ = execute ?? throw new System.ArgumentNullException(nameof(execute));
 
             this.execute = execute;
             this.canExecute = canExecute;

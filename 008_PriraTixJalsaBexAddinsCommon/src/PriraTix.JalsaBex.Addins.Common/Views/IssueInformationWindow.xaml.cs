@@ -5,9 +5,8 @@ using System.Runtime.ExceptionServices;
 using System.Windows;
 using PriraTix.JalsaBex.Addins.Common.Extensions;
 using PriraTix.JalsaBex.Addins.Common.Utils;
-using PriraTix.JalsaBex.Addins.Common.Utils.Interfaces;
 using PriraTix.JalsaBex.Addins.Common.ViewModels;
-using JalsaBex.Common.Data.Exceptions;
+using PriraTix.JalsaBex.Addins.Common.Services;
 
 namespace PriraTix.JalsaBex.Addins.Common.Views;
 

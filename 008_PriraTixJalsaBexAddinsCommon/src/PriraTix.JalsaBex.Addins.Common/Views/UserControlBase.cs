@@ -6,7 +6,7 @@ namespace PriraTix.JalsaBex.Addins.Common.Views;
 /// <summary>
 /// A user control whose data context is a view model of the given type.
 /// </summary>
-public abstract class UserControlBase<TViewModel> : UserControl where TViewModel : ViewModel
+public class UserControlBase<TViewModel> : UserControl where TViewModel : ViewModel
 {
     public TViewModel ViewModel => DataContext as TViewModel;
 }

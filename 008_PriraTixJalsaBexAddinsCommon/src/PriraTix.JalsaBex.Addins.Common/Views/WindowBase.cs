@@ -16,6 +16,13 @@ public abstract class WindowBase : Window
 {
     private readonly ViewModel viewModel;
 
+    /// <summary>
+    /// Creates the window without a view model (XAML design time).
+    /// </summary>
+    protected WindowBase()
+    {
+    }
+
     protected WindowBase(ViewModel viewModel)
     {
         this.viewModel = viewModel;
@@ -83,6 +90,13 @@ public abstract class WindowBase : Window
 /// </summary>
 public abstract class TypedWindowBase<TViewModel> : WindowBase where TViewModel : ViewModel
 {
+    /// <summary>
+    /// Creates the window without a view model (XAML design time).
+    /// </summary>
+    protected TypedWindowBase()
+    {
+    }
+
     protected TypedWindowBase(TViewModel viewModel) : base(viewModel)
     {
         ViewModel = viewModel;

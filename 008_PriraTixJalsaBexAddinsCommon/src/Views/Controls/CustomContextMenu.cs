@@ -31,7 +31,7 @@ public class CustomContextMenu : ContextMenu
 
     public void Show(Action beforeShowMenuCallback)
     {
-        ArgumentNullException.ThrowIfNull(beforeShowMenuCallback);
+        _ = beforeShowMenuCallback ?? throw new ArgumentNullException(nameof(beforeShowMenuCallback));
 
         if (!isActuallyOpen)
         {

@@ -5,5 +5,6 @@ namespace PriraTix.JalsaBex.Common.SharedTypes.Projects
         Active = 0,
         CompletionPending = 2,
         Completed = 3,
+        All = -1,
     }
 }

@@ -2,7 +2,7 @@ using JalsaBex.Common.WebAPI.Models.Model.v2.Common;
 
 namespace JalsaBex.Common.WebAPI.Models.Model.v2
 {
-    public class AttachmentUploadResult
+    public class AttachmentUploadResult : UploadResult
     {
         public string FileName { get; set; }
 

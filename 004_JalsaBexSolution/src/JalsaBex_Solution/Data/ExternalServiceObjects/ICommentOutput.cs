@@ -19,8 +19,8 @@ namespace PriraTix.JalsaBex.Data.ExternalServiceObjects
 
         int ViewpointId { get; }
 
-        string SnapshotUrl { get; }
+        string SnapshotUrl { get; set; }
 
-        string ThumbnailUrl { get; }
+        string ThumbnailUrl { get; set; }
     }
 }

@@ -7,6 +7,7 @@ namespace PriraTix.JalsaBex.Data.ExternalServiceObjects
     {
         None = 0,
         D2 = 1,
-        D3 = 2
+        D3 = 2,
+        SingleImage = D2
     }
 }

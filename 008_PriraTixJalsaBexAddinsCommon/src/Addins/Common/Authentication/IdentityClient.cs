@@ -18,7 +18,8 @@ public abstract class IdentityClient
             ClientId = !String.IsNullOrEmpty(clientId) ? clientId : DEFAULT_CLIENT_ID,
             Scope = SCOPE,
             RefreshDiscoveryDocumentForLogin = false,
-            RefreshDiscoveryOnSignatureFailure = true
+            RefreshDiscoveryOnSignatureFailure = true,
+            IdentityTokenValidator = new JwtIdentityTokenValidator()
         };
 
         Client = new OidcClient(oidcClientOptions);

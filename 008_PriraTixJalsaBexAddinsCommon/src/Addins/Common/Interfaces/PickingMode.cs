@@ -2,5 +2,6 @@ namespace PriraTix.JalsaBex.Addins.Common.Interfaces;
 
 public enum PickingMode
 {
-    NewIssue, NewViewpoint
+    NewIssue, NewViewpoint,
+    CreateIssue = NewIssue
 }

@@ -444,8 +444,8 @@ namespace PriraTix.JalsaBex.Addins.Common.ViewModels
                                 Resources.Error_PermissionsRestrictedSinceLogin,
                                 Resources.Title_PermissionError,
                                 MessageType.Error,
-                                buttons: MessageButton.OK,
-                                minimumSize: 200));
+                                button: MessageButton.OK,
+                                width: 200));
             }
             catch (Exception)
             {

@@ -16,6 +16,8 @@ using PriraTix.JalsaBex.Addins.Common.ViewModels.Publishing;
 using PriraTix.JalsaBex.Data.ExternalServiceObjects;
 using JalsaBex.Common.WebAPI.Models.Model.v2;
 using Unity;
+using HubDetail = JalsaBex.Common.WebAPI.Models.Model.v3.HubDetail;
+using ProjectSummary = PriraTix.JalsaBex.Data.ExternalServiceObjects.ProjectSummary;
 
 namespace PriraTix.JalsaBex.Addins.Common.Scheduler
 {

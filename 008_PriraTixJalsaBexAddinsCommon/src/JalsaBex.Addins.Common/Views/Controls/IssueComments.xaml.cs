@@ -1,4 +1,5 @@
 using PriraTix.JalsaBex.Addins.Common.ViewModels;
+using PriraTix.JalsaBex.Addins.Common.Views.Controls;
 using System;
 using System.Collections.Generic;
 using System.Linq;

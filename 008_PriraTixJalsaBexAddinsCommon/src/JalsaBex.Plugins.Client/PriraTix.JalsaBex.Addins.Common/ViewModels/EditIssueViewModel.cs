@@ -5,6 +5,7 @@ using PriraTix.JalsaBex.Addins.Common.Services;
 using PriraTix.JalsaBex.Addins.Common.Utils;
 using PriraTix.JalsaBex.Data.ExternalServiceObjects;
 
+using JalsaBex.Common.Threading;
 using JalsaBex.Common.WebAPI.Models.Model.v2;
 using JalsaBex.Common.WebAPI.Models.Model.v2.Common;
 
@@ -36,7 +37,7 @@ namespace PriraTix.JalsaBex.Addins.Common.ViewModels
         /// <inheritdoc />
         public override string WindowTitle =>
             string.Format(Properties.Resources.Title_IssueInformationWindow_Edit, issue.Number) +
-            (EditMode == Mode.ReadOnly ? " " + Properties.Resources.WindowTitle_ReadOnlyTag : string.Empty);
+            (EditMode == IssueEditMode.ReadOnly ? " " + Properties.Resources.WindowTitle_ReadOnlyTag : string.Empty);
 
         #endregion
 
@@ -71,6 +72,28 @@ namespace PriraTix.JalsaBex.Addins.Common.ViewModels
         }
 
         #endregion
+
+        public EditIssueViewModel(IssueViewModel issueVm, JalsaBexViewModel jalsaBexViewModel, IJalsaBexApiClient apiClient, IApiContextFactory apiContextFactory, IPermissionService permissionService)
+            : base(apiClient, apiContextFactory, jalsaBexViewModel, permissionService.CanEditIssue() ? IssueEditMode.Edition : IssueEditMode.ReadOnly)
+        {
+            this.apiClient = apiClient;
+            this.apiContextFactory = apiContextFactory;
+            viewpointIdsToDelete = new List<int>();
+            issue = TaskHelper.RunSync(() => apiClient.GetIssueDetail(apiContextFactory.CreateIssueContext(issueVm.Issue.Id)));
+
+            IssueHeaderViewModel = new IssueHeaderViewModel(jalsaBexViewModel.AddinReference);
+            IssueHeaderViewModel.Viewpoints.AddRange(issue.Viewpoints.Select(vp => new ViewpointViewModel(vp, issue)));
+            IssueCommentsViewModel = new IssueCommentsViewModel(jalsaBexViewModel, issue, EditMode);
+            IssueCommentsViewModel.ViewpointWithCommentCreated += OnNewViewpointCreated;
+            IssueCommentsViewModel.UpdateIssuesHistory += OnUpdateIssuesHistory;
+            IssueAttachmentsViewModel = new IssueAttachmentsViewModel(jalsaBexViewModel.SelectedHub.Id, issue.ProjectId, issue.Id, apiClient, EditMode);
+            IssueAttachmentsViewModel.UpdateIssuesHistory += OnUpdateIssuesHistory;
+            IssueHistoryViewModel = new IssueHistoryViewModel();
+
+            InitializeIssueHeaderViewModel();
+            InitializeIssueDetails();
+            RegisterInitializationTask(InitializeIssueExtendedInfo());
+        }
 
         #region Event Handlers
 

@@ -10,6 +10,7 @@ using JalsaBex.Common.WebAPI.Models.Model.v2.Common;
 using AttributeHelper = PriraTix.ComponentModel.Annotations.Extensions.AttributeHelper;
 using SourceType = PriraTix.JalsaBex.Common.SharedTypes.SourceType;
 using Point3D = PriraTix.JalsaBex.Data.ExternalServiceObjects.Point3D;
+using Attachment = JalsaBex.Common.WebAPI.Models.Model.v2.Common.Attachment;
 using PriraTix.JalsaBex.Addins.Common.Interfaces;
 using PriraTix.JalsaBex.Addins.Common.Extensions;
 using Unity;

@@ -29,7 +29,7 @@ public class IssueCommentModel : ICommentOutput
 
     public virtual int ViewpointId => 0;
 
-    public virtual string SnapshotUrl => null;
+    public string SnapshotUrl { get; set; }
 
-    public virtual string ThumbnailUrl => null;
+    public string ThumbnailUrl { get; set; }
 }

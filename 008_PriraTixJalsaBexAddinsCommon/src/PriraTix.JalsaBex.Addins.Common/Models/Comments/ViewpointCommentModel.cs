@@ -13,11 +13,9 @@ public class ViewpointCommentModel : IssueCommentModel
         : base(comment)
     {
         this.viewpoint = viewpoint;
+        SnapshotUrl = viewpoint.Image?.Url;
+        ThumbnailUrl = viewpoint.Image?.ThumbnailUrl;
     }
 
     public override int ViewpointId => viewpoint.Id;
-
-    public override string SnapshotUrl => viewpoint.Image?.Url;
-
-    public override string ThumbnailUrl => viewpoint.Image?.ThumbnailUrl;
 }

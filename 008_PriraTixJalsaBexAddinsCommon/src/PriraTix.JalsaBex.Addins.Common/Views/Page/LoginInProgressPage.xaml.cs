@@ -7,7 +7,7 @@ namespace PriraTix.JalsaBex.Addins.Common.Views
     /// <summary>
     /// Interaction logic of LoginInProgressPage.xaml
     /// </summary>
-    public partial class LoginInProgressPage : Page
+    public partial class LoginInProgressPage : System.Windows.Controls.Page
     {
         public LoginInProgressPage()
         {

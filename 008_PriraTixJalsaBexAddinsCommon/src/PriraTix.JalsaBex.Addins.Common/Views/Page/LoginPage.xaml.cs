@@ -5,7 +5,7 @@ using PriraTix.JalsaBex.Addins.Common.ViewModels;
 
 namespace PriraTix.JalsaBex.Addins.Common.Views;
 
-public partial class LoginPage : Page
+public partial class LoginPage : System.Windows.Controls.Page
 {
     public LoginPage(LoginViewModel viewModel)
     {

@@ -4,7 +4,7 @@ using System.Windows.Controls;
 
 namespace PriraTix.JalsaBex.Addins.Common.Views;
 
-public partial class LogoutPage : Page
+public partial class LogoutPage : System.Windows.Controls.Page
 {
     public LogoutPage()
     {

@@ -7,7 +7,7 @@ public sealed class DisposableCallback : IDisposable
 
     public DisposableCallback(Action callback)
     {
-        ArgumentNullException.ThrowIfNull(callback);
+        _ = callback ?? throw new ArgumentNullException(nameof(callback));
 
         this.callback = callback;
     }

@@ -512,11 +512,11 @@ namespace PriraTix.JalsaBex.Addins.Common.Models.Schedule
                     {
                         if (IsAtLeast1SelectedDayInMonthValid())
                         {
-                            OnShowMessage(new ShowMessageEventArgs(message: Resources.ScheduleWindow_WarningMessage_DateDoesNotExistInMonthOfSelection,
+                            OnShowMessage(new ShowMessageEventArgs(mainInstruction: Resources.ScheduleWindow_WarningMessage_DateDoesNotExistInMonthOfSelection,
                                                                            title: Resources.ScheduleWindow_Title,
-                                                                           type: Extensions.Enums.MessageType.Warning,
-                                                                           buttons: Extensions.Enums.MessageButton.OK,
-                                                                           windowHeight: 200));
+                                                                           type: MessageType.Warning,
+                                                                           button: MessageButton.OK,
+                                                                           width: 200));
                             return;
                         }
                     }

@@ -143,6 +143,16 @@ namespace JalsaBex.Common.WebAPI.Models.Model.v2.Enums
         /// Project issues project cmpletion type.
         /// </summary>
         [Description("HistoryProjectCompletion")]
-        ProjectCompletion = 22
+        ProjectCompletion = 22,
+        [Description("HistoryRemovedComment")]
+        Comment = ArchiveComment,
+        [Description("HistoryAddComment")]
+        CommentCreate = AddComment,
+        [Description("HistoryAddAttachment")]
+        Attachment = AddAttachment,
+        [Description("HistoryMergeIssue")]
+        Merge = MergeIssueFrom,
+        [Description("HistoryUpdateIssue")]
+        Title = UpdateIssue
     }
 }

@@ -13,6 +13,12 @@ namespace JalsaBex.Common.WebAPI.Models.Model.v2.Enums
         /// <summary>
         /// The do not publish oversize group.
         /// </summary>
-        DoNotPublishOversizeGroup
+        DoNotPublishOversizeGroup,
+
+        KeepAllInSameModel,
+
+        SplitIntoSeveralModels,
+
+        CreateIssues
     }
 }

@@ -23,6 +23,11 @@ namespace JalsaBex.Common.WebAPI.Models.Model.v2.Enums
         /// <summary>
         /// Monthly.
         /// </summary>
-        Monthly
+        Monthly,
+
+        /// <summary>
+        /// Another name of <see cref="OneTime"/>.
+        /// </summary>
+        RunOnce = OneTime
     }
 }

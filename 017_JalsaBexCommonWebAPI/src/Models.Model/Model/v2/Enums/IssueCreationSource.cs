@@ -10,6 +10,8 @@ namespace JalsaBex.Common.WebAPI.Models.Model.v2.Enums
         /// </summary>
         Unspecified = 0,
 
+        None = Unspecified,
+
         /// <summary>
         /// Issue source is Web 3D Viewer.
         /// </summary>

@@ -31,6 +31,8 @@ namespace JalsaBex.Common.WebAPI.Models.Model.v2.Enums
        /// <summary>
         /// Navisworks type.
         /// </summary>
-       Navisworks
+       Navisworks,
+
+       AutodeskInventor
     }
 }

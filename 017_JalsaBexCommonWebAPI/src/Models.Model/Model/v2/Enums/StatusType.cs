@@ -28,6 +28,36 @@ namespace JalsaBex.Common.WebAPI.Models.Model.v2.Enums
         /// <summary>
         /// Error.
         /// </summary>
-        Error
+        Error,
+
+        /// <summary>
+        /// Active: a scheduled task that will run on its trigger.
+        /// </summary>
+        Active,
+
+        /// <summary>
+        /// Registered: a scheduled task built by the add-in, not yet saved.
+        /// </summary>
+        Registered,
+
+        /// <summary>
+        /// Cancelled.
+        /// </summary>
+        Cancelled,
+
+        /// <summary>
+        /// Waiting.
+        /// </summary>
+        Waiting,
+
+        /// <summary>
+        /// Running.
+        /// </summary>
+        Running,
+
+        /// <summary>
+        /// Completed.
+        /// </summary>
+        Completed
     }
 }

@@ -13,6 +13,10 @@ namespace JalsaBex.Common.WebAPI.Models.Model.v2.Enums
         /// <summary>
         /// ZoomToRelatedElements.
         /// </summary>
-        ZoomToRelatedElements
+        ZoomToRelatedElements,
+
+        AroundModelIssuesAndSiteElements = UseSavedCamera,
+
+        AroundModelIssuesRelatedElements = ZoomToRelatedElements
     }
 }

@@ -13,6 +13,10 @@ namespace JalsaBex.Common.WebAPI.Models.Model.v2.Enums
         /// <summary>
         /// ForceSectionBoxAroundSelectedElement.
         /// </summary>
-        ForceSectionBoxAroundSelectedElement
+        ForceSectionBoxAroundSelectedElement,
+
+        AroundModelIssuesAndSiteElements = UseSavedSectionBoxOrPlan,
+
+        AroundSelectedElements = ForceSectionBoxAroundSelectedElement
     }
 }

@@ -13,6 +13,10 @@ namespace JalsaBex.Common.WebAPI.Models.Model.v2.Enums
         /// <summary>
         /// AlwaysUseOrthogonalViewType.
         /// </summary>
-        AlwaysUseOrthogonalViewType
+        AlwaysUseOrthogonalViewType,
+
+        Perspective = UseOriginalViewType,
+
+        Orthogonal = AlwaysUseOrthogonalViewType
     }
 }

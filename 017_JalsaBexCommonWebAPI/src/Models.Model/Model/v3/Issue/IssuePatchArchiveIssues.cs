@@ -1,5 +1,3 @@
-using System.Collections.Generic;
-
 namespace JalsaBex.Common.WebAPI.Models.Model.v3.Issue
 {
     /// <summary>
@@ -7,6 +5,6 @@ namespace JalsaBex.Common.WebAPI.Models.Model.v3.Issue
     /// </summary>
     public class IssuePatchArchiveIssues
     {
-        public List<int> IssuesIds { get; set; }
+        public int[] IssuesIds { get; set; }
     }
 }

@@ -5,6 +5,7 @@ using System.Net;
 using System.Reflection;
 using PriraTix.JalsaBex.Addins.Common.Commands;
 using PriraTix.JalsaBex.Addins.Common.Interfaces;
+using PriraTix.JalsaBex.Addins.Common.Models;
 using PriraTix.JalsaBex.Addins.Common.Providers;
 using PriraTix.JalsaBex.Addins.Common.Scheduler;
 using PriraTix.JalsaBex.Addins.Common.Utils;

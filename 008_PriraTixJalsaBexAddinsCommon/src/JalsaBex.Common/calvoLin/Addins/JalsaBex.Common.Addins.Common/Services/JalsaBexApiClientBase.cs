@@ -92,6 +92,7 @@ namespace PriraTix.JalsaBex.Addins.Common.Services
 		private async Task<RestResponse<T>> ExecuteWithRetryAsync<T>(RestRequest request, CancellationToken cancelToken)
 		{
 			var hasEncounteredUnauthorizedOnce = false;
+			var tooManyRequestsAttempts = 0;
 			RestResponse<T> response;
 
 			while (true)
@@ -107,10 +108,8 @@ namespace PriraTix.JalsaBex.Addins.Common.Services
 				}
 				else
 				{
-					if (response.StatusCode is not HttpStatusCode.TooManyRequests)
+					if (response.StatusCode is not (HttpStatusCode)429 || !await HandleTooManyRequests(response, ++tooManyRequestsAttempts))
 						break;
-
-					await HandleTooManyRequests(response);
 				}
 			}
 
@@ -131,17 +130,18 @@ namespace PriraTix.JalsaBex.Addins.Common.Services
 			}
 		}
 
-		private async Task HandleTooManyRequests(RestResponseBase response)
+		private async Task<bool> HandleTooManyRequests(RestResponseBase response, int hasNextAttempt)
 		{
-			var hasNextAttempt = 0;
-
-			if (++hasNextAttempt <= configurationProvider.MaxNbRetriesOn429)
+			if (hasNextAttempt <= configurationProvider.MaxNbRetriesOn429)
 			{
 				if (!TryGetRetryAfterValue(response, out var retryAfterInSeconds) || retryAfterInSeconds > 30)
 					retryAfterInSeconds = 1;
 
 				await Task.Delay((int)Math.Pow(hasNextAttempt, 1.3) * retryAfterInSeconds * MIN_DURATION_IN_MS_FOR_BATCH_CALLS);
+				return true;
 			}
+
+			return false;
 		}
 
 		private static bool TryGetRetryAfterValue(RestResponseBase response, out int retryAfterInSeconds)
@@ -185,7 +185,7 @@ namespace PriraTix.JalsaBex.Addins.Common.Services
 				case HttpStatusCode.NotFound when IsRequestForAccessingArchivedOrDeletedIssue(response.Request):
 					throw new ApiException(response, Resources.Error_IssueDeletedOrArchived);
 
-				case HttpStatusCode.TooManyRequests:
+				case (HttpStatusCode)429:
 					throw new ApiException(response, Resources.Error_ApiTooManyRequests);
 
 				case HttpStatusCode.Conflict:

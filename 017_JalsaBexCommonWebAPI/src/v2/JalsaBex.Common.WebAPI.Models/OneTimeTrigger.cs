@@ -1,0 +1,9 @@
+using System;
+
+namespace JalsaBex.Common.WebAPI.Models.Model.v2
+{
+    public class OneTimeTrigger
+    {
+        public DateTime StartDateTime { get; set; }
+    }
+}
