@@ -1,10 +1,7 @@
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Interop;
-using PriraTix.JalsaBex.Addins.Common.Interfaces;
-using PriraTix.JalsaBex.Addins.Common.Services;
 using PriraTix.JalsaBex.Addins.Common.ViewModels;
-using Unity;
 
 namespace PriraTix.JalsaBex.Addins.Common.Views;
 

@@ -163,7 +163,7 @@ namespace JalsaBex.Common.BIMModeling
 		/// <summary>
 		/// Tells whether the id is an IFC guid in its 22 character form: IFC base 64 characters, the first one from 0 to 3.
 		/// </summary>
-		public static bool IsValidShortIfcGuid(string id)
+		private static bool IsValidShortIfcGuid(string id)
 		{
 			if (id == null || id.Length != ShortIfcGuidLength || GetIfcBase64Value(id[0]) > 3)
 			{
