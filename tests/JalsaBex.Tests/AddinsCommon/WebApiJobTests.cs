@@ -23,17 +23,16 @@ namespace JalsaBex.Tests.AddinsCommon
     [Collection(AddinSettingsCollection.Name)]
     public class WebApiJobTests
     {
-        private const int Open = 101, InProgress = 102, Closed = 103, High = 123;
+        private const int Open = 101, InProgress = 102, Closed = 103;
         private static readonly byte[] Image = { 0xFF, 0xD8, 0xFF, 0xE0, 1, 2, 3, 0xFF, 0xD9 };
 
-        private static IssueCreationDto NewIssue(string title, int statusId = Open, int? priorityId = null) => new IssueCreationDto
+        private static IssueCreationDto NewIssue(string title, int statusId = Open) => new IssueCreationDto
         {
             IssueSummary = new IssueSummaryInputFull
             {
                 Title = title,
                 StatusId = statusId,
                 TypeId = 113,
-                PriorityId = priorityId,
                 Source = IssueCreationSource.Revit,
                 Viewpoints = new List<ViewpointInput> { new ViewpointInput { ViewName = "Level 1", ViewUniqueId = Guid.NewGuid().ToString() } },
             },
@@ -113,7 +112,7 @@ namespace JalsaBex.Tests.AddinsCommon
             using (var api = await ReplacementWebApi.StartAsync())
             {
                 await api.SelectProjectAsync();
-                await Publish(api, NewIssue("First"), NewIssue("Second", priorityId: High), NewIssue("Third", Closed));
+                await Publish(api, NewIssue("First"), NewIssue("Second"), NewIssue("Third", Closed));
 
                 var page = await api.Addin.Client.GetIssues(api.Contexts.CreateProjectApiContext(), 0, 1, "-Number",
                                                             new IssueFilterSummary { StatusIds = new List<int> { Open } });
