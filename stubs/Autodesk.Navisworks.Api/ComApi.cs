@@ -17,6 +17,8 @@ namespace Autodesk.Navisworks.Api.Interop.ComApi
 
     public interface InwOpSelection { }
 
+    public interface InwOpAnonView { }
+
     public interface InwOaProperty
     {
         string name { get; set; }

@@ -3,7 +3,7 @@ namespace PriraTix.JalsaBex.Addins.Common.Utils;
 /// <summary>
 /// Windows virtual-key codes of the modifier keys.
 /// </summary>
-internal enum WindowsNativeVirtualKeys
+public enum WindowsNativeVirtualKeys
 {
     Shift = 0x10,
     Control = 0x11,

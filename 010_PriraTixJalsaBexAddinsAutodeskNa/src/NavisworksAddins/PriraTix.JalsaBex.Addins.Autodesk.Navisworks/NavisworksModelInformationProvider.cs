@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using Autodesk.Navisworks.Api;
 using Autodesk.Navisworks.Api.Plugins;
-using PriraTix.JalsaBex.Addins.Autodesk.Navisworks.Extensions;
 using PriraTix.JalsaBex.Addins.Autodesk.Navisworks.Frames;
 using PriraTix.JalsaBex.Addins.Autodesk.Navisworks.Overlays;
 using PriraTix.JalsaBex.Addins.Common.Extensions;

@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.Drawing;
 using System.Linq;
 
-using PriraTix.JalsaBex.Addins.Autodesk.Navisworks.Overlays.Components;
 using PriraTix.JalsaBex.Addins.Common.Models;
 using PriraTix.JalsaBex.Addins.Common.ViewModels;
 using PriraTix.JalsaBex.Addins.Common.WcfCompatibility;

@@ -1,9 +1,7 @@
 using Autodesk.Navisworks.Api;
 using Autodesk.Navisworks.Api.DocumentParts;
 using PriraTix.JalsaBex.Addins.Autodesk.Navisworks.Frames;
-using PriraTix.JalsaBex.Addins.Autodesk.Navisworks.Mapping;
 using PriraTix.JalsaBex.Addins.Autodesk.Navisworks.Utils;
-using PriraTix.JalsaBex.Addins.Common.Mapping;
 using PriraTix.JalsaBex.Addins.Common.Models;
 using PriraTix.JalsaBex.Addins.Common.Services;
 using PriraTix.JalsaBex.Addins.Common.ViewModels;

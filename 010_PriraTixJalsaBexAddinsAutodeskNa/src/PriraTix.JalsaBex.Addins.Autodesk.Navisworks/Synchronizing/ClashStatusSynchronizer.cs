@@ -1,6 +1,4 @@
-using PriraTix.JalsaBex.Addins.Autodesk.Navisworks.Extensions;
 using PriraTix.JalsaBex.Addins.Autodesk.Navisworks.Models;
-using PriraTix.JalsaBex.Addins.Autodesk.Navisworks.Resources.Localization;
 using PriraTix.JalsaBex.Addins.Autodesk.Navisworks.Services;
 using PriraTix.JalsaBex.Addins.Common.Extensions;
 using PriraTix.JalsaBex.Addins.Common.Interfaces;

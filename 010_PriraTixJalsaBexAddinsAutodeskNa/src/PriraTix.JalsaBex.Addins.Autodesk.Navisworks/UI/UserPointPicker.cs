@@ -1,7 +1,6 @@
 using Autodesk.Navisworks.Api;
 using Autodesk.Navisworks.Api.Plugins;
 using PriraTix.JalsaBex.Addins.Autodesk.Navisworks.Frames;
-using PriraTix.JalsaBex.Addins.Common.Anchors;
 using PriraTix.JalsaBex.Addins.Common.Interfaces;
 using PriraTix.JalsaBex.Addins.Common.Services;
 using PriraTix.JalsaBex.Addins.Common.Utils;

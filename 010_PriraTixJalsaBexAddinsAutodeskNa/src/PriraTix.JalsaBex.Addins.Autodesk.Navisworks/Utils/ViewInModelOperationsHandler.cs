@@ -1,6 +1,5 @@
 using Autodesk.Navisworks.Api;
 using PriraTix.JalsaBex.Addins.Autodesk.Navisworks.Commands;
-using PriraTix.JalsaBex.Addins.Autodesk.Navisworks.Resources.Localization;
 using PriraTix.JalsaBex.Addins.Common.Extensions;
 using PriraTix.JalsaBex.Addins.Common.Interfaces;
 using PriraTix.JalsaBex.Addins.Common.Models;

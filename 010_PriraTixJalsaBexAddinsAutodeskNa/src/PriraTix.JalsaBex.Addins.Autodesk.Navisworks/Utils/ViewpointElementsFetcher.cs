@@ -1,5 +1,4 @@
 using Autodesk.Navisworks.Api;
-using PriraTix.JalsaBex.Addins.Autodesk.Navisworks.Resources.Localization;
 using PriraTix.JalsaBex.Addins.Common.Extensions;
 using PriraTix.JalsaBex.Addins.Common.Utils;
 using PriraTix.JalsaBex.Addins.Common.ViewModels;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
-using Autodesk.Navisworks.Gui;
 using PriraTix.JalsaBex.Addins.Autodesk.Navisworks.Models;
 using PriraTix.JalsaBex.Addins.Autodesk.Navisworks.Services;
 using PriraTix.JalsaBex.Addins.Common.ViewModels;

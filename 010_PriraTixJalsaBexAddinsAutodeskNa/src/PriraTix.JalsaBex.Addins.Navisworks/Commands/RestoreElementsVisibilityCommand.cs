@@ -54,7 +54,7 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Navisworks.Commands
                     if (hiddenElementsInfo?.HiddenElements != null)
                     {
                         restoredItems = NavisworksSearchEngine.FindModelItemsFromSavedCollection(
-                            Application.ActiveDocument, hiddenElementsInfo.HiddenElements, progressViewModel.ReportProgress
+                            Application.ActiveDocument, hiddenElementsInfo.HiddenElements, new Common.Utils.ProgressWithCancellation<Common.Models.ReportProgress>(progressViewModel.ReportProgress.Report, progressViewModel.CancellationToken)
                         );
                     }
 

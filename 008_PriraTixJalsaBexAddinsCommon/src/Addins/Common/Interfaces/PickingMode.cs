@@ -3,5 +3,7 @@ namespace PriraTix.JalsaBex.Addins.Common.Interfaces;
 public enum PickingMode
 {
     NewIssue, NewViewpoint,
-    CreateIssue = NewIssue
+    CreateIssue = NewIssue,
+    AddLocation,
+    Point = AddLocation
 }

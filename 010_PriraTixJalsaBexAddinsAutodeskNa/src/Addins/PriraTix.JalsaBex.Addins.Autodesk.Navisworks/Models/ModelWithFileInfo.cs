@@ -1,7 +1,5 @@
 using System;
 using Autodesk.Navisworks.Api;
-using PriraTix.JalsaBex.Addins.Autodesk.Navisworks.ExtensionMethods.Api;
-using PriraTix.JalsaBex.Addins.Autodesk.Navisworks.NativeApi;
 using JalsaBex.Common.Guards;
 
 namespace PriraTix.JalsaBex.Addins.Autodesk.Navisworks.Models

@@ -22,7 +22,7 @@ using GuidConverter = JalsaBex.Common.BIMModeling.GuidConverter;
 
 namespace PriraTix.JalsaBex.Addins.Autodesk.Navisworks
 {
-    public static class NavisworksHelpers
+    public static partial class NavisworksHelpers
     {
         private const string NAVISWORKS_SIMULATE_RUNTIME_NAME = "navisworks simulate";
         private const string NAVISWORKS_MANAGE_RUNTIME_NAME = "navisworks manage";
@@ -79,14 +79,14 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Navisworks
             return cameraInformation;
         }
 
-        public static Point3D GetExportablePoint3D(Document doc, global::Autodesk.Navisworks.Api.Point3D point)
+        public static Point3D GetExportablePoint3D(this Document doc, global::Autodesk.Navisworks.Api.Point3D point)
         {
             var scaleToMeter = GetDocUnitScaleFactor(doc);
 
             return new Point3D(point.X / scaleToMeter, point.Y / scaleToMeter, point.Z / scaleToMeter);
         }
 
-        public static double GetDocUnitScaleFactor(Document doc)
+        public static double GetDocUnitScaleFactor(this Document doc)
         {
             switch (doc.Units)
             {
@@ -405,7 +405,7 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Navisworks
 
         #region Documents and Models
 
-        public static DocumentId GetOrCreateModelUniqueId(global::Autodesk.Navisworks.Api.Model model)
+        public static DocumentId GetOrCreateModelUniqueId(this global::Autodesk.Navisworks.Api.Model model)
         {
             var id = model.RootItem.GetPropertyDisplayStringByDisplayName(JALSABEX_CATEGORY_NAME, JALSABEX_GUID_PROPERTY_NAME);
 

@@ -9,7 +9,7 @@ using NavisApplication = Autodesk.Navisworks.Api.Application;
     /// <summary>
     /// Interaction logic for ClashToIssueWindow.xaml
     /// </summary>
-    public partial class ClashToIssueWindow : WindowBase<ClashToIssueViewModel>
+    public partial class ClashToIssueWindow : TypedWindowBase<ClashToIssueViewModel>
     {
         public ClashToIssueWindow(ClashToIssueViewModel clashToIssueViewModel) : base(clashToIssueViewModel)
         {

@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Threading;
 using PriraTix.JalsaBex.Addins.Common.Extensions;
-using JalsaBex.Common.Extensions;
 using Telerik.Windows.Controls;
 using Telerik.Windows.Controls.GridView;
 

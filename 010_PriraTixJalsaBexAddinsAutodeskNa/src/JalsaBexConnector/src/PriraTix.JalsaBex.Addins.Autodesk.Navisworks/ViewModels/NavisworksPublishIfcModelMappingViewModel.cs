@@ -2,7 +2,6 @@ using System.IO;
 using PriraTix.JalsaBex.Addins.Autodesk.Navisworks.Models.Publishing;
 using PriraTix.JalsaBex.Addins.Autodesk.Navisworks.Views;
 using PriraTix.JalsaBex.Addins.Common.Interfaces;
-using PriraTix.JalsaBex.Addins.Common.Models.Filters;
 using PriraTix.JalsaBex.Addins.Common.Models.Publishing;
 using PriraTix.JalsaBex.Addins.Common.Services;
 using PriraTix.JalsaBex.Addins.Common.Utils;

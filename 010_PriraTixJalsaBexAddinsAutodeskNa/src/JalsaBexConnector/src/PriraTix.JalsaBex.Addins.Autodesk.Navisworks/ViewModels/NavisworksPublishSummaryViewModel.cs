@@ -206,7 +206,7 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Navisworks.ViewModels
             return (prependCount ? $"{count} " : "") + (PluralizationHelper.IsQuantityPlural(count) ? baseTextPlural : baseTextSingular);
         }
 
-        public override void Dispose()
+        protected override void Dispose(bool disposing)
         {
             foreach (var mappingVM in watchedIfcMappingViewModel)
             {
@@ -216,7 +216,7 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Navisworks.ViewModels
             publishIfcViewModel.PropertyChanged -= PublishIfcViewModel_PropertyChanged;
             publishIfcViewModel.ModelMappingViewModels.CollectionChanged -= MappingViewModels_CollectionChanged;
 
-            base.Dispose();
+            base.Dispose(disposing);
         }
     }
 }

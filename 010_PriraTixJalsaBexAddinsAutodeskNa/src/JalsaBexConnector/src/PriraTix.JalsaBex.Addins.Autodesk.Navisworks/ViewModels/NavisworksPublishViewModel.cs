@@ -13,7 +13,6 @@ using PriraTix.JalsaBex.Addins.Common.Publishing;
 using PriraTix.JalsaBex.Addins.Common.Scheduler;
 using PriraTix.JalsaBex.Addins.Common.Services;
 using PriraTix.JalsaBex.Addins.Common.Utils;
-using PriraTix.JalsaBex.Addins.Common.ViewModels.Logging;
 using PriraTix.JalsaBex.Addins.Common.ViewModels.Publishing;
 
 namespace PriraTix.JalsaBex.Addins.Autodesk.Navisworks.ViewModels

@@ -1,7 +1,6 @@
 using Autodesk.Navisworks.Api;
 using PriraTix.JalsaBex.Addins.Common.Services;
 using PriraTix.JalsaBex.Addins.Common.ViewModels;
-using PriraTix.JalsaBex.Addins.Common.ViewModels.ClashDisplayOptions;
 using Unity;
 
 namespace PriraTix.JalsaBex.Addins.Autodesk.Navisworks.Commands

@@ -3,7 +3,6 @@ using PriraTix.JalsaBex.Addins.Common.Models;
 using PriraTix.JalsaBex.Addins.Common.Services;
 using PriraTix.JalsaBex.Addins.Common.Utils;
 using PriraTix.JalsaBex.Addins.Common.ViewModels;
-using PriraTix.JalsaBex.Addins.Common.ViewModels.ClashDisplayOptions;
 using PriraTix.JalsaBex.Data.ExternalServiceObjects;
 using PriraTix.JalsaBex.Addins.Autodesk.Navisworks.Utils;
 using System;

@@ -7,7 +7,7 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Navisworks.Views
     ///     Interaction logic for NavisworksScheduleWindow.xaml
     /// </summary>
     public partial class NavisworksScheduleWindow :
-        WindowBase<NavisworksScheduleViewModel>
+        TypedWindowBase<NavisworksScheduleViewModel>
     {
         public NavisworksScheduleWindow(NavisworksScheduleViewModel viewModel) : base(viewModel)
         {

@@ -7,7 +7,7 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Navisworks.Views
     ///     Interaction logic for PublishIfcSettingsWindow.xaml
     /// </summary>
     public partial class PublishIfcSettingsWindow :
-        WindowBase<NavisworksPublishIfcSettingsViewModel>
+        TypedWindowBase<NavisworksPublishIfcSettingsViewModel>
     {
         public PublishIfcSettingsWindow(NavisworksPublishIfcSettingsViewModel viewModel) : base(viewModel)
         {

@@ -13,7 +13,7 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Navisworks.Views
     /// <summary>
     ///     Interaction logic for PublishWindow.xaml
     /// </summary>
-    public partial class PublishWindow : WindowBase<NavisworksPublishViewModel>
+    public partial class PublishWindow : TypedWindowBase<NavisworksPublishViewModel>
     {
         public PublishWindow()
         {
