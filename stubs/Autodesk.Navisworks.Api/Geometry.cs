@@ -10,9 +10,13 @@ namespace Autodesk.Navisworks.Api
         public void Dispose() => IsDisposed = true;
     }
 
-    public class Point2D
+    public class Point2D : NativeHandle
     {
         public Point2D(double x, double y) { X = x; Y = y; }
+
+        public Point2D(Point2D data) : this(data.X, data.Y) { }
+
+        public Point2D ToData() => new Point2D(X, Y);
 
         public double X { get; }
         public double Y { get; }

@@ -161,9 +161,16 @@ namespace Autodesk.Navisworks.Api
 
         public string Body { get; }
         public CommentStatus Status { get; }
-        public string Author { get; set; }
+        public CommentAuthor Author { get; set; }
         public int Id { get; set; }
         public DateTime? CreationDate { get; set; }
+    }
+
+    public class CommentAuthor
+    {
+        public string DisplayName { get; set; }
+
+        public override string ToString() => DisplayName;
     }
 
     public class CommentCollection : List<Comment>

@@ -7,5 +7,6 @@ public enum IssueEditMode
     Edition,
     MultipleEdition,
     ViewOnly = ReadOnly,
-    NoEdition = ReadOnly
+    NoEdition = ReadOnly,
+    Create = Creation
 }

@@ -39,7 +39,7 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Navisworks
             }
         }
 
-        public Model ShowClashSphere(string uniqueId, Point3D point, string fileNamePrefix, string subdirectorySavePath)
+        public Model ShowClashSphere(string uniqueId, Point3D point, string fileNamePrefix, string subdirectorySavePath = null)
         {
 
             var resourcesDirectory = Path.Combine(AssemblyExtensions.GetDirectoryPath(Assembly.GetExecutingAssembly()), "Resources");

@@ -1,3 +1,4 @@
+using Unity;
 using Autodesk.Navisworks.Api;
 using Autodesk.Navisworks.Api.Plugins;
 using PriraTix.JalsaBex.Addins.Autodesk.Navisworks.Commands;

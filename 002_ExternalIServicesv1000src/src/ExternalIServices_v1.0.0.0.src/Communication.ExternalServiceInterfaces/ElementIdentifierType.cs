@@ -3,6 +3,8 @@ namespace PriraTix.JalsaBex.Communication.ExternalServiceInterfaces
 	public enum ElementIdentifierType
 	{
 		Revit = 1,
-		Navisworks = 2
+		Navisworks = 2,
+		RevitElementId = Revit,
+		Other = Navisworks
 	}
 }

@@ -9,5 +9,7 @@ public enum DocumentIdCompareMode
     /// <summary>
     /// Compare unique id or filename.
     /// </summary>
-    GuidOrFilename
+    GuidOrFilename,
+    DocumentGuid = GuidOnly,
+    DocumentUri = GuidOrFilename
 }

@@ -7,7 +7,9 @@ public enum MessageButton
     YesNoCancel,
     YesNo,
     OkCancel,
-    Close
+    Close,
+    Ok = OK,
+    OKCancel = OkCancel
 }
 
 public enum MessageResult
@@ -16,7 +18,8 @@ public enum MessageResult
     Ok,
     Yes,
     No,
-    Cancel
+    Cancel,
+    OK = Ok
 }
 
 public enum MessageType

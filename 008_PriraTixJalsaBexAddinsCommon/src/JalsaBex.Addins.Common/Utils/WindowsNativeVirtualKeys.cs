@@ -7,5 +7,6 @@ public enum WindowsNativeVirtualKeys
 {
     Shift = 0x10,
     Control = 0x11,
-    Alt = 0x12
+    Alt = 0x12,
+    VK_ESCAPE = 0x1B
 }

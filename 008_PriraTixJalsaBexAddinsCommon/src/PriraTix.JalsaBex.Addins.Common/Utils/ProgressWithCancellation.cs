@@ -11,4 +11,6 @@ public class ProgressWithCancellation<T> : Progress<T>
     }
 
     public CancellationToken CancellationToken { get; }
+
+    public void Report(T value) => ((IProgress<T>)this).Report(value);
 }

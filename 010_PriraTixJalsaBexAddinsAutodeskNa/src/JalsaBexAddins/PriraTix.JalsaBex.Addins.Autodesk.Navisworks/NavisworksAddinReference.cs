@@ -39,7 +39,7 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Navisworks
     public override Assembly AddinAssembly => Assembly.GetExecutingAssembly();
 
     public override string SoftwareReleaseVersion =>
-      $"{global::Autodesk.Navisworks.Api.Application.Version?.RuntimeMajor}.{global::Autodesk.Navisworks.Api.Application.Version?.RuntimeMinor}";
+      $"{(global::Autodesk.Navisworks.Api.Application.Version?.RuntimeMajor)}.{(global::Autodesk.Navisworks.Api.Application.Version?.RuntimeMinor)}";
 
     public override string SoftwareRuntimeName =>
       global::Autodesk.Navisworks.Api.Application.Version?.RuntimeProductName;

@@ -1,3 +1,4 @@
+using Comment = Autodesk.Navisworks.Api.Comment;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,3 +1,4 @@
+using Point3D = Autodesk.Navisworks.Api.Point3D;
 using Autodesk.Navisworks.Api;
 using Autodesk.Navisworks.Api.DocumentParts;
 using PriraTix.JalsaBex.Addins.Autodesk.Navisworks.Frames;

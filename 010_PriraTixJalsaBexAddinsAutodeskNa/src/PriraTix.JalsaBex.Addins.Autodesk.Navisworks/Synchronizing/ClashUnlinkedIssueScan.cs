@@ -47,7 +47,7 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Navisworks.Synchronizing
 
             foreach (var clashTest in clashTests)
             {
-                var clashUniqueIds = new HashSet<string>(ClashHelper.GetClashResultsForTest(clashTest).Select(r => ((Autodesk.Navisworks.Api.SavedItem)r).Guid.ToString("B")), StringComparer.OrdinalIgnoreCase);
+                var clashUniqueIds = new HashSet<string>(ClashHelper.GetClashResultsForTest(clashTest).Select(r => ((global::Autodesk.Navisworks.Api.SavedItem)r).Guid.ToString("B")), StringComparer.OrdinalIgnoreCase);
                 var statuses = await apiClient.GetClashTestIssueStatuses(new ClashTestApiContext(hubId, projectId, clashTest.Guid.ToString("B")));
                 unlinkedIssues.AddRange(statuses.Where(s => !s.IssueIsArchived && (s.IssueIsUnlinked || !clashUniqueIds.Contains(s.ClashUniqueId))));
             }

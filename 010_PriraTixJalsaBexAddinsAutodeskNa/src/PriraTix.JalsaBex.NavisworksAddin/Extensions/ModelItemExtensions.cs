@@ -17,7 +17,7 @@ public static class MappingExtensions
         var result = new WebAPIModel.v2.ViewCommentInput
         {
             AuthorTitle = comment.ToAuthorName(),
-            Date = comment.CreationDate,
+            Date = comment.CreationDate.GetValueOrDefault(),
             Value = comment.Body,
             CommentUniqueId = comment.Id.ToString()
         };

@@ -4,6 +4,8 @@ namespace PriraTix.JalsaBex.Data.ExternalServiceObjects
     {
         Undefined = 0,
         Orthographic = 1,
-        Perspective = 2
+        Perspective = 2,
+        isometric = Orthographic,
+        perspective = Perspective
     }
 }

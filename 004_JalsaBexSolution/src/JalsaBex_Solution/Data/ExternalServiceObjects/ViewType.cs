@@ -8,6 +8,7 @@ namespace PriraTix.JalsaBex.Data.ExternalServiceObjects
         None = 0,
         D2 = 1,
         D3 = 2,
-        SingleImage = D2
+        SingleImage = D2,
+        Navisworks = D3
     }
 }

@@ -8,6 +8,11 @@ namespace PriraTix.JalsaBex.Data.ExternalServiceObjects
         None = 0,
         SectionBox = 1,
         ClipPlanes = 2,
-        Box = 3
+        Box = 3,
+        Off = None,
+        NoClipping = None,
+        ClipBox = ClipPlanes,
+        Planes = ClipPlanes,
+        OrientedBox = SectionBox
     }
 }

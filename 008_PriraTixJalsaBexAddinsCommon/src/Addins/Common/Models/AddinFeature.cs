@@ -18,5 +18,14 @@ public enum AddinFeature
     SavedViewpointExtraInformation,
     AddManualLocation,
     ClashesToIssues,
-    ViewInModelDebugSettings
+    ViewInModelDebugSettings,
+    AddUpdateIssueAddinFeature,
+    ClippingPlanesAddinFeature,
+    ClippingSectionBoxAddinFeature,
+    ViewpointRestoreAddinFeature,
+    IssueCreationFlowStartAddinFeature,
+    ModelItemsSelectionByUniqueIdsAddinFeature,
+    ActiveSpaceOperationsAddinFeature,
+    ModelTranslationAddinFeature,
+    ClashItemsSelectionByUniqueIdsAddinFeature
 }

@@ -4,5 +4,6 @@ public enum AddinMode
 {
     NotSet,
     Addin,
-    Standalone
+    Standalone,
+    Server
 }

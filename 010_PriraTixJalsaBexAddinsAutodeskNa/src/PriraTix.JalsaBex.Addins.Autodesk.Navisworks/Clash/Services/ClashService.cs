@@ -1,3 +1,4 @@
+using Comment = Autodesk.Navisworks.Api.Comment;
 using Autodesk.Navisworks.Api;
 using Autodesk.Navisworks.Api.Clash;
 using Autodesk.Navisworks.Api.ComApi;

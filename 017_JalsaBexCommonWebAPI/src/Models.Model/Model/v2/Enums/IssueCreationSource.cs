@@ -35,6 +35,8 @@ namespace JalsaBex.Common.WebAPI.Models.Model.v2.Enums
         /// <summary>
         /// Issue source is AUTOCAD.
         /// </summary>
-        AutoCad = 9
+        AutoCad = 9,
+        Web = 1,
+        NavisworksAddin = Navisworks
     }
 }

@@ -17,6 +17,7 @@ namespace JalsaBex.Common.WebAPI.Models.Model.v2.Enums
 
         AroundModelIssuesAndSiteElements = UseSavedCamera,
 
-        AroundModelIssuesRelatedElements = ZoomToRelatedElements
+        AroundModelIssuesRelatedElements = ZoomToRelatedElements,
+        SelectedElements = ZoomToRelatedElements
     }
 }

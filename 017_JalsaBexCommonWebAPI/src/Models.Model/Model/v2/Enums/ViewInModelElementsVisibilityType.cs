@@ -18,6 +18,8 @@ namespace JalsaBex.Common.WebAPI.Models.Model.v2.Enums
         /// <summary>
         /// IsolateElements.
         /// </summary>
-        IsolateElements
+        IsolateElements,
+        KeepOnlyTheSelected = ShowHideSavedElements,
+        IsolateTheSelected = IsolateElements
     }
 }

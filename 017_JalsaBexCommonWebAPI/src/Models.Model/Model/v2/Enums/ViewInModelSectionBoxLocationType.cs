@@ -17,6 +17,8 @@ namespace JalsaBex.Common.WebAPI.Models.Model.v2.Enums
 
         AroundModelIssuesAndSiteElements = UseSavedSectionBoxOrPlan,
 
-        AroundSelectedElements = ForceSectionBoxAroundSelectedElement
+        AroundSelectedElements = ForceSectionBoxAroundSelectedElement,
+        SavedWithViewpoint = UseSavedSectionBoxOrPlan,
+        RelatedElements = ForceSectionBoxAroundSelectedElement
     }
 }
