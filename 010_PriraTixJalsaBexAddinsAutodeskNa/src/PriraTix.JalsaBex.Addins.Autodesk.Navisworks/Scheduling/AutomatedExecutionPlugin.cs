@@ -7,7 +7,7 @@ using Unity;
 
 namespace PriraTix.JalsaBex.Addins.Autodesk.Navisworks.Scheduling;
 
-[Plugin("PriraTix.JalsaBexAutomatedPlugin", "QUAVEZA", DisplayName = "Telrevex Konekt Automated execution plugin")]
+[Plugin("PriraTix.JalsaBexAutomatedPlugin", "BIMO", DisplayName = "Telrevex Konekt Automated execution plugin")]
 [AddInPlugin(AddInLocation.None)]
 public class AutomatedExecutionPlugin : AddInPlugin
 {
