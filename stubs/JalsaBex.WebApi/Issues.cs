@@ -675,23 +675,20 @@ public static class Issues
         });
     }
 
-    /// <summary>Signed URLs of the viewpoint's hidden and selected elements (JSON of the ViewpointViewStateDetail lists), null when it has none.</summary>
+    /// <summary>Signed URLs of the viewpoint's hidden and selected elements (as <see cref="Elements"/> writes them), null when it has none.</summary>
     private static IResult ElementsUrls(HttpContext ctx, string hub, int pid, int id, int vp) =>
         WithIssue(ctx, hub, pid, id, (_, rec, _) =>
         {
             var viewpoint = FindViewpoint(rec, vp);
             if (viewpoint == null) return Http.NotFound("Viewpoint");
             var state = viewpoint["viewState"] as JsonObject;
-            string Url(params string[] lists)
-            {
-                var content = new JsonObject();
-                foreach (var list in lists) content[list] = state?.Get(list)?.DeepClone();
-                if (lists.All(l => (content[l] as JsonArray)?.Count is null or 0)) return null;
-                return Store.SaveBlob(ctx.Request, Encoding.UTF8.GetBytes(content.ToJsonString()), "application/json", "elements.json")["url"].Str();
-            }
+            JsonArray List(string name) => state?.Get(name) as JsonArray;
+            string Url(byte[] content, params JsonArray[] lists) => lists.All(l => l is null or { Count: 0 }) ? null
+                : Store.SaveBlob(ctx.Request, content, "application/octet-stream", "elements.gz")["url"].Str();
             return Http.Json(new JsonObject
             {
-                ["hiddenElementsUrl"] = Url("hiddenElements", "hiddenModels"), ["selectedElementsUrl"] = Url("selectedElements"),
+                ["hiddenElementsUrl"] = Url(Elements.Hidden(List("hiddenElements"), List("hiddenModels")), List("hiddenElements"), List("hiddenModels")),
+                ["selectedElementsUrl"] = Url(Elements.Selected(List("selectedElements")), List("selectedElements")),
             });
         });
 }

@@ -15,6 +15,7 @@ using PriraTix.JalsaBex.Addins.Common.Models.Publishing;
 using PriraTix.JalsaBex.Addins.Common.Publishing;
 using PriraTix.JalsaBex.Addins.Common.Services;
 using PriraTix.JalsaBex.Addins.Common.Utils;
+using PriraTix.JalsaBex.Serialization.XML;
 using Xunit;
 
 namespace JalsaBex.Tests.AddinsCommon
@@ -222,6 +223,32 @@ namespace JalsaBex.Tests.AddinsCommon
 
                 Assert.Equal(added.Id, updated.Id);
                 Assert.Equal(new[] { "Level 1", "Section B" }, (await api.Addin.Client.GetIssueDetail(context)).Viewpoints.Select(v => v.ViewName).OrderBy(n => n));
+            }
+        }
+
+        [Fact]
+        public async Task ViewpointElements_ComeBackInTheFormTheViewpointReads()
+        {
+            using (var api = await ReplacementWebApi.StartAsync())
+            {
+                await api.SelectProjectAsync();
+                var context = api.Contexts.CreateIssueContext((await Publish(api, NewIssue("Duct clash"))).Single().Id);
+                Element InModel(string id, string document) => new Element { IfcGuid = id, Filename = document + ".rvt", DocumentGuid = document };
+                var state = new ViewpointViewStateDetail
+                {
+                    HiddenElements = new List<Element> { InModel("1hid", "arch"), InModel("2hid", "arch"), InModel("3hid", "mep") },
+                    HiddenModels = new List<ModelElement> { new ModelElement { ModelName = "site.rvt", ModelGuid = "site" } },
+                    SelectedElements = new List<Element> { new Element { AuthoringToolId = "4711", Filename = "arch.rvt", DocumentGuid = "arch" } },
+                };
+                var viewpoint = await api.Addin.Client.CreateViewpoint(context, new ViewpointCreationDto { Viewpoint = new ViewpointInput { ViewName = "A", ViewpointViewState = state }, ViewpointSnapshot = Image });
+
+                var urls = await api.Addin.Client.GetViewpointElementsUrls(context, viewpoint.Id);
+                var hidden = new CompressedDataContractSerializer<HiddenElementsInfo>().Deserialize(await NetUtils.DownloadBytesAsync(urls.HiddenElementsUrl)).HiddenElements;
+                var selected = new CompressedDataContractSerializer<SelectedElementsInfo>().Deserialize(await NetUtils.DownloadBytesAsync(urls.SelectedElementsUrl)).SelectedElements;
+
+                Assert.Equal(new[] { "arch.rvt arch 1hid,2hid False", "mep.rvt mep 3hid False", "site.rvt site  True" },
+                    hidden.Select(d => $"{d.DocumentId.Filename} {d.DocumentId.Guid} {string.Join(",", d.ElementsId)} {d.IsModelHidden}"));
+                Assert.Equal("arch 4711", $"{selected.Single().DocumentId.Guid} {selected.Single().ElementsId.Single()}");
             }
         }
 

@@ -49,6 +49,12 @@ public class ModelViewInformationRequested
         return this;
     }
 
+    public ModelViewInformationRequested IncludeViewComments(bool include = true)
+    {
+        ViewCommentsRequested = include;
+        return this;
+    }
+
     public ModelViewInformationRequested IncludeManualLocation(Point3D manualLocation)
     {
         ManualLocation = manualLocation;

@@ -1,3 +1,5 @@
+using JalsaBex.Common.WebAPI.Models.Model.v2.Enums;
+
 namespace JalsaBex.Common.WebAPI.Models.Model.v2
 {
     /// <summary>
@@ -8,5 +10,7 @@ namespace JalsaBex.Common.WebAPI.Models.Model.v2
         public int Id { get; set; }
 
         public int Number { get; set; }
+
+        public IssueCreationOperationResult OperationResult { get; set; }
     }
 }

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using PriraTix.JalsaBex.Addins.Common.Data.External.PriraTixApi;
 using PriraTix.JalsaBex.Addins.Common.ViewModels;
 
 namespace PriraTix.JalsaBex.Addins.Common.Views.Controls.ViewsToIssues
