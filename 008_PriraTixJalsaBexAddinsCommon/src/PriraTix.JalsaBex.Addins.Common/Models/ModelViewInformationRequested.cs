@@ -37,6 +37,12 @@ public class ModelViewInformationRequested
         return this;
     }
 
+    public ModelViewInformationRequested IncludeCameraInformation(bool include = true)
+    {
+        CameraInformationRequested = include;
+        return this;
+    }
+
     public ModelViewInformationRequested IncludeSelectedElements(bool include = true)
     {
         SelectedElementsRequested = include;

@@ -13,4 +13,7 @@ public class ProjectDetailModel
     }
 
     public ProjectDetail ProjectDetail { get; }
+
+    /// <summary>Whether issues of the project can be closed: the project has a status that closes them.</summary>
+    public bool CanUserCloseIssues => ProjectDetail?.ProjectSettings?.ClosedProjectIssueStatusId != null;
 }

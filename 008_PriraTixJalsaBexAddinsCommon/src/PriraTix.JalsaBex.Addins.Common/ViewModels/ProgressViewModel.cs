@@ -13,6 +13,7 @@ public class ProgressViewModel : ViewModel
     private int? progressPercentage;
     private bool isMarquee;
     private bool processing = true;
+    private bool? isCancellable;
 
     public ProgressViewModel()
         : this(null)
@@ -59,7 +60,12 @@ public class ProgressViewModel : ViewModel
         set { processing = value; OnPropertyChanged(); }
     }
 
-    public bool IsCancellable => cancellationTokenSource is not null;
+    /// <summary>Whether the dialog offers to cancel: by default when there is a token source; a work may turn it off for a step.</summary>
+    public bool IsCancellable
+    {
+        get => isCancellable ?? cancellationTokenSource is not null;
+        set { isCancellable = value; OnPropertyChanged(); }
+    }
 
     public bool CancelRequested => cancellationTokenSource?.IsCancellationRequested ?? false;
 

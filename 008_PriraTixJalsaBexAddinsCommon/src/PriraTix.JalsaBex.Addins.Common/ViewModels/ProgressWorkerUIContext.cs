@@ -18,6 +18,14 @@ public sealed class ProgressWorkerUIContext : IDisposable
         this.progressViewModel = progressViewModel;
     }
 
+    /// <summary>Starts showing the progress dialog of <paramref name="progressViewModel"/> over the window <paramref name="ownerHandle"/>.</summary>
+    public static ProgressWorkerUIContext BeginProgress(IntPtr ownerHandle, ProgressViewModel progressViewModel)
+    {
+        var context = new ProgressWorkerUIContext(progressViewModel);
+        context.Start(ownerHandle);
+        return context;
+    }
+
     public void Start(IntPtr ownerHandle)
     {
         using var shown = new ManualResetEventSlim();

@@ -108,7 +108,7 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Navisworks
                 Viewpoint =
                 {
                     ViewType = ViewType.Navisworks,
-                    Source = Common.SharedTypes.SourceType.Navisworks,
+                    Source = JalsaBex.Common.SharedTypes.SourceType.Navisworks,
                     ModelName = modelName
                 },
                 ManualLocation = infoRequested.ManualLocation
@@ -134,12 +134,12 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Navisworks
 
             IProgress<ReportProgress> progress = infoToUpdate.Progress;
 
-            viewpointVm.Source = Common.SharedTypes.SourceType.Navisworks;
+            viewpointVm.Source = JalsaBex.Common.SharedTypes.SourceType.Navisworks;
             viewpointVm.ViewName = viewDisplayName;
             viewpointVm.ModelName = ActiveDocument.Title;
 
             ViewpointPendingUpdateData vmData = viewpointVm.BeginEdit();
-            vmData.Source = Common.SharedTypes.SourceType.Navisworks;
+            vmData.Source = JalsaBex.Common.SharedTypes.SourceType.Navisworks;
             vmData.ViewName = viewDisplayName;
             vmData.ModelName = ActiveDocument.Title;
             vmData.ManualLocation = viewpointVm.ManualLocation?.ToWebApiPoint3D();
@@ -187,7 +187,7 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Navisworks
                 viewpointVm.Viewpoint.ViewState = new IssueViewState
                 {
                     SectionBox = NavisworksHelpers.ExportSectionBoxModel(ActiveDocument, view),
-                    ClipPlanes = NavisworksHelpers.ExportClipPlanesModels(ActiveDocument, view)
+                    ClipPlanes = NavisworksHelpers.ExportClipPlanesModels(ActiveDocument, view)?.ToList()
                 };
 
                 if (viewpointVm.Viewpoint.ViewState.SectionBox != null)
@@ -195,7 +195,7 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Navisworks
                 else if (viewpointVm.Viewpoint.ViewState.ClipPlanes != null)
                     viewpointVm.Viewpoint.ViewState.ClipMode = ViewpointClipMode.ClipBox;
                 else viewpointVm.Viewpoint.ViewState.ClipMode = ViewpointClipMode.None;
-                vmData.ViewState.ClipMode = viewpointVm.Viewpoint.ViewState.ClipMode.GetValueOrDefault();
+                vmData.ViewState.ClipMode = viewpointVm.Viewpoint.ViewState.ClipMode.GetValueOrDefault().CastEnum<global::JalsaBex.Common.WebAPI.Models.Model.v2.Enums.ViewpointClipMode>();
 
                 vmData.ViewState.SectionBox = viewpointVm.Viewpoint.ViewState.SectionBox.ToWebApiSectionBox();
                 vmData.ViewState.ClippingPlanes = viewpointVm.Viewpoint.ViewState.ClipPlanes

@@ -67,11 +67,11 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Navisworks.Utils
         {
             if (this.PickingMode == PickingMode.CreateIssue)
             {
-                this.ActivateOneTimePicking(Resources.LocalizeIssueHelperTooltip);
+                this.ActivateOneTimePicking(Common.Properties.Resources.LocalizeIssueHelperTooltip);
             }
             else if (this.PickingMode == PickingMode.AddLocation)
             {
-                this.ActivateOneTimePicking(Resources.AddManualLocationHelperTooltip);
+                this.ActivateOneTimePicking(Common.Properties.Resources.AddManualLocationHelperTooltip);
             }
         }
 

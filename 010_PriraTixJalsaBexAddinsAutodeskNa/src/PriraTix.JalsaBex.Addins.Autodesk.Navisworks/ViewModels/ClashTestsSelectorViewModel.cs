@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using PriraTix.JalsaBex.Addins.Autodesk.Navisworks.Models;
 using PriraTix.JalsaBex.Addins.Autodesk.Navisworks.Services;
+using PriraTix.JalsaBex.Addins.Common.Extensions;
 using PriraTix.JalsaBex.Addins.Common.ViewModels;
 
 namespace PriraTix.JalsaBex.Addins.Autodesk.Navisworks.ViewModels

@@ -40,10 +40,10 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Navisworks.ViewModels
         {
             var resultText = group.Key switch
             {
-                IssueCreationOperationResult.DidCreateIssue => Resources.IssueOperationResult_Created,
-                IssueCreationOperationResult.DidUpdateIssue => Resources.IssueOperationResult_Updated,
-                IssueCreationOperationResult.DidNothingBecauseIsArchived => Resources.IssueOperationResult_NothingBecauseIsArchived,
-                IssueCreationOperationResult.DidNothingBecauseNotAuthorized => Resources.IssueOperationResult_NothingBecauseNotAuthorized,
+                IssueCreationOperationResult.Created => Resources.IssueOperationResult_Created,
+                IssueCreationOperationResult.Updated => Resources.IssueOperationResult_Updated,
+                IssueCreationOperationResult.NothingBecauseIsArchived => Resources.IssueOperationResult_NothingBecauseIsArchived,
+                IssueCreationOperationResult.NothingBecauseNotAuthorized => Resources.IssueOperationResult_NothingBecauseNotAuthorized,
                 _ => throw new ArgumentException(nameof(group.Key))
             };
 

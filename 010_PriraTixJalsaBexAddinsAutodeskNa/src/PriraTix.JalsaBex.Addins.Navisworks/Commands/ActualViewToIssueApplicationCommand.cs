@@ -14,7 +14,7 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Navisworks.Commands
     public class ActualViewToIssueApplicationCommand : NavisworksApplicationCommand
     {
         public ActualViewToIssueApplicationCommand(JalsaBexViewModel viewModel, OperationQueueManager operationQueueManager)
-            : base(viewModel, operationQueueManager, Resources.IssueFromActiveViewText)
+            : base(viewModel, operationQueueManager, Common.Properties.Resources.IssueFromActiveViewText)
         {
             this.Command = new RelayCommand(this.CreateIssueFromActiveView, CanCreateIssueFromActiveView);
         }

@@ -136,7 +136,7 @@ namespace JalsaBex.Common.BIMModeling
 		/// <summary>
 		/// Tells whether the id is a Revit UniqueId: a 36 character GUID, a '-' and 8 hex digits.
 		/// </summary>
-		public static bool IsValidRevitUniqueId(string id)
+		public static bool IsValidRevitUniqueId(this string id)
 		{
 			return id != null
 				&& id.Length == RevitUniqueIdLength

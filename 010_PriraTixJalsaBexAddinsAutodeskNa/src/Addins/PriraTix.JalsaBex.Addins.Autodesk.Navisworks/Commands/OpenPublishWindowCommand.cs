@@ -35,8 +35,8 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Navisworks.Commands
         {
             var selectedProject = ViewModel.SelectedProject;
             return selectedProject != null
-                && (selectedProject.Role == FieldIssues.WebAPI.Models.ProjectRole.Administrator
-                    || selectedProject.Role == FieldIssues.WebAPI.Models.ProjectRole.Contributor);
+                && (selectedProject.Role == Data.ExternalServiceObjects.HubProjectRole.Administrator
+                    || selectedProject.Role == Data.ExternalServiceObjects.HubProjectRole.Write);
         }
 
         private void OpenPublishWindow()
@@ -80,7 +80,7 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Navisworks.Commands
         {
             if (task.IsFaulted && task.Exception != null)
             {
-                dispatcher.Invoke(() => new ExceptionViewer(task.Exception.Message, task.Exception).ShowDialog());
+                dispatcher.Invoke(() => new Common.Views.Controls.ExceptionViewer(task.Exception.Message, task.Exception).ShowDialog());
             }
             else
             {

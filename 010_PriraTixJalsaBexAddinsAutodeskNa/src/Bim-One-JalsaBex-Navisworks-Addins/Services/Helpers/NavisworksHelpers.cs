@@ -525,7 +525,7 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Navisworks
             DeleteModels(new[] { model });
         }
 
-        public static void OutputStopwatchElapsed(Stopwatch stopwatch, string operationDescription = "", [CallerMemberName] string callerMemberName = "")
+        public static void OutputStopwatchElapsed(this Stopwatch stopwatch, string operationDescription = "", [CallerMemberName] string callerMemberName = "")
         {
         }
 

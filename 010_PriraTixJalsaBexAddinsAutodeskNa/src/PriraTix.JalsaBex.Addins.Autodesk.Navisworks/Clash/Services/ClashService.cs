@@ -288,7 +288,7 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Navisworks.Clash.Services
                         {
                             UniqueId = comment.Id.ToString(),
                             Author = comment.ToAuthorName(),
-                            Date = comment.CreationDate,
+                            Date = comment.CreationDate.GetValueOrDefault(),
                             Content = comment.Body
                         }
                     );
@@ -602,7 +602,7 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Navisworks.Clash.Services
                         {
                             UniqueId = comment.Id.ToString(),
                             Author = comment.ToAuthorName(),
-                            Date = comment.CreationDate,
+                            Date = comment.CreationDate.GetValueOrDefault(),
                             Content = comment.Body
                         });
                     }
@@ -763,7 +763,7 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Navisworks.Clash.Services
                 var elementUniqueId = ItemUniqueIdExtractor.GetItemUniqueIds(clashResult.Item1).FirstOrDefault();
                 if (elementUniqueId is not null)
                 {
-                    var idType = elementUniqueId.IsValidRevitUniqueId() ? ElementIdentifierType.RevitElementId : ElementIdentifierType.Other;
+                    var idType = elementUniqueId.IsValidRevitUniqueId() ? Communication.ExternalServiceInterfaces.ElementIdentifierType.RevitElementId : Communication.ExternalServiceInterfaces.ElementIdentifierType.Other;
                     var elementIdentifier = new ElementIdentifier() { UniqueId = elementUniqueId, Type = idType };
                     clash.Element1 = elementIdentifier.ToApiElement();
                 }
@@ -777,7 +777,7 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Navisworks.Clash.Services
                 var elementUniqueId = ItemUniqueIdExtractor.GetItemUniqueIds(clashResult.Item2).FirstOrDefault();
                 if (elementUniqueId is not null)
                 {
-                    var idType = elementUniqueId.IsValidRevitUniqueId() ? ElementIdentifierType.RevitElementId : ElementIdentifierType.Other;
+                    var idType = elementUniqueId.IsValidRevitUniqueId() ? Communication.ExternalServiceInterfaces.ElementIdentifierType.RevitElementId : Communication.ExternalServiceInterfaces.ElementIdentifierType.Other;
                     var elementIdentifier = new ElementIdentifier() { UniqueId = elementUniqueId, Type = idType };
                     clash.Element2 = elementIdentifier.ToApiElement();
                 }

@@ -82,7 +82,7 @@ public class CreateManualIssueApplicationCommand : NavisworksApplicationCommand
 
         userPointPicker.Point3DPicked -= UserPointPicker_Point3DPicked;
         userPointPicker.Point3DPicked += UserPointPicker_Point3DPicked;
-        userPointPicker.StartPicking();
+        userPointPicker.StartPicking(PickingMode.CreateIssue);
     }
 
     private void UserPointPicker_Point3DPicked(object sender, PickedPointEventArgs point)

@@ -54,7 +54,7 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Navisworks.Services.IfcPublishing
             if (!File.Exists(configOverride.ConfigurationBundleFilePath))
             {
                 throw new IfcConfigurationException(string.Format(
-                    Resources.IConstructIfcConfigurationService_ErrorMessage_OverrideConfiguration_FileNotFound,
+                    Properties.Resources.IConstructIfcConfigurationService_ErrorMessage_OverrideConfiguration_FileNotFound,
                     configOverride.ConfigurationBundleFilePath));
             }
 

@@ -32,7 +32,7 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Navisworks.Services.IfcPublishing
             // Executes the conversion and store messages, if any
             if (!exportPanel.ExecuteWithMessages(ref messages, exportArgs) || messages.Any())
             {
-                var exceptionMessage = Resources.IfcExportWrapper_iConstructExportErrorPrefix + Environment.NewLine + string.Join(Environment.NewLine, messages);
+                var exceptionMessage = Properties.Resources.IfcExportWrapper_iConstructExportErrorPrefix + Environment.NewLine + string.Join(Environment.NewLine, messages);
                 throw new PublishExportException(exceptionMessage);
             }
         }

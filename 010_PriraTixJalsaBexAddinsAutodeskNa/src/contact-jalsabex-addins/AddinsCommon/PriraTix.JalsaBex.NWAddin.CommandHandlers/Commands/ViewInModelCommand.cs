@@ -47,7 +47,7 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Navisworks.Commands
             return false;
          }
 
-         return !CheckViewType || viewpoint != null && viewpoint.ViewType != ViewpointType.None;
+         return !CheckViewType || viewpoint != null && viewpoint.ViewType != Data.ExternalServiceObjects.ViewType.None;
       }
 
       private void NavigateToIssue(IssueViewModel issueVm)

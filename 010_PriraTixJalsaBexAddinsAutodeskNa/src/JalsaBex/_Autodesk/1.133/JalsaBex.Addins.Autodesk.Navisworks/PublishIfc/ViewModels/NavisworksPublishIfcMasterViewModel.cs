@@ -22,7 +22,7 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Navisworks.ViewModels
             PublishIfcDetailInitializationData initializationData)
         {
             return new NavisworksPublishIfcModelMappingViewModel(ApiClient, ProjectApiContext, initializationData,
-                projectAndHubContextProvider);
+                ProjectAndHubContextProvider);
         }
     }
 }

@@ -72,8 +72,8 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Navisworks.ViewModels
             if (this.ifcConfigurationService.IsConfigurationOverriden())
             {
                 var confirmationResult = OnShowMessage(new ShowMessageEventArgs(
-                    Resources.PublishIfcSettings_ConfirmOverridePreviousCustomConfig_Message,
-                    Resources.PublishIfcSettings_ConfirmOverridePreviousCustomConfig_Title,
+                    Properties.Resources.PublishIfcSettings_ConfirmOverridePreviousCustomConfig_Message,
+                    Properties.Resources.PublishIfcSettings_ConfirmOverridePreviousCustomConfig_Title,
                     MessageType.Warning,
                     MessageButton.OKCancel,
                     200));
@@ -93,7 +93,7 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Navisworks.ViewModels
             {
                 OnShowMessage(new ShowMessageEventArgs(
                     exception.Message,
-                    Resources.NavisworksPublishIfcSettingsViewModel_Error_OverrideConfigurationFailed_Title,
+                    Properties.Resources.NavisworksPublishIfcSettingsViewModel_Error_OverrideConfigurationFailed_Title,
                     MessageType.Error,
                     MessageButton.OK,
                     200));
@@ -107,8 +107,8 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Navisworks.ViewModels
         private void RevertToDefaultConfiguration()
         {
             var confirmationResult = OnShowMessage(new ShowMessageEventArgs(
-                Resources.PublishIfcSettings_ConfirmRevertToBuiltinConfiguration_Message,
-                Resources.PublishIfcSettings_ConfirmRevertToBuiltinConfiguration_Title,
+                Properties.Resources.PublishIfcSettings_ConfirmRevertToBuiltinConfiguration_Message,
+                Properties.Resources.PublishIfcSettings_ConfirmRevertToBuiltinConfiguration_Title,
                 MessageType.Warning,
                 MessageButton.OKCancel,
                 200));
@@ -134,12 +134,12 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Navisworks.ViewModels
             if (this.IsConfigurationOverriden)
             {
                 this.ConfigurationOverrideStatus =
-                    Resources.PublishIfcSettingsViewModel_ConfigurationOverrideStatusText_Custom;
+                    Properties.Resources.PublishIfcSettingsViewModel_ConfigurationOverrideStatusText_Custom;
             }
             else
             {
                 this.ConfigurationOverrideStatus =
-                    Resources.PublishIfcSettingsViewModel_ConfigurationOverrideStatusText_Builtin;
+                    Properties.Resources.PublishIfcSettingsViewModel_ConfigurationOverrideStatusText_Builtin;
             }
         }
 
