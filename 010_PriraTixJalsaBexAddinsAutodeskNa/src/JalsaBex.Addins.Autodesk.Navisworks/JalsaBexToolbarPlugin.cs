@@ -22,6 +22,7 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Navisworks
 
     [RibbonTab("ID_JALSABEX_TAB", DisplayName = "Telrevex Konekt", LoadForCanExecute = true)]
     [Command(JalsaBexToolbarPlugin.JALSABEX_BUTTON_ID, Icon = "BT_16x16.ico", LargeIcon = "BT_32x32.ico", CanToggle = false)]
+    [Command(JalsaBexToolbarPlugin.PUBLISH_BUTTON_ID, CanToggle = false, Icon = "publish_16x16.ico", LargeIcon = "publish_32x32.ico")]
     [Command(JalsaBexToolbarPlugin.CLASHES_TO_ISSUES_BUTTON_ID, CanToggle = false)]
     [Command(JalsaBexToolbarPlugin.CLASHES_STATUS_SYNC_BUTTON_ID, CanToggle = false)]
     [Command(JalsaBexToolbarPlugin.ID_BUTTON_CLASHES_SCAN_UNLINKED_ISSUE, CanToggle = false)]
@@ -43,6 +44,8 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Navisworks
         public const string CLASHES_STATUS_SYNC_BUTTON_ID = "ID_BUTTON_CLASHES_STATUS_SYNC";
         public const string HELP_BUTTON_ID = "ID_BUTTON_HELP";
         public const string ID_BUTTON_CLASHES_SCAN_UNLINKED_ISSUE = "ID_BUTTON_CLASHES_SCAN_UNLINKED_ISSUE";
+        public const string PUBLISH_BUTTON_ID = "ID_BUTTON_PUBLISH";
+        private const int NAVISWORKS_RUNTIME_MAJOR_2019 = 16;
         private JalsaBexToolbarManager toolbarHelper;
 
         private const string UNLINKED_ISSUE_FLAG_KEY = "UnlinkedIssues";
@@ -79,6 +82,9 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Navisworks
                 case CLASHES_STATUS_SYNC_BUTTON_ID:
                     OpenClashSyncWindow();
                     break;
+                case PUBLISH_BUTTON_ID:
+                    OpenPublishWindow();
+                    break;
                 case ID_BUTTON_CLASHES_SCAN_UNLINKED_ISSUE:
                     ToggleJalsaBexPaneVisibilityIfNeeded();
                     OpenClashScanUnlinkedIssueWindow();
@@ -92,6 +98,11 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Navisworks
         private static void OpenClashScanUnlinkedIssueWindow()
         {
             IocContainer.Instance.Resolve<ScanUnlinkedIssueApplicationCommand>().Execute(null);
+        }
+
+        private static void OpenPublishWindow()
+        {
+            IocContainer.Instance.Resolve<OpenPublishWindowCommand>().Execute(null);
         }
 
         private static void OpenClashSyncWindow()
@@ -147,6 +158,27 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Navisworks
                     bool canCreateClippingBox = commandInstance != null && commandInstance.CanExecute(null);
 
                     tabButtonState = ToggleRibbonButtonVisibility(JalsaBexRibbonPanelType.Selection, canCreateClippingBox);
+                    break;
+                case PUBLISH_BUTTON_ID:
+                    if (Application.Version.RuntimeMajor < NAVISWORKS_RUNTIME_MAJOR_2019)
+                    {
+                        // publish is hidden for versions below 2019
+                        tabButtonState = new CommandState(false) { IsVisible = false };
+                    }
+                    else if (!IocContainer.Instance.Resolve<IFeatureFlagsCache>().IsFeatureEnabled("ShowPublishNavisworks"))
+                    {
+                        // publish is hidden unless the feature is enabled
+                        tabButtonState = new CommandState(false) { IsVisible = false };
+                    }
+                    else if (panePlugin?.NaviswsorksCommandsManager?.MainWindowViewModel == null)
+                    {
+                        tabButtonState = new CommandState(false);
+                    }
+                    else
+                    {
+                        commandInstance = IocContainer.Instance.Resolve<OpenPublishWindowCommand>();
+                        tabButtonState = ToggleRibbonButtonVisibility(JalsaBexRibbonPanelType.Model, true, commandInstance.CanExecute(null));
+                    }
                     break;
                 case CLASHES_STATUS_SYNC_BUTTON_ID:
                     commandInstance = IocContainer.Instance.Resolve<ClashStatusSyncApplicationCommand>();

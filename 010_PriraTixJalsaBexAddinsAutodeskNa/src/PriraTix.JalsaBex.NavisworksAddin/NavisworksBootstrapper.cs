@@ -8,14 +8,17 @@ using PriraTix.JalsaBex.Addins.Autodesk.Navisworks.Frames;
 using PriraTix.JalsaBex.Addins.Autodesk.Navisworks.Overlays;
 using PriraTix.JalsaBex.Addins.Autodesk.Navisworks.Scheduling;
 using PriraTix.JalsaBex.Addins.Autodesk.Navisworks.Services;
+using PriraTix.JalsaBex.Addins.Autodesk.Navisworks.Services.IfcPublishing;
 using PriraTix.JalsaBex.Addins.Autodesk.Navisworks.Synchronizing;
 using PriraTix.JalsaBex.Addins.Autodesk.Navisworks.Utils;
 using PriraTix.JalsaBex.Addins.Autodesk.Navisworks.ViewModels;
 using PriraTix.JalsaBex.Addins.Common.Interfaces;
 using PriraTix.JalsaBex.Addins.Common.Models;
+using PriraTix.JalsaBex.Addins.Common.Publishing;
 using PriraTix.JalsaBex.Addins.Common.Scheduler;
 using PriraTix.JalsaBex.Addins.Common.Services;
 using PriraTix.JalsaBex.Addins.Common.ViewModels;
+using PriraTix.JalsaBex.Addins.Common.ViewModels.Publishing;
 using Unity;
 
 namespace PriraTix.JalsaBex.Addins.Autodesk.Navisworks;
@@ -90,6 +93,15 @@ public class NavisworksBootstrapper : CommonBootstrapper
         this.Container.RegisterType<ScheduleJobManagerBase, NavisworksScheduleJobManager>();
         this.Container.RegisterType<ViewsToIssuesViewModel, NavisworksViewsToIssuesViewModel>();
         this.Container.RegisterSingleton<ClashStatusSyncApplicationCommand>();
+
+        // IFC publishing, from the Publish button and from the unattended scheduled publish
+        this.Container.RegisterSingleton<IPublishInProgressTracker, PublishInProgressTracker>();
+        this.Container.RegisterSingleton<IPublishIfcSourceModelsProvider, NavisworksIfcSourceModelsProvider>();
+        this.Container.RegisterSingleton<IIfcConfigurationService, IConstructIfcConfigurationService>();
+        this.Container.RegisterType<IIfcExportWrapper, IfcExportWrapper>();
+        this.Container.RegisterType<IBatchPublisher, NavisworksBatchPublisher>();
+        this.Container.RegisterType<PublishViewModelBase, NavisworksPublishViewModel>();
+        this.Container.RegisterType<ISchedulePublisher, NavisworksSchedulePublisher>();
 
         this.ConfigureVisibleClashSpheresInstance();
     }

@@ -10,7 +10,7 @@ using Unity;
 
 namespace PriraTix.JalsaBex.Addins.Autodesk.Navisworks.Frames;
 
-[Plugin("PriraTix.FrameRenderPlugin", "QUAVEZA")]
+[Plugin("PriraTix.FrameRenderPlugin", "BIMO")]
 public class FrameRenderPlugin : RenderPlugin
 {
     private IFrameOverlayRenderer frameRenderer;

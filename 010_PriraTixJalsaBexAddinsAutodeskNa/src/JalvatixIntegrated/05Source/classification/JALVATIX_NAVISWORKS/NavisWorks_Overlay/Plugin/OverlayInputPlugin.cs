@@ -4,7 +4,7 @@ using PriraTix.JalsaBex.Addins.Autodesk.Navisworks.Overlays;
 
 namespace PriraTix.JalsaBex.Addins.Autodesk.Navisworks
 {
-    [Plugin("PriraTix.OverlayInputPlugin", "XMPL")]
+    [Plugin("PriraTix.OverlayInputPlugin", "BIMO")]
     public class OverlayInputPlugin : InputPlugin
     {
         public static bool MousePickingSelectionInProgress { get; set; }

@@ -5,7 +5,7 @@ using PriraTix.JalsaBex.Addins.Autodesk.Navisworks.Overlays;
 
 namespace PriraTix.JalsaBex.Addins.Autodesk.Navisworks
 {
-    [Plugin("PriraTix.OverlayRenderPlugin", "XMPL")]
+    [Plugin("PriraTix.OverlayRenderPlugin", "BIMO")]
     public class OverlayRenderPlugin : RenderPlugin
     {
         protected override void OnLoaded()
