@@ -198,7 +198,7 @@ namespace Autodesk.Navisworks.Api.ApplicationParts
 
                 var type = AppDomain.CurrentDomain.GetAssemblies()
                     .SelectMany(a => { try { return a.GetTypes(); } catch (System.Reflection.ReflectionTypeLoadException e) { return e.Types.Where(t => t != null).ToArray(); } })
-                    .FirstOrDefault(t => typeof(Plugin).IsAssignableFrom(t) && t.GetCustomAttributes(typeof(PluginAttribute), false)
+                    .FirstOrDefault(t => IsPlugin(t) && t.GetCustomAttributes(typeof(PluginAttribute), false)
                         .Cast<PluginAttribute>().Any(p => p.Name + "." + p.DeveloperId == pluginId));
                 if (type == null)
                     return null;
@@ -207,6 +207,13 @@ namespace Autodesk.Navisworks.Api.ApplicationParts
                 records[pluginId] = record;
                 return record;
             }
+        }
+
+        /// <summary>A type that cannot be loaded (a dependency missing) is no plug-in Navisworks could load.</summary>
+        private static bool IsPlugin(Type type)
+        {
+            try { return typeof(Plugin).IsAssignableFrom(type); }
+            catch (TypeLoadException) { return false; }
         }
     }
 }

@@ -7,7 +7,7 @@ namespace PriraTix.JalsaBex.Addins.Common.Models;
 public class SelectedElementsInfo
 {
     [DataMember]
-    public List<DocumentSelectedElements> SelectedElements { get; set; }
+    public List<DocumentSelectedElements> SelectedElements { get; set; } = new();
 }
 
 /// <summary>The elements hidden in the view of a viewpoint, by document.</summary>
@@ -15,5 +15,5 @@ public class SelectedElementsInfo
 public class HiddenElementsInfo
 {
     [DataMember]
-    public List<DocumentHiddenElements> HiddenElements { get; set; }
+    public List<DocumentHiddenElements> HiddenElements { get; set; } = new();
 }
