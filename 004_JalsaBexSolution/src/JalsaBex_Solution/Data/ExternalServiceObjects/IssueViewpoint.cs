@@ -46,7 +46,13 @@ namespace PriraTix.JalsaBex.Data.ExternalServiceObjects
         public bool HasHiddenElements { get; set; }
 
         [DataMember]
+        public byte[] CompressedHiddenElements { get; set; }
+
+        [DataMember]
         public bool HasSelectedElements { get; set; }
+
+        [DataMember]
+        public byte[] CompressedSelectedElements { get; set; }
 
         [DataMember]
         public bool IsDefault { get; set; }

@@ -26,5 +26,9 @@ namespace PriraTix.JalsaBex.Data.ExternalServiceObjects
         public double? Z { get; set; }
 
         public bool IsEmpty => X == null && Y == null && Z == null;
+
+        public bool IsZero => X == 0 && Y == 0 && Z == 0;
+
+        public static Point3D operator *(Point3D point, double factor) => new Point3D(point.X * factor, point.Y * factor, point.Z * factor);
     }
 }
