@@ -1,5 +1,4 @@
 using System.Runtime.CompilerServices;
-using PriraTix.JalsaBex.Addins.Autodesk.AutoCAD.Exceptions;
 using PriraTix.JalsaBex.Addins.Common;
 using PriraTix.JalsaBex.Addins.Common.Commands;
 using PriraTix.JalsaBex.Addins.Common.Models;
@@ -42,7 +41,7 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.AutoCAD.Commands
         private void RegisterApplicationCommands()
         {
             // Application
-            this.MainWindowViewModel.RegisterApplicationCommand(new CreateIssueCommand(this.MainWindowViewModel), ApplicationCommandLocation.Toolbar);
+            this.MainWindowViewModel.RegisterApplicationCommand(new CreateIssueCommand(this.MainWindowViewModel), ApplicationCommandLocation.AddButton);
 
             // Viewing Commands
             this.MainWindowViewModel.ViewInModelCommand = new ViewInModelCommand(this.MainWindowViewModel);

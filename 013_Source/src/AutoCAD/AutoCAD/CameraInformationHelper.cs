@@ -41,7 +41,7 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.AutoCAD.Helpers
 				}
 				else
 				{
-					cameraInfo.CameraViewType = CameraViewType.Ortho;
+					cameraInfo.CameraViewType = CameraViewType.Orthographic;
 					cameraInfo.OrthoHeight = (viewTableRecord.Height * scaleFactor) / 2.0;
 					cameraInfo.OrthoWidth = (viewTableRecord.Width * scaleFactor) / 2.0;
 					cameraInfo.ViewToWorldScale = viewTableRecord.Height * scaleFactor;
@@ -61,7 +61,7 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.AutoCAD.Helpers
 
 			if (doc.Editor.GetCurrentView().IsPaperspaceView)
 			{
-				throw new InvalidOperationException(Resources.Resources.OperationInPaperspace);
+				throw new InvalidOperationException(Resources.OperationInPaperspace);
 			}
 
 			var scaleFactor = UnitsConverter.GetConversionFactor(CAMERA_INFO_UNITS, doc.Database.Insunits);
@@ -82,7 +82,7 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.AutoCAD.Helpers
 					double viewToWorldScale;
 					switch (cameraInfoToShow.CameraViewType)
 					{
-						case CameraViewType.Ortho:
+						case CameraViewType.Orthographic:
 							viewToWorldScale = cameraInfoToShow.ViewToWorldScale;
 
 							viewTableRecord.PerspectiveEnabled = false;
@@ -96,8 +96,8 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.AutoCAD.Helpers
 							break;
 
 						default:
-							var message = Resources.Resources.NoCameraInfoFound;
-							var title = Resources.Resources.Warning;
+							var message = Resources.NoCameraInfoFound;
+							var title = Resources.Warning;
 
 							System.Windows.MessageBox.Show(message, title, MessageBoxButton.OK, MessageBoxImage.Warning);
 							return;

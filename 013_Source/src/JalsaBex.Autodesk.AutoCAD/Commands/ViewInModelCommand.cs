@@ -9,6 +9,7 @@ using JalsaBex.Common.WebAPI.Models.Model.v2;
 using JalsaBex.Common.WebAPI.Models.Model.v2.Enums;
 using System.Windows;
 using PriraTix.JalsaBex.Data.ExternalServiceObjects;
+using ViewpointClipMode = PriraTix.JalsaBex.Data.ExternalServiceObjects.ViewpointClipMode;
 
 namespace PriraTix.JalsaBex.Addins.Autodesk.AutoCAD.Commands
 {
@@ -43,7 +44,7 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.AutoCAD.Commands
 
                 CameraInformationHelper.ShowView(issueVm.CurrentViewpoint.Viewpoint.CameraInformation);
 
-                if (ViewInModelBehavior.CameraLocation == ViewInModelCameraLocationType.ZoomToDefaultSelection)
+                if (ViewInModelBehavior.CameraLocation == ViewInModelCameraLocationType.ZoomToRelatedElements)
                 {
                     if (selectedElementsInfos != null)
                     {
@@ -70,7 +71,7 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.AutoCAD.Commands
 
         private void IsolateElements(IssueViewModel issueVm)
         {
-            if (ViewInModelBehavior.ElementsVisibility == ViewInModelElementsVisibilityType.IsolateDefaultSelection)
+            if (ViewInModelBehavior.ElementsVisibility == ViewInModelElementsVisibilityType.IsolateElements)
             {
                 RootViewModel.IsolateElementsCommand.ExecuteIfAvailable(issueVm);
             }
@@ -78,7 +79,7 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.AutoCAD.Commands
 
         private void RestoreElementsVisibility(IssueViewModel issueVm)
         {
-            if (ViewInModelBehavior.ElementsVisibility == ViewInModelElementsVisibilityType.RestoreVisibility)
+            if (ViewInModelBehavior.ElementsVisibility == ViewInModelElementsVisibilityType.ShowHideSavedElements)
             {
                 restoreElementsVisibilityCommand.ExecuteIfAvailable(issueVm);
             }
@@ -86,13 +87,13 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.AutoCAD.Commands
 
         private void RestoreClippingPlanes(ViewpointViewModel viewpointVm, SelectedElementsInfo selectedElements)
         {
-            if (ViewInModelBehavior.SectionBoxLocation == ViewInModelSectionBoxLocationType.RestoreSavedSectionBox)
+            if (ViewInModelBehavior.SectionBoxLocation == ViewInModelSectionBoxLocationType.UseSavedSectionBoxOrPlan)
             {
                 RestoreFromSaved(viewpointVm);
                 return;
             }
 
-            if (ViewInModelBehavior.SectionBoxLocation == ViewInModelSectionBoxLocationType.ModelSectionBoxLocation)
+            if (ViewInModelBehavior.SectionBoxLocation == ViewInModelSectionBoxLocationType.ForceSectionBoxAroundSelectedElement)
             {
                 if (selectedElements != null && selectedElements.SelectedElements.Count > 0)
                 {
@@ -119,7 +120,7 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.AutoCAD.Commands
 
             switch (clipMode)
             {
-                case ViewpointClipMode.ClippingPlanes:
+                case ViewpointClipMode.ClipPlanes:
                     SectioningHelper.RestoreClippingPlanesIntoActiveView(viewpointVm.Viewpoint.ViewState.ClipPlanes);
                     break;
                 case ViewpointClipMode.SectionBox:

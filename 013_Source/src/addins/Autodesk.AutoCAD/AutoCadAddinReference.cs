@@ -27,11 +27,11 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.AutoCAD
 			autocadSupportedVersions.Add("26.0", "Autodesk AutoCAD 2027");
 		}
 
-		public override SettingsAddinType AddinType => SettingsAddinType.AutoCAD_Bundle;
+		public override SettingsAddinType AddinType => SettingsAddinType.AutoCad;
 
-		public override IssueCreationSource IssueCreationSource => IssueCreationSource.Addin_AutoCAD;
+		public override IssueCreationSource IssueCreationSource => IssueCreationSource.AutoCad;
 
-		public override AddinMode AddinMode => AddinMode.Desktop;
+		public override AddinMode AddinMode => AddinMode.Addin;
 
 		public override Assembly AddinAssembly => Assembly.GetExecutingAssembly();
 
@@ -39,7 +39,7 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.AutoCAD
 
 		public override string SoftwareRuntimeName => autocadSupportedVersions.TryGetValue(SoftwareReleaseVersion, out var version) ? version : "unknown version";
 
-		public override SupportedFeatures SupportedFeatures => new SupportedFeatures().EnableCommonFeatures().Enable(AddinFeature.RelatedBlobsDownload).Enable(AddinFeature.CreateIssueWithRelatedBlobs).Enable(AddinFeature.ClientFingerprint);
+		public override SupportedFeatures SupportedFeatures => new SupportedFeatures().EnableCommonFeatures();
 
 		public override string TryConvertFromMeters(double? value)
 		{

@@ -82,7 +82,7 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.AutoCAD
 			viewpointVm.PendingUpdateData.Source = SourceType.AutoCAD;
 			viewpointVm.PendingUpdateData.ViewName = view.Name;
 			viewpointVm.PendingUpdateData.ModelName = GetModelName();
-			viewpointVm.PendingUpdateData.ViewType = GetCurrentViewType();
+			viewpointVm.PendingUpdateData.ViewType = GetCurrentViewType().CastEnum<global::JalsaBex.Common.WebAPI.Models.Model.v2.Enums.ViewType>();
 			if (infoToUpdate.SnapshotRequested)
 			{
 				PopulateViewpointSnapshot(viewpointVm);
@@ -123,10 +123,10 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.AutoCAD
 			{
 				viewpointVm.Viewpoint.ViewState = new IssueViewState
 				{
-					ClipMode = ViewpointClipMode.ClipPlane,
+					ClipMode = ViewpointClipMode.ClipPlanes,
 					ClipPlanes = clipPlanes.ToList()
 				};
-				viewpointVm.PendingUpdateData.ViewState.ClipMode = global::JalsaBex.Common.WebAPI.Models.Model.v2.Enums.ViewpointClipMode.ClipPlane;
+				viewpointVm.PendingUpdateData.ViewState.ClipMode = global::JalsaBex.Common.WebAPI.Models.Model.v2.Enums.ViewpointClipMode.ClippingPlanes;
 				viewpointVm.PendingUpdateData.ViewState.ClippingPlanes = clipPlanes.Select(cp => cp.ToWebApiClippingPlane()).ToList();
 			}
 			else

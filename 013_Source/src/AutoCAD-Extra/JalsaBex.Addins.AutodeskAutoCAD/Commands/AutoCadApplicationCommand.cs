@@ -1,4 +1,3 @@
-using PriraTix.JalsaBex.Addins.Autodesk.AutoCAD.Exceptions;
 using PriraTix.JalsaBex.Addins.Common.Commands;
 using PriraTix.JalsaBex.Addins.Common.ViewModels;
 using Autodesk.AutoCAD.ApplicationServices;

@@ -1,4 +1,3 @@
-using PriraTix.JalsaBex.Addins.Autodesk.AutoCAD.Services;
 using PriraTix.JalsaBex.Addins.Common.Commands;
 using PriraTix.JalsaBex.Addins.Common.Interfaces;
 using PriraTix.JalsaBex.Addins.Common.Models;

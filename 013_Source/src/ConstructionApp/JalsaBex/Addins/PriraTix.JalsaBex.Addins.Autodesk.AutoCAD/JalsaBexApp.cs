@@ -12,7 +12,6 @@ using System.Collections.Generic;
 using System.Windows.Interop;
 using PriraTix.JalsaBex.Addins.Common.ViewModels;
 using System.Windows.Media.Imaging;
-using PriraTix.JalsaBex.Addins.Common.Adapters;
 using System.Drawing;
 using Autodesk.AutoCAD.Geometry;
 using Unity;

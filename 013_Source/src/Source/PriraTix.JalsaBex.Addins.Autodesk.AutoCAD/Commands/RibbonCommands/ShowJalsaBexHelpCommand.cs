@@ -1,4 +1,3 @@
-using PriraTix.JalsaBex.Addins.Autodesk.AutoCAD.Properties;
 using System.Diagnostics;
 using System.Windows.Input;
 
