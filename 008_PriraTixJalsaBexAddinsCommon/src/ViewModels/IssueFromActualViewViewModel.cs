@@ -38,8 +38,6 @@ public class IssueFromActualViewViewModel : IssueInformationViewModel, IWithIssu
 
     public IssueCommentsViewModel IssueCommentsViewModel { get; }
 
-    public IssueHeaderViewModel IssueHeaderViewModel { get; }
-
     public override bool IsValid => IssueHeaderViewModel.IsValid && base.IsValid;
 
     public void AddNewViewpoint(ViewpointViewModel viewpointVm)
