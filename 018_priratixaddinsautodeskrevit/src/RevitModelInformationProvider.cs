@@ -9,7 +9,6 @@ using PriraTix.JalsaBex.Addins.Common.ViewModels;
 using PriraTix.JalsaBex.Data.ExternalServiceObjects;
 using PriraTix.JalsaBex.Addins.Common.Extensions;
 using PriraTix.JalsaBex.Common.SharedTypes;
-using PriraTix.Revit.IFC.Export;
 using JalsaBex.Common.WebAPI.Models.Model.v2;
 using JalsaBex.Common.WebAPI.Models.Model.v2.Enums;
 using System;
@@ -215,7 +214,7 @@ public class RevitModelInformationProvider : IModelInformationProvider
         UpdateViewState(infoRequested, view, viewpointToUpdate, updatedData);
         updatedData.ViewState.ClipMode = updatedData.ViewState.SectionBox == null
             ? APIViewpointClipMode.None
-            : APIViewpointClipMode.Box;
+            : APIViewpointClipMode.SectionBox;
 
         return viewpointVmToUpdate;
 
@@ -307,9 +306,9 @@ public class RevitModelInformationProvider : IModelInformationProvider
     {
 
         viewpointToUpdate.CameraInformation = RevitHelpers.GetCameraInformation(ActiveUiDocument, view);
-        viewpointToUpdate.ViewType = ViewpointViewType.View3D;
+        viewpointToUpdate.ViewType = ViewpointViewType.D3;
         viewpointToUpdate.ViewUniqueId = view.UniqueId;
-        updatedData.ViewType = viewpointToUpdate.ViewType;
+        updatedData.ViewType = (global::JalsaBex.Common.WebAPI.Models.Model.v2.Enums.ViewType)viewpointToUpdate.ViewType;
         updatedData.ViewUniqueId = view.UniqueId;
 
         if (view is ViewPlan viewPlan)
@@ -389,9 +388,9 @@ public class RevitModelInformationProvider : IModelInformationProvider
         IssueViewpoint viewpointToUpdate,
         ViewpointPendingUpdateData updatedData)
     {
-        viewpointToUpdate.ViewType = ViewpointViewType.ViewSheetInstance;
+        viewpointToUpdate.ViewType = ViewpointViewType.D2;
         viewpointToUpdate.RevitSheetUniqueId = viewsheet.UniqueId;
-        updatedData.ViewType = viewpointToUpdate.ViewType;
+        updatedData.ViewType = (global::JalsaBex.Common.WebAPI.Models.Model.v2.Enums.ViewType)viewpointToUpdate.ViewType;
         updatedData.RevitSheetUniqueId = viewsheet.UniqueId;
 
 

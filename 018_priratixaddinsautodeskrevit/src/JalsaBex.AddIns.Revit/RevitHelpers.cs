@@ -22,6 +22,8 @@ using CameraInformation = PriraTix.JalsaBex.Data.ExternalServiceObjects.CameraIn
 using CameraViewType = PriraTix.JalsaBex.Data.ExternalServiceObjects.CameraViewType;
 using Point3D = PriraTix.JalsaBex.Data.ExternalServiceObjects.Point3D;
 using SectionBox = PriraTix.JalsaBex.Data.ExternalServiceObjects.SectionBox;
+using Element = Autodesk.Revit.DB.Element;
+using ViewType = Autodesk.Revit.DB.ViewType;
 
 namespace PriraTix.JalsaBex.Addins.Autodesk.Revit
 {
@@ -139,7 +141,7 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Revit
 					var forwardDirection = viewOrientation3D.ForwardDirection;
 					var upVector = viewOrientation3D.UpDirection;
 
-					ci.CameraViewType = CameraViewType.Orthogonal;
+					ci.CameraViewType = CameraViewType.Orthographic;
 					ci.ViewToWorldScale = viewToWorldScale;
 					ci.Direction = new Point3D(-forwardDirection.X, -forwardDirection.Y, -forwardDirection.Z);
 					ci.UpVector = new Point3D(upVector.X, upVector.Y, upVector.Z);

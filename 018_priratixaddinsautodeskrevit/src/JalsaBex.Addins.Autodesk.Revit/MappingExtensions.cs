@@ -5,6 +5,7 @@ using PriraTix.JalsaBex.Addins.Common.Scheduler;
 using JalsaBex.Common.WebAPI.Models.Model.v2;
 using JalsaBex.Common.WebAPI.Models.Model.v3.Project;
 using Newtonsoft.Json;
+using Project2DSheetSummary = JalsaBex.Common.WebAPI.Models.Model.v3.Project.Project2DSheetSummary;
 
 namespace PriraTix.JalsaBex.Addins.Autodesk.Revit
 {

@@ -30,9 +30,9 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Revit
 
         public override global::JalsaBex.Common.WebAPI.Models.Model.v2.Enums.SettingsAddinType AddinType => global::JalsaBex.Common.WebAPI.Models.Model.v2.Enums.SettingsAddinType.Revit;
 
-        public override global::JalsaBex.Common.WebAPI.Models.Model.v2.Enums.IssueCreationSource IssueCreationSource => global::JalsaBex.Common.WebAPI.Models.Model.v2.Enums.IssueCreationSource.RevitConvox;
+        public override global::JalsaBex.Common.WebAPI.Models.Model.v2.Enums.IssueCreationSource IssueCreationSource => global::JalsaBex.Common.WebAPI.Models.Model.v2.Enums.IssueCreationSource.Revit;
 
-        public override AddinMode AddinMode => AddinMode.Revit;
+        public override AddinMode AddinMode => AddinMode.Addin;
 
         public override Assembly AddinAssembly => Assembly.GetExecutingAssembly();
 

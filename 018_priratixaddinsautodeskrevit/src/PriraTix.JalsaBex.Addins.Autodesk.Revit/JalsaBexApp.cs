@@ -246,6 +246,6 @@ public class JalsaBexApp : IExternalApplication
 
     private static System.Windows.Media.Imaging.BitmapSource GetImage(nint bm)
     {
-        return System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(bm, nint.Zero, System.Windows.Int32Rect.Empty, System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
+        return System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(bm, IntPtr.Zero, System.Windows.Int32Rect.Empty, System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
     }
 }

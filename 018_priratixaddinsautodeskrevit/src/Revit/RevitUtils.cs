@@ -22,7 +22,7 @@ public static class RevitUtils
     }
 
     public static ViewOrientation3D ConvertBasePoint(
-        Document doc, XYZ c, XYZ view, XYZ up, bool negative
+        Document doc, XYZ c, XYZ view, XYZ up, bool negative = false
     ) => 
         ConvertBasePoint(GetProjectOrigin(doc), c, view, up, negative);
 
@@ -75,7 +75,7 @@ public static class RevitUtils
             : new XYZ(newX + east, newY + north, point.Z + elevation);
     }
 
-    public static ProjectPosition GetProjectOrigin(Document doc)
+    public static ProjectPosition GetProjectOrigin(this Document doc)
     {
         // Base Point Location
         XYZ zero = new XYZ(0, 0, 0);

@@ -21,4 +21,11 @@ public static class PathUtils
         var invalid = Path.GetInvalidFileNameChars().Concat(new[] { '<', '>', ':', '"', '/', '\\', '|', '?', '*' }).ToArray();
         return new string(fileName.Select(c => invalid.Contains(c) ? '_' : c).ToArray());
     }
+
+    /// <summary>The name with every character that a file name cannot hold replaced, cut to <paramref name="maxLength"/> characters.</summary>
+    public static string SanitizeFilename(string fileName, char replacement, int maxLength)
+    {
+        var sanitized = SanitizeFilename(fileName).Replace('_', replacement);
+        return sanitized.Length > maxLength ? sanitized.Substring(0, maxLength) : sanitized;
+    }
 }

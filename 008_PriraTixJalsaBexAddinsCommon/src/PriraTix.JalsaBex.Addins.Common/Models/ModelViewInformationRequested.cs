@@ -26,6 +26,9 @@ public class ModelViewInformationRequested
 
     public bool ViewStateRequested { get; set; }
 
+    /// <summary>Whether the snapshot shows only the visible part of the view rather than the whole view.</summary>
+    public bool SnapshotIncludesOnlyVisiblePortionOfView { get; set; }
+
     public bool ViewCommentsRequested { get; private set; }
 
     public Point3D ManualLocation { get; private set; }

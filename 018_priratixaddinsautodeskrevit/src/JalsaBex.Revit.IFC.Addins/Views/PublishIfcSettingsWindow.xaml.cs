@@ -1,6 +1,4 @@
 using PriraTix.JalsaBex.Addins.Autodesk.Revit.ViewModels;
-using PriraTix.JalsaBex.Addins.Common.Controls.ErrorService;
-using PriraTix.JalsaBex.Addins.Common.Controls.WaitingDialog;
 using PriraTix.JalsaBex.Addins.Common.Views;
 
 namespace PriraTix.JalsaBex.Addins.Autodesk.Revit.Views;

@@ -1,7 +1,5 @@
 using System.Windows;
 using PriraTix.JalsaBex.Addins.Autodesk.Revit.ViewModels.Schedule;
-using PriraTix.JalsaBex.Addins.Common.Controls.ErrorService;
-using PriraTix.JalsaBex.Addins.Common.Controls.WaitingDialog;
 using PriraTix.JalsaBex.Addins.Common.Views;
 using PriraTix.JalsaBex.Addins.Common.Views.Controls;
 

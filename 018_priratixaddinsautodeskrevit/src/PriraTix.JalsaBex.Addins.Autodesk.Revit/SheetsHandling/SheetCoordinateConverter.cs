@@ -8,10 +8,12 @@ using PriraTix.JalsaBex.Addins.Autodesk.Revit.Utils;
 using PriraTix.JalsaBex.Addins.Common.Extensions;
 using PriraTix.JalsaBex.Data.ExternalServiceObjects;
 using JalsaBex.Common.BIMModeling;
-using JalsaBex.Common.BIMModeling.HelperTypes;
 using JalsaBex.Common.Guards;
 using JalsaBex.Common.WebAPI.Models.Model.v2;
 using g3;
+using Point3D = JalsaBex.Common.WebAPI.Models.Model.v2.Point3D;
+using SectionBox = PriraTix.JalsaBex.Data.ExternalServiceObjects.SectionBox;
+using ViewType = Autodesk.Revit.DB.ViewType;
 
 namespace PriraTix.JalsaBex.Addins.Autodesk.Revit.SheetsHandling
 {

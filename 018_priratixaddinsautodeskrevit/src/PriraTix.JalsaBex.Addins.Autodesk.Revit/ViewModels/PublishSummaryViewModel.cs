@@ -124,7 +124,7 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Revit.ViewModels
             if (IsSheetsPublishActive)
             {
                 SummarySheetsPublishStatus = string.Format(Resources.PublishWindow_Summary_N_SheetsWillBePublished, sheetsSetup.SelectedSheets.Count);
-                SummarySelectedFileSets = string.Join(", ", sheetsSetup.SelectedFileSets.ToArray());
+                SummarySelectedFileSets = string.Join(", ", (object[])sheetsSetup.SelectedFileSets.ToArray());
             }
             else
             {

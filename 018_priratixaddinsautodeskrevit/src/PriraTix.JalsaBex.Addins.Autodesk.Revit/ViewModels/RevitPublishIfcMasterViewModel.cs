@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using Autodesk.Revit.UI;
 using PriraTix.JalsaBex.Addins.Common.Interfaces;
 using PriraTix.JalsaBex.Addins.Common.Models.Publishing;
-using PriraTix.JalsaBex.Addins.Common.Models.Publishing.Configuration;
 using PriraTix.JalsaBex.Addins.Common.Publishing;
 using PriraTix.JalsaBex.Addins.Common.Services;
 using PriraTix.JalsaBex.Addins.Common.Utils;

@@ -9,7 +9,7 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Revit;
 
 public static class ViewUtils
 {
-    public static UiViewSessionWrapper OpenViewTemporarily(UIDocument uiDocument, View view)
+    public static UiViewSessionWrapper OpenViewTemporarily(this UIDocument uiDocument, View view)
     {
         ThrowIf.Argument.IsNull(() => uiDocument);
         ThrowIf.Argument.IsNull(() => view);

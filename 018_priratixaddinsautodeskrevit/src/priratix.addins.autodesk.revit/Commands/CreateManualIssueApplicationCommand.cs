@@ -43,7 +43,7 @@ public class CreateManualIssueApplicationCommand : RevitApplicationCommand
 	private void CreateManualIssue(UIApplication uiapp)
 	{
 		userPointPickerService.Point3DPicked += UserPointPicker_Point3DPicked;
-		userPointPickerService.StartPicking(PickingMode.Single);
+		userPointPickerService.StartPicking(PickingMode.NewIssue);
 	}
 
 	private void CreateManualIssue()

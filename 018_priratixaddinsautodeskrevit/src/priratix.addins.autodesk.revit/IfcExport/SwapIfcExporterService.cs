@@ -1,7 +1,7 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
 using Autodesk.Revit.DB.ExternalService;
-using Autodesk.Revit.DB.ExternalService.ExternalServices;
+using static Autodesk.Revit.DB.ExternalService.ExternalServices;
 
 namespace PriraTix.JalsaBex.Addins.Autodesk.Revit.IfcExport;
 

@@ -59,5 +59,14 @@ namespace PriraTix.JalsaBex.Data.ExternalServiceObjects
 
         [DataMember]
         public Point3D ManualLocation { get; set; }
+
+        [DataMember]
+        public string RevitSheetUniqueId { get; set; }
+
+        [DataMember]
+        public byte[] CompressedSelectedElements { get; set; }
+
+        [DataMember]
+        public byte[] CompressedHiddenElements { get; set; }
     }
 }

@@ -18,5 +18,12 @@ public enum AddinFeature
     SavedViewpointExtraInformation,
     AddManualLocation,
     ClashesToIssues,
-    ViewInModelDebugSettings
+    ViewInModelDebugSettings,
+    ExportAttributes,
+    ExportViewpoints,
+    ImportIssues,
+    PublishIfcModels,
+    ContextMenu,
+    ScheduledPublish,
+    RevitFromClashReport
 }

@@ -24,7 +24,7 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Revit.Utils
             eventHandler.EnqueueOperation((uiApp) =>
             {
                 userPointPickerService.Point3DPicked += UserPointPicker_Point3DPicked;
-                userPointPickerService.StartPicking(PickingMode.WorldSpace);
+                userPointPickerService.StartPicking(PickingMode.NewViewpoint);
             });
         }
 

@@ -1,5 +1,6 @@
 using System.Runtime.CompilerServices;
 using System.Windows;
+using System.Windows.Input;
 using gs;
 using Telerik.Windows.DragDrop.Behaviors;
 

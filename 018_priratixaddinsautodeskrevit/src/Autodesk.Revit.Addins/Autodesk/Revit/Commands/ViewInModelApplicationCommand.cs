@@ -5,8 +5,6 @@ using PriraTix.JalsaBex.Addins.Common.Extensions;
 using PriraTix.JalsaBex.Addins.Common.ViewModels;
 using PriraTix.JalsaBex.Addins.Common.Views.Controls;
 using PriraTix.JalsaBex.Data.ExternalServiceObjects;
-using JalsaBex.Common.IO.Extensions; 
-using JalsaBex.Common.Guards.Extensions;
 
 using Newtonsoft.Json;
 using System;
@@ -54,7 +52,7 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Revit.Commands
             var viewpoint = issueVm.CurrentViewpoint.Viewpoint;
             this.ExternalEventHandler.EnqueueOperation(uiApp=>
             {
-                if (viewpoint.ViewType == ViewType.ThreeDimensional)
+                if (viewpoint.ViewType == ViewType.D3)
                 {
                     var viewpointElements = new Lazy<List<ElementId>>(() => ViewpointElementsFetcher.GetSelectedItemFromViewpointViewModel(issueVm.CurrentViewpoint, uiApp.ActiveUIDocument.Document));
                     SetActiveViewFromViewpoint(viewpoint, viewpointElements);
@@ -73,7 +71,7 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Revit.Commands
                     IsolateElements(uiApp.ActiveUIDocument, issueVm, viewpointElements);
                     ZoomToSelectedElements(uiApp.ActiveUIDocument, viewpointElements, issueVm);
                 }
-                else if (viewpoint.ViewType == ViewType.TwoDimensional)
+                else if (viewpoint.ViewType == ViewType.D2)
                 {
                     NavigateTo2DView(uiApp, viewpoint);
                 }
@@ -113,10 +111,10 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Revit.Commands
 
         private void ZoomToSelectedElements(UIDocument document, Lazy<List<ElementId>> selectedElementIds, IssueViewModel issueVm)
         {
-            if (this.UserViewInModelSettings.CameraLocation != WebAPI.Models.Model.v2.Enums.ViewInModelCameraLocationType.ZoomToSelectedElements 
+            if (this.UserViewInModelSettings.CameraLocation != WebAPI.Models.Model.v2.Enums.ViewInModelCameraLocationType.ZoomToRelatedElements 
                 || selectedElementIds.Value.Count == 0
                 || (this.UserViewInModelSettings.ShowClashPinpoint && issueVm.HasClash) 
-                || this.UserViewInModelSettings.ElementsVisibility == WebAPI.Models.Model.v2.Enums.ViewInModelElementsVisibilityType.Isolate)
+                || this.UserViewInModelSettings.ElementsVisibility == WebAPI.Models.Model.v2.Enums.ViewInModelElementsVisibilityType.IsolateElements)
             {
                 // Only zoom to elements if the camera is set to zoom to the selected elements, and there are selected elements to zoom to.
                 // If the clash is enabled, we will not zoom to the selected elements, as the camera will be zoomed to the clash sphere. Also, it's not possible to zoom to the spheres that are not visible in the view.
@@ -133,7 +131,7 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Revit.Commands
 
         private void RestoreSectionBox(IssueViewModel issueVm, View3D view, Lazy<List<ElementId>> selectedElementIds)
         {
-            if(this.UserViewInModelSettings.SectionBoxLocation == WebAPI.Models.Model.v2.Enums.ViewInModelSectionBoxLocationType.SelectedElements && selectedElementIds.Value.Count > 0)
+            if(this.UserViewInModelSettings.SectionBoxLocation == WebAPI.Models.Model.v2.Enums.ViewInModelSectionBoxLocationType.AroundSelectedElements && selectedElementIds.Value.Count > 0)
             {
                 // If section box should be adjusted to fit selected elements, we disable it before continue because it could cause traversal chaos with the isolated elements modifications sequence.
                 // Then, we create a section box and restore it to the model.
@@ -222,7 +220,7 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Revit.Commands
         
         private void RestoreElementsVisibility(IssueViewModel issueVm)
         {
-            if(this.UserViewInModelSettings.ElementsVisibility == WebAPI.Models.Model.v2.Enums.ViewInModelElementsVisibilityType.Restore)
+            if(this.UserViewInModelSettings.ElementsVisibility == WebAPI.Models.Model.v2.Enums.ViewInModelElementsVisibilityType.ShowHideSavedElements)
             {
                 restoreElementsVisibilityCommand.ExecuteIfAvailable(issueVm);
             }
@@ -230,7 +228,7 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Revit.Commands
         
         private void IsolateElements(UIDocument uiDoc, IssueViewModel issueVm, Lazy<List<ElementId>> viewpointElements)
         {
-            if(this.UserViewInModelSettings.ElementsVisibility == WebAPI.Models.Model.v2.Enums.ViewInModelElementsVisibilityType.Isolate)
+            if(this.UserViewInModelSettings.ElementsVisibility == WebAPI.Models.Model.v2.Enums.ViewInModelElementsVisibilityType.IsolateElements)
             {
                 var elementsIsolator = new ElementsIsolator(ViewModel, issueVm, viewpointElements.Value);
                 elementsIsolator.Isolate(uiDoc);
@@ -300,7 +298,7 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Revit.Commands
                 View3D view3d;
                 switch (v.CameraViewType)
                 {
-                    case CameraViewType.Orthogonal:
+                    case CameraViewType.Orthographic:
                         view3d = NavigateToOrthogonalViewPoint(app, v);
 
                         break;
@@ -345,7 +343,7 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Revit.Commands
 
         private static void ZoomAndCenterViewRectangle(UIDocument uidoc, View3D activeView, CameraInformation v)
         {
-            if (v.CameraViewType != CameraViewType.Orthogonal)
+            if (v.CameraViewType != CameraViewType.Orthographic)
                 return;
 
             var widthInMeters = (v.OrthoWidth ?? v.ViewToWorldScale).ToFeet();
@@ -430,7 +428,7 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Revit.Commands
 
             return new CameraInformation()
             {
-                CameraViewType = CameraViewType.Orthogonal,
+                CameraViewType = CameraViewType.Orthographic,
                 Direction = perspectiveCamera.Direction,
                 FieldOfView = perspectiveCamera.FieldOfView,
                 OrthoWidth = minX,

@@ -19,7 +19,6 @@ using PriraTix.JalsaBex.Addins.Common.ViewModels.Scheduling;
 using JalsaBex.Common.Guards;
 using JalsaBex.Common.WebAPI.Models.Model.v2.Enums;
 using Newtonsoft.Json;
-using Guard = JalsaBex.Common.Guards.Guard;
 
 namespace PriraTix.JalsaBex.Addins.Autodesk.Revit.ViewModels.Schedule
 {

@@ -192,12 +192,12 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Revit.ViewModels
 
         private static bool IsIgnoringFileSetsAssociationWarnings()
         {
-            return RegistryHelper.GetValue(RegistryValueKeys.SheetsFileSetWarningIgnore) != null;
+            return RegistryHelper.GetValue(RegistryValueKeys.IgnoringFileSetsAssociationWarnings) != null;
         }
 
         private static void SaveIgnoringFileSetsAssociationWarnings()
         {
-            RegistryHelper.SetValue(RegistryValueKeys.SheetsFileSetWarningIgnore, true);
+            RegistryHelper.SetValue(RegistryValueKeys.IgnoringFileSetsAssociationWarnings, true);
         }
 
         private void ShowFileSetsWarningModal()

@@ -1,6 +1,4 @@
-using PriraTix.JalsaBex.Addins.Autodesk.Revit.Views.Common.Models;
 using PriraTix.JalsaBex.Addins.Common.Models;
-using JalsaBex.Common.WebAPI.Models.Doc;
 using JalsaBex.Common.WebAPI.Models.Model;
 
 namespace PriraTix.JalsaBex.Addins.Autodesk.Revit.Models

@@ -1,4 +1,3 @@
-using JalsaBex.Common.WebAPI.Models.Doc;
 
 namespace PriraTix.JalsaBex.Addins.Autodesk.Revit.Models
 {

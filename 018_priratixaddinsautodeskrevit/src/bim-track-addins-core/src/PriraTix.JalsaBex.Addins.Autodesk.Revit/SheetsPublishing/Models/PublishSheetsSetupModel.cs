@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using PriraTix.JalsaBex.Addins.Autodesk.Revit.Views.Common.Models;
-using PriraTix.JalsaBex.Data.ExternalServiceObjects.Doc.Apis.FileSets;
 using Caliburn.Micro;
 
 namespace PriraTix.JalsaBex.Addins.Autodesk.Revit.Models
