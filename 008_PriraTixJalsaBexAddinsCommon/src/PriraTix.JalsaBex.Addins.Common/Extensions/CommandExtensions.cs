@@ -4,12 +4,15 @@ namespace PriraTix.JalsaBex.Addins.Common.Extensions;
 
 public static class CommandExtensions
 {
-    /// <summary>Executes the command when it can execute with this parameter.</summary>
-    public static void ExecuteIfAvailable(this ICommand command, object parameter)
+    /// <summary>Executes the command if it can execute with <paramref name="parameter"/>; returns whether it did.</summary>
+    public static bool ExecuteIfAvailable(this ICommand command, object parameter)
     {
-        if (command.CanExecute(parameter))
+        if (command is null || !command.CanExecute(parameter))
         {
-            command.Execute(parameter);
+            return false;
         }
+
+        command.Execute(parameter);
+        return true;
     }
 }
