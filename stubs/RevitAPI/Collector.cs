@@ -75,7 +75,8 @@ namespace Autodesk.Revit.DB
             this.inverted = inverted;
         }
 
+        /// <summary>An element without a category counts as one of the invalid category (-1).</summary>
         public override bool PassesElement(Element element) =>
-            (element.Category != null && categoryIds.Contains(element.Category.Id)) != inverted;
+            categoryIds.Contains(element.Category?.Id ?? ElementId.InvalidElementId) != inverted;
     }
 }

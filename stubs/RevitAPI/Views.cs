@@ -94,7 +94,8 @@ namespace Autodesk.Revit.DB
 
         public static View3D CreatePerspective(Document document, ElementId viewFamilyTypeId) => document.Add(new View3D { IsPerspective = true });
 
-        public BoundingBoxXYZ GetSectionBox() => sectionBox;
+        /// <summary>The section box; it is enabled only while the view's section box is active.</summary>
+        public BoundingBoxXYZ GetSectionBox() => new BoundingBoxXYZ { Min = sectionBox.Min, Max = sectionBox.Max, Transform = sectionBox.Transform, Enabled = IsSectionBoxActive };
 
         public void SetSectionBox(BoundingBoxXYZ boundingBox)
         {
