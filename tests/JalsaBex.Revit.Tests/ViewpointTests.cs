@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
+using JalsaBex.Common.BIMModeling;
 using PriraTix.JalsaBex.Addins.Autodesk.Revit;
 using PriraTix.JalsaBex.Data.ExternalServiceObjects;
 using Xunit;
@@ -114,5 +115,24 @@ public class ViewpointTests
         Wall(document);
 
         Assert.Null(RevitHelpers.ExportSelectedElementsModel(uiDocument));
+    }
+
+    [Fact]
+    public void In_an_IFC_model_selected_elements_are_saved_by_the_Revit_id_their_IFC_tag_gives_or_else_by_their_IFC_guid()
+    {
+        var uiDocument = Open(System.IO.Path.Combine("models", "tower.ifc"), out var document);
+        var taggedGuid = "0a1b2c3d-4e5f-4a6b-8c7d-8e9fa0b1c2d3";
+        var untaggedGuid = "1f2e3d4c-5b6a-4978-8695-a4b3c2d1e0f9";
+        var tagged = Wall(document);
+        tagged.SetParameter(BuiltInParameter.IFC_GUID, GuidConverter.Convert(taggedGuid, ElementIdFormat.IfcShortGuid));
+        tagged.Parameters.Add(new Parameter("Tag", "123456", GroupTypeId.Ifc));
+        var untagged = Wall(document);
+        untagged.SetParameter(BuiltInParameter.IFC_GUID, GuidConverter.Convert(untaggedGuid, ElementIdFormat.IfcShortGuid));
+        uiDocument.Selection.SetElementIds(new[] { tagged.Id, untagged.Id });
+
+        var selection = RevitHelpers.ExportSelectedElementsModel(uiDocument).SelectedElements;
+
+        Assert.Equal(new[] { GuidConverter.Convert(taggedGuid, ElementIdFormat.RevitIfc, "123456") }, selection[0].ElementsId);
+        Assert.Equal(new[] { untaggedGuid }, selection[1].ElementsId);
     }
 }
