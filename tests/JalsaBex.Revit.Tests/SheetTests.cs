@@ -87,4 +87,30 @@ public class SheetTests
         Assert.Equal(new[] { false, true }, instances.Select(i => i.IsDefault));
         Assert.True(converter.HasViewportRotation);
     }
+
+    [Fact]
+    public void A_section_on_a_sheet_gives_the_point_of_its_cut_plane_and_its_box_beyond_it()
+    {
+        var uiDocument = Model(out var document, out var sheet);
+        var section = document.Add(new ViewSection
+        {
+            Name = "North section", ViewType = ViewType.Section, CropBoxActive = true, Origin = new XYZ(50, 10, 0),
+            RightDirection = XYZ.BasisX, UpDirection = XYZ.BasisZ, ViewDirection = new XYZ(0, -1, 0),
+            CropBox = new BoundingBoxXYZ
+            {
+                Min = new XYZ(-50, 0, -20), Max = new XYZ(50, 30, 0),
+                Transform = new Transform(Transform.Identity) { BasisX = XYZ.BasisX, BasisY = XYZ.BasisZ, BasisZ = new XYZ(0, -1, 0), Origin = new XYZ(50, 10, 0) },
+            },
+        });
+        section.SetParameter(BuiltInParameter.VIEWER_BOUND_FAR_CLIPPING, 1);
+        Viewport.Create(document, sheet.Id, section.Id, new XYZ(1.5, 1, 0)).BoxSize = new XYZ(1, 0.3, 0);
+
+        var instance = new SheetCoordinateConverter(uiDocument, sheet).GetSheetInstances().Single();
+
+        AssertClose(150 * Feet, 10 * Feet, 15 * Feet, instance.Position);
+        AssertClose(0, 0, 0, instance.Rotation);
+        AssertClose(150 * Feet, 20 * Feet, 15 * Feet, instance.CropBoxCenter);
+        AssertClose(20 * Feet, 100 * Feet, 30 * Feet, instance.CropBoxSize);
+        AssertClose(0, 0, -90, instance.CropBoxRotation);
+    }
 }
