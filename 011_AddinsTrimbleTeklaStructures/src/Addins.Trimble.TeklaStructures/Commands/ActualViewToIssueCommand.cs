@@ -1,7 +1,6 @@
 using PriraTix.JalsaBex.Addins.Common.Commands;
 using PriraTix.JalsaBex.Addins.Common.Interfaces;
 using PriraTix.JalsaBex.Addins.Common.Models;
-using PriraTix.JalsaBex.Addins.Common.PresentationLayer;
 using PriraTix.JalsaBex.Addins.Common.Properties;
 using PriraTix.JalsaBex.Addins.Common.Services;
 using PriraTix.JalsaBex.Addins.Common.ViewModels;
@@ -43,7 +42,7 @@ namespace PriraTix.JalsaBex.Addins.Trimble.TeklaStructures.Commands
 				MessageBox.Show("No view is currently active. Please open a view then try again.", "Telrevex Konekt", MessageBoxButton.OK, MessageBoxImage.Hand);
 				return;
 			}
-			IssueFromActualViewViewModel issueFromActualViewViewModel = base.ResolveService<IssueFromActualViewViewModel>();
+			IssueFromActualViewViewModel issueFromActualViewViewModel = ResolveService<IssueFromActualViewViewModel>();
 			ViewpointViewModel item = this.TeklaModelInformationProvider.BuildViewpointFromActiveView(new ModelViewInformationRequested().IncludeSnapshotAndCameraInformation(true));
 			issueFromActualViewViewModel.IssueHeaderViewModel.Viewpoints.Add(item);
 			IocContainer.Instance.Resolve<IWindowManager>(new ResolverOverride[0]).ShowModalWindow<IssueInformationWindow>(issueFromActualViewViewModel);

@@ -20,8 +20,8 @@ namespace PriraTix.JalsaBex.Addins.Trimble.TeklaStructures.Commands
 
 		private void RegisterApplicationCommands()
 		{
-			this.MainWindowViewModel.RegisterApplicationCommand<ActualViewToIssueCommand>(ApplicationCommandLocation.Viewpoint);
-			this.MainWindowViewModel.RegisterApplicationCommand<ViewsToIssuesCommand>(ApplicationCommandLocation.Viewpoint);
+			this.MainWindowViewModel.RegisterApplicationCommand<ActualViewToIssueCommand>(ApplicationCommandLocation.AddButton);
+			this.MainWindowViewModel.RegisterApplicationCommand<ViewsToIssuesCommand>(ApplicationCommandLocation.AddButton);
 			this.MainWindowViewModel.ViewInModelCommand = new ViewInModelCommand(this.TeklaClient, this.MainWindowViewModel);
 			this.MainWindowViewModel.IsolateElementsCommand = new IsolateElementsCommand(this.TeklaClient, this.MainWindowViewModel);
 		}
