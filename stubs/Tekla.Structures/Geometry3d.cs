@@ -36,7 +36,7 @@ namespace Tekla.Structures.Geometry3d
 		{
 		}
 
-		public double GetLength()
+		private double GetLength()
 		{
 			return Math.Sqrt((X * X) + (Y * Y) + (Z * Z));
 		}
