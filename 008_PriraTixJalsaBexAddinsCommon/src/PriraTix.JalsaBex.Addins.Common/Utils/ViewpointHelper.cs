@@ -5,10 +5,10 @@ namespace PriraTix.JalsaBex.Addins.Common.Utils;
 
 public static class ViewpointHelper
 {
-    /// <summary>The size (pixels) of the snapshots the add-ins take of a view for an issue.</summary>
-    public static Size GetIssueThumbnailSize() => new(1024, 768);
+    /// <summary>The size, in pixels, of the snapshot a host takes of its view for an issue's viewpoint.</summary>
+    public static Size GetIssueThumbnailSize() => new Size(1024, 768);
 
-    /// <summary>Viewpoint data (selected or hidden elements) as the compressed bytes the viewpoint stores.</summary>
+    /// <summary>The viewpoint's selected or hidden elements, compressed as the viewpoint view model reads them back.</summary>
     public static byte[] SerializeViewpointData<T>(T data) where T : class =>
-        data is null ? null : new CompressedDataContractSerializer<T>().Serialize(data);
+        data == null ? null : new CompressedDataContractSerializer<T>().Serialize(data);
 }

@@ -65,5 +65,8 @@ namespace PriraTix.JalsaBex.Data.ExternalServiceObjects
 
         [DataMember]
         public Point3D ManualLocation { get; set; }
+
+        [DataMember]
+        public string RevitSheetUniqueId { get; set; }
     }
 }

@@ -1,14 +1,16 @@
+using PriraTix.JalsaBex.Addins.Common.Extensions;
 using PriraTix.JalsaBex.Addins.Common.Interfaces;
 using PriraTix.JalsaBex.Addins.Common.Models;
 using PriraTix.JalsaBex.Addins.Common.Properties;
 using PriraTix.JalsaBex.Addins.Common.Services;
 using System.Windows.Input;
-using PriraTix.JalsaBex.Addins.Common.Extensions;
+using WebApi = JalsaBex.Common.WebAPI.Models.Model.v2;
 
 namespace PriraTix.JalsaBex.Addins.Common.ViewModels;
 
 /// <summary>
-/// A new issue made of the viewpoints a host built from its views (the active view, or views picked in the model).
+/// A new issue whose viewpoint is the host's active view: the host adds the viewpoint, publishing refreshes it with
+/// the selected elements (and the view state if asked) and creates the issue.
 /// </summary>
 public class IssueFromActualViewViewModel : IssueInformationViewModel, IWithIssueHeaderViewModel
 {
@@ -16,8 +18,8 @@ public class IssueFromActualViewViewModel : IssueInformationViewModel, IWithIssu
         IJalsaBexApiClient apiClient,
         IApiContextFactory apiContextFactory,
         AddinReferenceBase addinReference,
-        JalsaBexViewModel jalsaBexViewModel)
-        : base(apiClient, apiContextFactory, jalsaBexViewModel, IssueEditMode.Creation)
+        JalsaBexViewModel jalsaBexViewModel) :
+            base(apiClient, apiContextFactory, jalsaBexViewModel, IssueEditMode.Creation)
     {
         IssueHeaderViewModel = new IssueHeaderViewModel(addinReference);
         IssueCommentsViewModel = new IssueCommentsViewModel(jalsaBexViewModel, null, EditMode);
@@ -46,14 +48,18 @@ public class IssueFromActualViewViewModel : IssueInformationViewModel, IWithIssu
     protected override IEnumerable<IssueCreationDto> GetIssuesToPublish(IProgress<ReportProgress> reportProgress)
     {
         var issueSummary = CreateIssueFromIssueDetails();
-        var viewpoints = IssueHeaderViewModel.Viewpoints.Where(vp => vp.PendingUpdateData != null).ToList();
+        var viewpointVm = IssueHeaderViewModel.Viewpoints.First();
+        var modelViewInformation = new ModelViewInformationRequested(reportProgress)
+            .IncludeSelectedElements()
+            .IncludeViewState(SaveViewState);
+        JalsaBexViewModel.ModelInformationProvider.UpdateViewpointFromActiveView(modelViewInformation, viewpointVm);
         issueSummary.Title = IssueHeaderViewModel.Title;
         issueSummary.Description = IssueHeaderViewModel.Description;
-        issueSummary.Viewpoints = viewpoints.Select(vp => vp.PendingUpdateData.ToViewpointInput()).ToList();
+        issueSummary.Viewpoints = new List<WebApi.ViewpointInput> { viewpointVm.PendingUpdateData.ToViewpointInput() };
         yield return new IssueCreationDto
         {
             IssueSummary = issueSummary,
-            ViewpointsSnapshots = viewpoints.Select(vp => vp.PendingUpdateData.SnapshotBytes).ToList()
+            ViewpointsSnapshots = new List<byte[]> { viewpointVm.PendingUpdateData.SnapshotBytes }
         };
     }
 
