@@ -1,10 +1,11 @@
-// Stand-in for novaPDF's COM API interop novapiLib10 (a printer driver; not served here): the options interface and its COM class; the driver is not installed here, so creating the class fails as COM does, and an empty or placeholder licence key is refused.
+// Stand-in for novaPDF's COM API interops novapiLib90, novapiLib10 and novapiLib11 (a printer driver; not served here): the options interfaces and their COM classes; the driver is not installed here, so creating a class fails as COM does, and an empty or placeholder licence key is refused.
 using System;
 using System.Runtime.InteropServices;
 
-namespace novapiLib10
+namespace novapiLib
 {
-    public interface NovaPdfOptions10
+    /// <summary>The options of the novaPDF driver, the same in every version's interop.</summary>
+    public interface INovaPdfOptions
     {
         void Initialize(string p_wsPrinterName, string p_wsLicenseKey);
 
@@ -32,12 +33,12 @@ namespace novapiLib10
     }
 
     /// <summary>The COM class of the novaPDF driver, which is not installed here: creating it fails as COM does for an unregistered class.</summary>
-    public class NovaPdfOptions10Class : NovaPdfOptions10
+    public abstract class NovaPdfOptionsClass : INovaPdfOptions
     {
         // REGDB_E_CLASSNOTREG: the class is not registered.
         private const int REGDB_E_CLASSNOTREG = unchecked((int)0x80040154);
 
-        public NovaPdfOptions10Class()
+        protected NovaPdfOptionsClass()
         {
             throw new COMException("Class not registered (novaPDF is not installed).", REGDB_E_CLASSNOTREG);
         }
@@ -72,5 +73,38 @@ namespace novapiLib10
         public void RegisterNovaEvent(string p_wsEventName) => throw new NotSupportedException();
 
         public void WaitForNovaEvent(int p_nMilliseconds, out int p_bTimeout) => throw new NotSupportedException();
+    }
+}
+
+namespace novapiLib90
+{
+    public interface NovaPdfOptions90 : novapiLib.INovaPdfOptions
+    {
+    }
+
+    public class NovaPdfOptions90Class : novapiLib.NovaPdfOptionsClass, NovaPdfOptions90
+    {
+    }
+}
+
+namespace novapiLib10
+{
+    public interface NovaPdfOptions10 : novapiLib.INovaPdfOptions
+    {
+    }
+
+    public class NovaPdfOptions10Class : novapiLib.NovaPdfOptionsClass, NovaPdfOptions10
+    {
+    }
+}
+
+namespace novapiLib11
+{
+    public interface NovaPdfOptions11 : novapiLib.INovaPdfOptions
+    {
+    }
+
+    public class NovaPdfOptions11Class : novapiLib.NovaPdfOptionsClass, NovaPdfOptions11
+    {
     }
 }
