@@ -24,8 +24,6 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
         public static object GetSystemVariable(string name) =>
             SystemVariables.TryGetValue(name, out var value) ? value : throw new ArgumentException("eInvalidInput: " + name);
 
-        public static void SetSystemVariable(string name, object value) => SystemVariables[name] = value;
-
         /// <summary>What the host does when it has nothing else to do.</summary>
         public static void RaiseIdle() => Idle?.Invoke(null, EventArgs.Empty);
     }

@@ -71,8 +71,6 @@ namespace Autodesk.Navisworks.Api.Plugins
         public bool Visible { get; set; }
 
         public abstract System.Windows.Forms.Control CreateControlPane();
-
-        public virtual void DestroyControlPane(System.Windows.Forms.Control pane) => pane.Dispose();
     }
 
     public abstract class RenderPlugin : Plugin

@@ -52,8 +52,6 @@ namespace Autodesk.Revit.DB
 
         public ICollection<ElementId> ToElementIds() => elements.Select(e => e.Id).ToList();
 
-        public Element FirstElement() => elements.FirstOrDefault();
-
         public IEnumerator<Element> GetEnumerator() => elements.GetEnumerator();
 
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();

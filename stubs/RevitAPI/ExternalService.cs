@@ -40,8 +40,6 @@ namespace Autodesk.Revit.DB.ExternalService
 
         public void AddServer(IExternalServer server) => Servers.Add(server);
 
-        public IList<Guid> GetRegisteredServerIds() => Servers.Select(s => s.GetServerId()).ToList();
-
         public void Dispose()
         {
         }
@@ -72,8 +70,6 @@ namespace Autodesk.Revit.DB.ExternalService
 
             activeServerId = serverId;
         }
-
-        public IExternalServer ActiveServer => Servers.FirstOrDefault(s => s.GetServerId() == activeServerId);
     }
 
     public static class ExternalServiceRegistry

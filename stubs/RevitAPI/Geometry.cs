@@ -60,8 +60,6 @@ namespace Autodesk.Revit.DB
             return Math.Acos(Math.Max(-1, Math.Min(1, cos)));
         }
 
-        public bool IsAlmostEqualTo(XYZ s) => DistanceTo(s) < 1e-9;
-
         public static XYZ operator +(XYZ a, XYZ b) => a.Add(b);
 
         public static XYZ operator -(XYZ a, XYZ b) => a.Subtract(b);

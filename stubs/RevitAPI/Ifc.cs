@@ -13,8 +13,6 @@ namespace Autodesk.Revit.DB
 
         public bool ExportBaseQuantities { get; set; }
 
-        public bool WallAndColumnSplitting { get; set; }
-
         /// <summary>The named options passed on to the exporter.</summary>
         public Dictionary<string, string> Options { get; } = new Dictionary<string, string>();
 

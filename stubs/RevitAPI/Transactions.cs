@@ -98,8 +98,6 @@ namespace Autodesk.Revit.DB
 
         public TransactionStatus RollBack() => status = TransactionStatus.RolledBack;
 
-        public TransactionStatus Assimilate() => status = TransactionStatus.Committed;
-
         public void Dispose()
         {
         }

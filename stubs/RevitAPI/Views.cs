@@ -103,8 +103,6 @@ namespace Autodesk.Revit.DB
             IsSectionBoxActive = true;
         }
 
-        public ViewOrientation3D GetOrientation() => new ViewOrientation3D(EyePosition, UpDirection, ViewDirection.Negate());
-
         /// <summary>Sets the eye, up and forward directions; the view direction points back at the eye.</summary>
         public void SetOrientation(ViewOrientation3D newViewOrientation3D)
         {

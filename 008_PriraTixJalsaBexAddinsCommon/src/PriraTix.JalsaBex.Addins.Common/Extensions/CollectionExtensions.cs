@@ -1,4 +1,4 @@
-namespace PriraTix.JalsaBex.Addins.Common;
+namespace PriraTix.JalsaBex.Addins.Common.Extensions;
 
 public static class CollectionExtensions
 {
