@@ -16,7 +16,6 @@ namespace PriraTix.JalsaBex.Addins.Common.ViewModels
     public class ViewsToIssuesViewModel : IssueInformationViewModel
     {
         private bool includeSavedViewpointComments;
-        private bool includeViewState;
 
         public ViewsToIssuesViewModel(
             IJalsaBexApiClient apiClient,
@@ -26,7 +25,6 @@ namespace PriraTix.JalsaBex.Addins.Common.ViewModels
                 base(apiClient, apiContextFactory, jalsaBexViewModel, IssueEditMode.Creation)
         {
             Source = addinReference.IssueCreationSource;
-            includeViewState = SaveViewState;
             Views.CollectionChanged += (_, e) =>
                 AvailableViewToPublishViewModels.AddRange(e.NewItems?.Cast<ViewViewModel>().Select(v => new ViewToPublishViewModel(v)) ?? []);
             SelectedViewToPublishViewModels.CollectionChanged += (_, _) => OnPropertyChanged(nameof(CanPublish));
@@ -52,16 +50,6 @@ namespace PriraTix.JalsaBex.Addins.Common.ViewModels
             }
         }
 
-        public bool IncludeViewState
-        {
-            get => includeViewState;
-            set
-            {
-                includeViewState = value;
-                OnPropertyChanged();
-            }
-        }
-
         public override bool CanPublish => base.CanPublish && SelectedViewToPublishViewModels.Count > 0;
 
         protected override int GetIssuesToCreateCount() => SelectedViewToPublishViewModels.Count;
@@ -74,7 +62,7 @@ namespace PriraTix.JalsaBex.Addins.Common.ViewModels
                 {
                     ViewId = viewToPublish.View.Id,
                     Progress = reportProgress,
-                    UpdateViewState = IncludeViewState
+                    UpdateViewState = SaveViewState
                 };
                 IssueInformationRequested?.Invoke(this, request);
 
