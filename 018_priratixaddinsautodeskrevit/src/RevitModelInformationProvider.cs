@@ -264,7 +264,7 @@ public class RevitModelInformationProvider : IModelInformationProvider
         viewpointVmToUpdate.NewSnapshot = updatedData.SnapshotBytes;
     }
 
-    private static void UpdateCameraInformation(
+    internal static void UpdateCameraInformation(
         ModelViewInformationRequested infoRequested,
         View view,
         IssueViewpoint viewpointToUpdate,

@@ -157,12 +157,13 @@ public static class Clashes
         }
     }
 
-    /// <summary>One ClashIssueStatuses per clash published from the test (any GUID format the client sends).</summary>
+    /// <summary>One ClashIssueStatuses per clash published from the test, from its latest link (any GUID format the client sends).</summary>
     private static IResult Statuses(HttpContext ctx, string hub, int pid, string testId) => WithProject(ctx, hub, pid, p =>
     {
         string Normal(string id) => Guid.TryParse(id, out var g) ? g.ToString() : id?.ToLowerInvariant();
         return Http.Json(new JsonArray(p.ClashLinks
             .Where(l => Normal(l["clashTestUniqueId"].Str()) == Normal(testId) && l["clashUniqueId"] != null)
+            .GroupBy(l => Normal(l["clashUniqueId"].Str())).Select(links => links.Last())
             .Select(l =>
             {
                 var rec = p.Issues[l["issueId"].Int()!.Value];

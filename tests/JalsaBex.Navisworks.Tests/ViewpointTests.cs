@@ -1,6 +1,10 @@
+using System.Collections.Concurrent;
 using System.Linq;
+using System.Threading;
 using Autodesk.Navisworks.Api;
 using PriraTix.JalsaBex.Addins.Autodesk.Navisworks;
+using PriraTix.JalsaBex.Addins.Common.Models;
+using PriraTix.JalsaBex.Addins.Common.Utils;
 using PriraTix.JalsaBex.Data.ExternalServiceObjects;
 using Xunit;
 using Point3D = Autodesk.Navisworks.Api.Point3D;
@@ -43,6 +47,12 @@ namespace JalsaBex.Navisworks.Tests
             Assert.Equal(new[] { duct.InstanceGuid.ToString() }, selected.ElementsId);
             Assert.Equal(hidden.DocumentId.Guid, selected.DocumentId.Guid);
             Assert.Equal(hidden.DocumentId.Guid, model.GetOrCreateModelUniqueId().Guid);
+
+            // Restoring the view state finds the hidden elements back, and reports its steps.
+            var steps = new ConcurrentQueue<string>();
+            var restored = NavisworksSearchEngine.FindModelItemsFromSavedCollection(document, new[] { hidden }, new ProgressWithCancellation<ReportProgress>(p => steps.Enqueue(p.CurrentStep), CancellationToken.None));
+            Assert.Equal(new[] { beam }, restored);
+            Assert.True(SpinWait.SpinUntil(() => steps.Contains("Restore elements visibility discovering models"), 5000));
         }
 
         [Fact]

@@ -1,10 +1,15 @@
 using System;
 using System.Linq;
+using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using JalsaBex.Common.BIMModeling;
 using PriraTix.JalsaBex.Addins.Autodesk.Revit;
+using PriraTix.JalsaBex.Addins.Common.Models;
+using PriraTix.JalsaBex.Addins.Common.Services;
+using PriraTix.JalsaBex.Addins.Common.ViewModels;
 using PriraTix.JalsaBex.Data.ExternalServiceObjects;
+using Unity;
 using Xunit;
 
 namespace JalsaBex.Revit.Tests;
@@ -13,6 +18,7 @@ namespace JalsaBex.Revit.Tests;
 /// What RevitModelInformationProvider builds a viewpoint from (its ViewpointViewModel is a WPF view model, which Mono cannot load):
 /// the camera, section box, selected and hidden elements RevitHelpers reads from a view.
 /// </summary>
+[Collection("Add-in settings")]
 public class ViewpointTests
 {
     private const double Feet = 0.3048;
@@ -50,8 +56,14 @@ public class ViewpointTests
         view.HideElements(new[] { hidden.Id });
         uiDocument.ActiveView = view;
         uiDocument.Selection.SetElementIds(new[] { selected.Id });
+        var uiApplication = new UIApplication(new Application()) { ActiveUIDocument = uiDocument };
+        IocContainer.Instance.RegisterInstance(uiApplication);
+        var viewpoint = new IssueViewpoint();
+        var pending = new ViewpointPendingUpdateData();
 
-        var camera = RevitHelpers.GetCameraInformation(uiDocument, view);
+        // The request views to issues builds for each view.
+        RevitModelInformationProvider.UpdateCameraInformation(new ModelViewInformationRequested().IncludeSnapshotAndCameraInformation(false), view, viewpoint, pending);
+        var camera = viewpoint.CameraInformation;
         var sectionBox = RevitHelpers.ExportSectionBoxModel(document, view);
         var selection = RevitHelpers.ExportSelectedElementsModel(uiDocument).SelectedElements.Single();
         var hiddenElements = RevitHelpers.GetHiddenElementsInfo(document, view).HiddenElements.Single();
@@ -61,6 +73,8 @@ public class ViewpointTests
         AssertClose(0, 1, 0, camera.Direction);
         AssertClose(0, 0, 1, camera.UpVector);
         Assert.Equal(50 * Math.PI / 180, camera.FOV.Value, 9);
+        Assert.Equal(view.UniqueId, pending.ViewUniqueId);
+        Assert.Equal("110'", new RevitAddinReference(uiApplication).TryConvertFromMeters(camera.Position.X));
         AssertClose(105 * Feet, 10 * Feet, 15 * Feet, sectionBox.Center);
         AssertClose(10 * Feet, 20 * Feet, 30 * Feet, sectionBox.Size);
         Assert.Equal("tower.rvt", selection.DocumentId.Filename);

@@ -8,6 +8,7 @@ using PriraTix.JalsaBex.Addins.Common.Extensions;
 using PriraTix.JalsaBex.Addins.Common.Interfaces;
 using PriraTix.JalsaBex.Addins.Common.Scheduler;
 using PriraTix.JalsaBex.Addins.Common.Services;
+using PriraTix.JalsaBex.Addins.Common.ViewModels.Publishing;
 using System;
 using System.Diagnostics;
 using System.Resources;
@@ -85,6 +86,9 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Navisworks
                 case PUBLISH_BUTTON_ID:
                     OpenPublishWindow();
                     break;
+                case AUTOMATED_TASKS_BUTTON_ID:
+                    OpenAutomatedTasks();
+                    break;
                 case ID_BUTTON_CLASHES_SCAN_UNLINKED_ISSUE:
                     ToggleJalsaBexPaneVisibilityIfNeeded();
                     OpenClashScanUnlinkedIssueWindow();
@@ -103,6 +107,13 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Navisworks
         private static void OpenPublishWindow()
         {
             IocContainer.Instance.Resolve<OpenPublishWindowCommand>().Execute(null);
+        }
+
+        private static void OpenAutomatedTasks()
+        {
+            var viewModel = IocContainer.Instance.Resolve<PublishViewModelBase>();
+            viewModel.InitializeChildren();
+            viewModel.Schedule();
         }
 
         private static void OpenClashSyncWindow()
@@ -160,6 +171,7 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Navisworks
                     tabButtonState = ToggleRibbonButtonVisibility(JalsaBexRibbonPanelType.Selection, canCreateClippingBox);
                     break;
                 case PUBLISH_BUTTON_ID:
+                case AUTOMATED_TASKS_BUTTON_ID:
                     if (Application.Version.RuntimeMajor < NAVISWORKS_RUNTIME_MAJOR_2019)
                     {
                         // publish is hidden for versions below 2019

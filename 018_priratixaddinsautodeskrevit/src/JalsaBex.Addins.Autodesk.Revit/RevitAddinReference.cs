@@ -56,7 +56,7 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Revit
             {
                 try
                 {
-                    return value.Value.ToMeters().MetersToStringWithUnit(revitUnits);
+                    return value.Value.ToFeet().MetersToStringWithUnit(revitUnits);
                 }
                 catch (Exception)
                 {

@@ -42,6 +42,7 @@ namespace JalsaBex.Tests.AddinsCommon
                 Assert.Contains("startRecord=20&returnCount=10&sort=-custom:5", query);
                 Assert.Contains("filters.StatusIds=3&filters.StatusIds=4", query);
                 Assert.Contains("filters.Visibility=1", query);
+                Assert.Equal((int)IssueVisibility.All, new IssueFilter().ToWebApiIssueFilterSummary().Visibility); // no filter on: the panel's request
                 Assert.Contains("filters.CustomAttributes=5=north&filters.CustomAttributes=6=1,2", query);
                 Assert.EndsWith("additionalIncludes=IssueType,Attachments", query);
                 Assert.Equal(41, Assert.Single(result.Issues).Id);

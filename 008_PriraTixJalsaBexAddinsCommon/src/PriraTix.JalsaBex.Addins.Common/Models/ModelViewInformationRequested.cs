@@ -33,10 +33,12 @@ public class ModelViewInformationRequested
 
     public Point3D ManualLocation { get; private set; }
 
+    /// <summary>Requests the snapshot and the camera; <paramref name="include"/> limits the snapshot to the visible part of the view.</summary>
     public ModelViewInformationRequested IncludeSnapshotAndCameraInformation(bool include = true)
     {
-        SnapshotRequested = include;
-        CameraInformationRequested = include;
+        SnapshotRequested = true;
+        CameraInformationRequested = true;
+        SnapshotIncludesOnlyVisiblePortionOfView = include;
         return this;
     }
 

@@ -49,7 +49,7 @@ namespace PriraTix.JalsaBex.Data.ExternalServiceObjects
         public DateRange DueDate { get; set; }
 
         [DataMember]
-        public IssueVisibility Visibility { get; set; }
+        public IssueVisibility Visibility { get; set; } = IssueVisibility.All;
 
         [DataMember]
         public bool? IsUnlinked { get; set; }
