@@ -34,13 +34,13 @@ namespace JalsaBex.AutoCad.Tests
         public void A_section_box_around_the_selected_elements_spans_their_extents()
         {
             var document = Drawing.Open(UnitsValue.Millimeters);
-            var first = document.AddLine(new Point3d(0, 0, 0), new Point3d(2, 3, 0));
-            var second = document.AddLine(new Point3d(1, 1, 4), new Point3d(5, 2, 6));
+            var first = document.AddLine(new Point3d(0, 0, 1), new Point3d(2, 3, 1));
+            var second = document.AddLine(new Point3d(1, 1, 5), new Point3d(5, 2, 7));
 
             SectioningHelper.RestoreSectionBoxIntoActiveView(Selection(first, second));
             var box = SectioningHelper.ExportSectionBox();
 
-            AssertClose(new Point3D(0.0025, 0.0015, 0.003), box.Center);
+            AssertClose(new Point3D(0.0025, 0.0015, 0.004), box.Center);
             AssertClose(new Point3D(0.003, 0.005, 0.006), box.Size); // turned a quarter turn
             Assert.Equal(90, box.Rotation.Z.Value, 9);
         }

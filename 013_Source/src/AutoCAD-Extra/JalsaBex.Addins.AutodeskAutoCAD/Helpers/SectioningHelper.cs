@@ -90,10 +90,10 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.AutoCAD.Helpers
                     var halfHeight = (Math.Abs(extents.MaxPoint.Z) - Math.Abs(extents.MinPoint.Z)) / 2;
                     var center = (Math.Abs(extents.MaxPoint.Z) + Math.Abs(extents.MinPoint.Z)) / 2;
 
-                    var minMin = new Point3d(extents.MinPoint.X, extents.MinPoint.Y, halfHeight);
-                    var minMax = new Point3d(extents.MinPoint.X, extents.MaxPoint.Y, halfHeight);
-                    var maxMax = new Point3d(extents.MaxPoint.X, extents.MaxPoint.Y, halfHeight);
-                    var maxMin = new Point3d(extents.MaxPoint.X, extents.MinPoint.Y, halfHeight);
+                    var minMin = new Point3d(extents.MinPoint.X, extents.MinPoint.Y, center);
+                    var minMax = new Point3d(extents.MinPoint.X, extents.MaxPoint.Y, center);
+                    var maxMax = new Point3d(extents.MaxPoint.X, extents.MaxPoint.Y, center);
+                    var maxMin = new Point3d(extents.MaxPoint.X, extents.MinPoint.Y, center);
 
                     var boundaryPoints = new List<Point3d>()
                     {
@@ -104,8 +104,8 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.AutoCAD.Helpers
                     };
 
                     var section = new Section(new Point3dCollection(boundaryPoints.ToArray()), Vector3d.ZAxis) { State = SectionState.Volume };
-                    section.SetHeight(SectionHeight.HeightAboveSectionLine, center);
-                    section.SetHeight(SectionHeight.HeightBelowSectionLine, center);
+                    section.SetHeight(SectionHeight.HeightAboveSectionLine, halfHeight);
+                    section.SetHeight(SectionHeight.HeightBelowSectionLine, halfHeight);
 
                     space?.AppendEntity(section);
                     transaction.AddNewlyCreatedDBObject(section, true);
