@@ -311,9 +311,9 @@ public static class Issues
             vp["viewState"] = state?.DeepClone();
             vp["viewStateSummary"] = state == null ? null : new JsonObject
             {
-                ["clipMode"] = state.Get("clipMode").Int() ?? 0,
+                ["clipMode"] = state.Get("clipMode")?.DeepClone() ?? 0,
                 ["clippingPlanes"] = state.Get("clippingPlanes")?.DeepClone() ?? new JsonArray(),
-                ["sectionBox"] = state.Get("sectionBox")?.DeepClone(),
+                ["sectionBox"] = state.Get("sectionBox")?.DeepClone() ?? new JsonObject { ["center"] = Origin(), ["rotation"] = Origin(), ["size"] = Origin() },
                 ["hasHiddenElements"] = (state.Get("hiddenElements") as JsonArray)?.Count > 0 || (state.Get("hiddenModels") as JsonArray)?.Count > 0,
                 ["hasSelectedElements"] = (state.Get("selectedElements") as JsonArray)?.Count > 0,
             };
@@ -325,6 +325,8 @@ public static class Issues
             vp["image"] = Store.SaveBlob(r, image.Data, image.ContentType ?? "image/jpeg", image.FileName ?? "viewpoint.jpg", withThumbnail: true);
         }
     }
+
+    private static JsonObject Origin() => new() { ["x"] = 0, ["y"] = 0, ["z"] = 0 };
 
     private static JsonObject FindViewpoint(IssueRec rec, int vpId) =>
         rec.Data["viewpoints"].AsArray().OfType<JsonObject>().FirstOrDefault(v => v["id"].Int() == vpId);

@@ -10,6 +10,7 @@ using JalsaBex.Common.WebAPI.Models.Model.v2;
 using JalsaBex.Common.WebAPI.Models.Model.v2.Clash;
 using JalsaBex.Common.WebAPI.Models.Model.v2.Enums;
 using PriraTix.JalsaBex.Addins.Common.Exceptions;
+using PriraTix.JalsaBex.Addins.Common.Extensions;
 using PriraTix.JalsaBex.Addins.Common.Models;
 using PriraTix.JalsaBex.Addins.Common.Models.Publishing;
 using PriraTix.JalsaBex.Addins.Common.Publishing;
@@ -17,6 +18,7 @@ using PriraTix.JalsaBex.Addins.Common.Services;
 using PriraTix.JalsaBex.Addins.Common.Utils;
 using PriraTix.JalsaBex.Serialization.XML;
 using Xunit;
+using WcfClipMode = PriraTix.JalsaBex.Data.ExternalServiceObjects.ViewpointClipMode;
 
 namespace JalsaBex.Tests.AddinsCommon
 {
@@ -249,6 +251,29 @@ namespace JalsaBex.Tests.AddinsCommon
                 Assert.Equal(new[] { "arch.rvt arch 1hid,2hid False", "mep.rvt mep 3hid False", "site.rvt site  True" },
                     hidden.Select(d => $"{d.DocumentId.Filename} {d.DocumentId.Guid} {string.Join(",", d.ElementsId)} {d.IsModelHidden}"));
                 Assert.Equal("arch 4711", $"{selected.Single().DocumentId.Guid} {selected.Single().ElementsId.Single()}");
+            }
+        }
+
+        [Fact]
+        public async Task ViewStates_ComeBackInTheIssueListAsThePanelMapsThem()
+        {
+            using (var api = await ReplacementWebApi.StartAsync())
+            {
+                await api.SelectProjectAsync();
+                var context = api.Contexts.CreateIssueContext((await Publish(api, NewIssue("Duct clash"))).Single().Id);
+                var planes = new ViewpointViewStateDetail { ClipMode = ViewpointClipMode.ClippingPlanes, ClippingPlanes = new List<ClippingPlane> { new ClippingPlane { Location = new Point3D(1, 2, 3), Direction = new Point3D(0, 0, -1) } } };
+                var box = new ViewpointViewStateDetail { ClipMode = ViewpointClipMode.SectionBox, SectionBox = new SectionBox { Center = new Point3D(4, 5, 6), Rotation = new Point3D(0, 0, 0), Size = new Point3D(1, 1, 1) } };
+                await api.Addin.Client.CreateViewpoint(context, new ViewpointCreationDto { Viewpoint = new ViewpointInput { ViewName = "Planes", ViewpointViewState = planes }, ViewpointSnapshot = Image });
+                await api.Addin.Client.CreateViewpoint(context, new ViewpointCreationDto { Viewpoint = new ViewpointInput { ViewName = "Box", ViewpointViewState = box }, ViewpointSnapshot = Image });
+
+                var listed = await api.Addin.Client.GetIssues(api.Contexts.CreateProjectApiContext(), 0, 10, "-Number", new IssueFilterSummary());
+                var states = listed.Issues.Single().ToIssueWcfCompatibility(new List<ProjectIssueStatus>()).Viewpoints.ToDictionary(v => v.Viewpoint.ViewName, v => v.Viewpoint.ViewState);
+
+                Assert.Equal(WcfClipMode.ClipPlanes, states["Planes"].ClipMode);
+                Assert.Equal("1 2 3", string.Join(" ", states["Planes"].ClipPlanes.Select(p => $"{p.Location.X} {p.Location.Y} {p.Location.Z}")));
+                Assert.True(states["Planes"].SectionBox.Center.IsZero && states["Planes"].SectionBox.Size.IsZero);
+                Assert.Equal(WcfClipMode.Box, states["Box"].ClipMode);
+                Assert.Equal(6, states["Box"].SectionBox.Center.Z);
             }
         }
 

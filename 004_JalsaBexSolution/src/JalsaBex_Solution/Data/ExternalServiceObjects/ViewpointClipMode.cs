@@ -8,7 +8,7 @@ namespace PriraTix.JalsaBex.Data.ExternalServiceObjects
         None = 0,
         SectionBox = 1,
         ClipPlanes = 2,
-        Box = 3,
+        Box = SectionBox,
         Off = None,
         NoClipping = None,
         ClipBox = ClipPlanes,
