@@ -10,7 +10,7 @@ namespace PriraTix.JalsaBex.Communication.Client
         {
         }
 
-        public CachedClientBase(string name) : base(typeof(T).Name)
+        public CachedClientBase(string name) : base(name)
         {
         }
 
