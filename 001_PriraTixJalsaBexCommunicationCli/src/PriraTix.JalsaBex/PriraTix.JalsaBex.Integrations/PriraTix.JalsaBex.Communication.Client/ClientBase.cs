@@ -14,7 +14,7 @@ namespace PriraTix.JalsaBex.Communication.Client
         {
         }
 
-        public ClientBase(string name) : base(typeof(T).Name)
+        public ClientBase(string name) : base(name)
         {
         }
 
