@@ -64,7 +64,7 @@ namespace PriraTix.JalsaBex.Addins.Common.Models
 
         public override int GetHashCode()
         {
-            return (Filename + (Guid ?? string.Empty)).GetHashCode();
+            return 0;
         }
     }
 }
