@@ -23,7 +23,7 @@ namespace PriraTix.JalsaBex.Addins.Common.PresentationUtils
         {
             var webBrowser = (WebBrowser)d;
             var body = (string)e.NewValue;
-            webBrowser.Navigate(body);
+            webBrowser.NavigateToString(string.IsNullOrEmpty(body) ? "&nbsp;" : body);
         }
     }
 }
