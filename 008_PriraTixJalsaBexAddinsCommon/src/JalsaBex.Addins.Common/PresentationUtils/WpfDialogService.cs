@@ -72,6 +72,12 @@ namespace PriraTix.JalsaBex.Addins.Common.PresentationUtils
 
         public void DisplayUnhandledException(string headerMessage, Exception exception, Dispatcher currentDispatcher)
         {
+            if (currentDispatcher != null && !currentDispatcher.CheckAccess())
+            {
+                currentDispatcher.Invoke(() => DisplayUnhandledException(headerMessage, exception, currentDispatcher));
+                return;
+            }
+
             if (exception is ApiExpiredSubscriptionException)
             {
                 DisplayApiExceptionMessageBox(string.Empty, exception.Message, string.Empty);
