@@ -7,6 +7,7 @@ public static class SafeNativeMethods
     [DllImport("ntdll.dll", SetLastError = true)]
     internal static extern uint RtlGetVersion(out OsVersionInfo versionInformation);
 
+    [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
     internal struct OsVersionInfo
     {
 
