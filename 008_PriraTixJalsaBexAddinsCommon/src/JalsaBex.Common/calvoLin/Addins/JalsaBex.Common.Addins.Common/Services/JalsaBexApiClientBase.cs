@@ -189,7 +189,7 @@ namespace PriraTix.JalsaBex.Addins.Common.Services
 					throw new ApiException(response, Resources.Error_ApiTooManyRequests);
 
 				case HttpStatusCode.Conflict:
-					if (response.ContentType.Contains("application/json", StringComparison.OrdinalIgnoreCase))
+					if (response.ContentType?.Contains("application/json", StringComparison.OrdinalIgnoreCase) == true)
 					{
 						var errors = new List<string>();
 						var model = JsonConvert.DeserializeObject<ApiUserProfileNotCreatedModel>(
