@@ -365,11 +365,11 @@ namespace PriraTix.JalsaBex.Addins.Common.Services
                             return new LoginException(Properties.Resources.Error_Unexpected, ex);
                     }
                 }
-                if (faultException.Code.SubCode.Name == "Unauthorized")
+                if (faultException.Code.SubCode?.Name == "Unauthorized")
                 {
                     return new InvalidCredentialException();
                 }
-                if (faultException.Code.SubCode.Name == "Forbidden")
+                if (faultException.Code.SubCode?.Name == "Forbidden")
                 {
                     return new UserAccountLockedException();
                 }
