@@ -251,8 +251,8 @@ public static class TemporaryWcfToWebApiMappings
                    ? new IssueViewState
                      {
                          ClipMode = viewState.ClipMode.CastEnum<ViewpointClipMode>(),
-                         ClipPlanes = viewState.ClippingPlanes.Select(cp => cp.ToWcfClipPlane()).ToList(),
-                         SectionBox = viewState.SectionBox.ToWcfSectionBox()
+                         ClipPlanes = viewState.ClippingPlanes?.Select(cp => cp.ToWcfClipPlane()).ToList(),
+                         SectionBox = viewState.SectionBox?.ToWcfSectionBox()
                      }
                    : null;
     }
