@@ -20,8 +20,8 @@ namespace PriraTix.JalsaBex.Addins.Common.Extensions
       var deviceAvailableScreenWidth = (int)Math.Floor(screen.WorkingArea.Width * dpiScaleX);
       var deviceAvailableScreenHeight = (int)Math.Floor(screen.WorkingArea.Height * dpiScaleX);
 
-      window.Left = (deviceAvailableScreenWidth - window.Width * dpiScaleX) / 2 + screen.WorkingArea.Left * dpiScaleX;
-      window.Top = (deviceAvailableScreenHeight - window.Height * dpiScaleX) / 2 + screen.WorkingArea.Top * dpiScaleX;
+      window.Left = (deviceAvailableScreenWidth - window.Width) / 2 + screen.WorkingArea.Left * dpiScaleX;
+      window.Top = (deviceAvailableScreenHeight - window.Height) / 2 + screen.WorkingArea.Top * dpiScaleX;
     }
 
     public static Size GetContentActualSize(this Window window)
