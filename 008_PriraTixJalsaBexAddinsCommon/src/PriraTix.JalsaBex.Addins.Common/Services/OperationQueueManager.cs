@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.Runtime.ExceptionServices;
 using System.Threading;
 using System.Threading.Tasks;
 // ReSharper disable InlineOutVariableDeclaration
@@ -41,11 +42,21 @@ public class OperationQueueManager
         return await Task.Run(() =>
         {
             var returnValue = default(TResult);
+            ExceptionDispatchInfo error = null;
             EnqueueOperation(() =>
             {
-                returnValue = func(argValue);
+                try
+                {
+                    returnValue = func(argValue);
+                }
+                catch (Exception ex)
+                {
+                    error = ExceptionDispatchInfo.Capture(ex);
+                    throw;
+                }
             }).WaitOne();
 
+            error?.Throw();
             return returnValue;
         });
     }
