@@ -219,7 +219,7 @@ namespace PriraTix.JalsaBex.Addins.Common.ViewModels
 
 				foreach (var attUploadResult in results)
 				{
-					var pendingAttachment = PendingAttachments.FirstOrDefault(x => x.FileName == attUploadResult.CreatedAttachment.Name);
+					var pendingAttachment = PendingAttachments.FirstOrDefault(x => x.FileName == attUploadResult?.CreatedAttachment?.Name);
 
 					if (attUploadResult is { Success: true })
 					{
