@@ -58,7 +58,7 @@ namespace PriraTix.JalsaBex.Addins.Common.ViewModels
 			string changeSetMetadataDescription = null;
 			if (IsAttachmentAction)
 			{
-				changeSetMetadataDescription = changeSet.Changes.FirstOrDefault()?.Property ?? string.Empty;
+				changeSetMetadataDescription = changeSet.Changes?.FirstOrDefault()?.Property ?? string.Empty;
 			}
 
 			return changeSetMetadataDescription;
