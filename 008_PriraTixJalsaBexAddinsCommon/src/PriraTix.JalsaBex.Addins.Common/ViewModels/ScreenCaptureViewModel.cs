@@ -72,6 +72,7 @@ namespace PriraTix.JalsaBex.Addins.Common.ViewModels
         public void StartDrawing(Point initialPoint)
         {
             startPoint = initialPoint;
+            mousePosition = initialPoint;
             IsDrawing = true;
             UpdateSelectionRectangle();
         }
@@ -117,7 +118,10 @@ namespace PriraTix.JalsaBex.Addins.Common.ViewModels
             System.Drawing.Image image;
             using (var ms = new MemoryStream(BaseImage))
             {
-                image = System.Drawing.Image.FromStream(ms);
+                using (var source = System.Drawing.Image.FromStream(ms))
+                {
+                    image = new Bitmap(source);
+                }
             }
 
             var drawnRectangle = GetDrawnRectangle();
