@@ -144,7 +144,7 @@ public class UserApplicationSettingsViewModel : ViewModel
             this.supportedFeatures = addinReference.SupportedFeatures;
             this.ApplicationName = addinReference.AddinType.GetDescriptionAttribute();
             this.ViewInModelBehaviorViewModel = new ViewInModelBehaviorViewModel(currentUserProvider.CurrentUser.UserAddinSettings?.ViewInModelSettings, supportedFeatures);
-            this.AddinSettings = currentUserProvider.CurrentUser.UserAddinSettings;
+            this.AddinSettings = currentUserProvider.CurrentUser.UserAddinSettings ?? new UserAddinSettings();
             this.showClashSpheresAsBillboardsInsteadOfSphere = currentUserProvider.CurrentUser.UserAddinSettings?.ShowClashSpheresAsBillboardsInsteadOfSpheres == true;
             this.arePinpointsVisibleByDefault = currentUserProvider.CurrentUser.UserAddinSettings?.ArePinpointsVisibleByDefault != false;
             this.includeViewpointViewState = currentUserProvider.CurrentUser.UserAddinSettings?.IncludeViewpointViewState ?? true;
