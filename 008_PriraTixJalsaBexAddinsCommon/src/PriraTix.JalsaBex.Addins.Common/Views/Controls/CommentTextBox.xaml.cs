@@ -54,7 +54,8 @@ public partial class CommentTextBox : IFocusControl
         var text = e.DataObject.GetData(DataFormats.Text) as string;
         if (text != null)
         {
-            textBox.Document.ContentEnd.InsertTextInRun(text);
+            textBox.Selection.Text = text;
+            textBox.CaretPosition = textBox.Selection.End;
         }
 
         e.CancelCommand();
