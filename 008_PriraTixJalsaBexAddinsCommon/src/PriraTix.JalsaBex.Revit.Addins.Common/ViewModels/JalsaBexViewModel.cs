@@ -899,6 +899,10 @@ namespace PriraTix.JalsaBex.Addins.Common.ViewModels
             {
                 OnAsyncException(new ExceptionEventArgs(e));
             }
+            finally
+            {
+                HubsLoading = false;
+            }
         }
 
         /// <summary>
@@ -1318,6 +1322,7 @@ namespace PriraTix.JalsaBex.Addins.Common.ViewModels
         {
             var previouslySelectedValues = filterSelectedItems.ToList();
 
+            filterSelectedItems.Clear();
             filterItemsSource.Clear();
             filterItemsSource.AddRange(newValues);
             filterSelectedItems.AddRange(newValues.Where(newVal => previouslySelectedValues.Any(
@@ -1330,6 +1335,7 @@ namespace PriraTix.JalsaBex.Addins.Common.ViewModels
 
             Project.ProjectDetail.IssuesGroups.Sort();
 
+            FilterOptions.SelectedGroup.Clear();
             FilterOptions.ProjectIssuesGroups.Clear();
             FilterOptions.ProjectIssuesGroups.AddRange(Project.ProjectDetail.IssuesGroups);
 
@@ -1343,6 +1349,8 @@ namespace PriraTix.JalsaBex.Addins.Common.ViewModels
                 var previouslySelectedAuthors = FilterOptions.SelectedAuthor.ToList();
                 var previouslySelectedAssignedTo = FilterOptions.SelectedAssignedTo.ToList();
 
+                FilterOptions.SelectedAuthor.Clear();
+                FilterOptions.SelectedAssignedTo.Clear();
                 FilterOptions.ProjectUsers.Clear();
 
                 if (SelectedProject != null)
