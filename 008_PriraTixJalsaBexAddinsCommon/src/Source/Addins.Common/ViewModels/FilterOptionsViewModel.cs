@@ -830,8 +830,8 @@ namespace PriraTix.JalsaBex.Addins.Common.ViewModels
             return new IssueSortInfos()
             {
                 SortDirection = SortDirection,
-                SortField = SortField.SortByFieldValue,
-                CustomAttributeId = SortField.SortByFieldValue == SortByField.CustomAttribute ?
+                SortField = SortField?.SortByFieldValue ?? SortByField.CreationDate,
+                CustomAttributeId = SortField?.SortByFieldValue == SortByField.CustomAttribute ?
                                     SortField.CustomAttributeId : 0      // Beacuse there are some field that does not have any attribute id (enums)
             };
         }
@@ -1020,7 +1020,7 @@ namespace PriraTix.JalsaBex.Addins.Common.ViewModels
             TeamLabel = projectSystemAttributeNames.GetLabel(ProjectSystemAttributeType.Teams);
             GroupLabel = projectSystemAttributeNames.GetLabel(ProjectSystemAttributeType.Group);
             VisibilityLabel = projectSystemAttributeNames.GetLabel(ProjectSystemAttributeType.Visibility);
-            UnlinkedIssueLabel = projectSystemAttributeNames.GetLabel(ProjectSystemAttributeType.Visibility);
+            UnlinkedIssueLabel = null;
             DueDateLabel = projectSystemAttributeNames.GetLabel(ProjectSystemAttributeType.DueDate);
         }
 
