@@ -64,6 +64,7 @@ public class CommonSchedulingOptionsViewModel : ViewModel
         {
             startTime = value;
             OnPropertyChanged(nameof(StartTime));
+            OnPropertyChanged(nameof(IsSavingEnabled));
         }
     }
 
@@ -88,6 +89,7 @@ public class CommonSchedulingOptionsViewModel : ViewModel
         {
             startDate = value;
             OnPropertyChanged(nameof(StartDate));
+            OnPropertyChanged(nameof(IsSavingEnabled));
             OnPropertyChanged(nameof(SelectableTimeRangeStart));
         }
     }
