@@ -487,6 +487,11 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Navisworks
         private static void DeleteAnonViewIfExists()
         {
             var state = ComApiBridge.State;
+            if (state.SavedViews().Count == 0)
+            {
+                return;
+            }
+
             var newView = state.SavedViews().Last();
             if (newView.name == "temp-view")
             {
