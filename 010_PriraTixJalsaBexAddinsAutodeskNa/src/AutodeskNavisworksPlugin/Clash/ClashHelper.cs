@@ -30,7 +30,7 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Navisworks.Clash
                 }
                 else if (clashGroup != null)
                 {
-                    var subGroupResults = GetClashResultsForTest(clashGroup);
+                    var subGroupResults = GetClashResultsForTest(clashGroup, statusFilter);
 
                     if (subGroupResults.Any())
                     {
