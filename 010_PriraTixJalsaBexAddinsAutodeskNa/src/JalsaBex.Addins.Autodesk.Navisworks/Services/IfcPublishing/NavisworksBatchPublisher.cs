@@ -98,7 +98,7 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Navisworks.Services.IfcPublishing
                 publishedIfc.SetError(exception);
 
                 PublishContext.LogIfcExportError(publishedIfc);
-                processedItems.Add(publishedIfc);
+                lock (processedItems) { processedItems.Add(publishedIfc); }
             }
         }
 
@@ -108,14 +108,14 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Navisworks.Services.IfcPublishing
             {
                 var uploadResult = await ifcUploader.UploadIfc(publishableIfc);
 
-                processedItems.Add(new IfcPublishResult(publishableIfc, uploadResult.ProjectModelId));
+                lock (processedItems) { processedItems.Add(new IfcPublishResult(publishableIfc, uploadResult.ProjectModelId)); }
             }
             catch (Exception exception)
             {
                 var publishedIfc = new IfcPublishResult(publishableIfc);
                 publishedIfc.SetError(exception);
 
-                processedItems.Add(publishedIfc);
+                lock (processedItems) { processedItems.Add(publishedIfc); }
             }
         }
 
