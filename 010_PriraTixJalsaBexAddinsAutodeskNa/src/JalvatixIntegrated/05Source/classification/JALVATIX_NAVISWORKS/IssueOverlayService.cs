@@ -115,7 +115,10 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Navisworks.Overlays
 
         private void RemoveIssue(IssueViewModel issueViewModel)
         {
-            this.overlaysPerIssues[issueViewModel.Issue.Id]?.Dispose();
+            if (this.overlaysPerIssues.TryGetValue(issueViewModel.Issue.Id, out IssueOverlayViewModel issueOverlayViewModel))
+            {
+                issueOverlayViewModel?.Dispose();
+            }
 
             this.overlaysPerIssues.Remove(issueViewModel.Issue.Id);
         }
