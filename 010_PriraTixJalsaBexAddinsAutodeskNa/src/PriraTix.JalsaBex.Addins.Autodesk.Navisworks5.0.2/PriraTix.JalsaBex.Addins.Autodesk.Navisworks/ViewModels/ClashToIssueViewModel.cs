@@ -332,6 +332,7 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Navisworks.ViewModels
                 if (showMessageEventArgs.Result == MessageResult.No)
                 {
                     IsBusy = false;
+                    JalsaBexViewModel.IsLoading = false;
                     return;
                 }
             }
