@@ -30,7 +30,7 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Navisworks.Commands
 
         private void CreateIssueFromActiveView()
         {
-            if (!System.Windows.Threading.Dispatcher.CurrentDispatcher.CheckAccess())
+            if (!this.UiDispatcher.CheckAccess())
             {
                 ThreadPool.QueueUserWorkItem(
                     (o) =>

@@ -12,6 +12,8 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Navisworks.Commands
    {
       protected OperationQueueManager OperationQueueManager { get; }
       protected JalsaBexViewModel ViewModel { get; }
+      /// <summary>The dispatcher of the thread that built the command, Navisworks' UI thread.</summary>
+      protected System.Windows.Threading.Dispatcher UiDispatcher { get; } = System.Windows.Threading.Dispatcher.CurrentDispatcher;
       public NavisworksModelInformationProvider NavisworksModelInformationProvider => ViewModel.ModelInformationProvider as NavisworksModelInformationProvider;
 
       public NavisworksApplicationCommand(JalsaBexViewModel viewModel, OperationQueueManager operationQueueManager, string text = "") : base(text)
