@@ -26,7 +26,7 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Navisworks.Commands
 
         private void OpenClashToIssue()
         {
-            if (!System.Windows.Threading.Dispatcher.CurrentDispatcher.CheckAccess())
+            if (!this.UiDispatcher.CheckAccess())
             {
                 ThreadPool.QueueUserWorkItem(
                     (o) =>
