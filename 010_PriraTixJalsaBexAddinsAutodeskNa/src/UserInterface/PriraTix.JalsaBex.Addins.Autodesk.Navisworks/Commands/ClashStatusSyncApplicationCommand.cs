@@ -1,7 +1,6 @@
 using System.Linq;
 using System.Threading;
 using System.Windows;
-using System.Windows.Threading;
 using PriraTix.JalsaBex.Addins.Autodesk.Navisworks.Synchronizing;
 using PriraTix.JalsaBex.Addins.Autodesk.Navisworks.ViewModels;
 using PriraTix.JalsaBex.Addins.Autodesk.Navisworks.Views;
@@ -30,7 +29,7 @@ public class ClashStatusSyncApplicationCommand : NavisworksApplicationCommand
 
     private void SynchronizeClashStatus()
     {
-        if (!Dispatcher.CurrentDispatcher.CheckAccess())
+        if (!UiDispatcher.CheckAccess())
         {
             ThreadPool.QueueUserWorkItem(a =>
             {
