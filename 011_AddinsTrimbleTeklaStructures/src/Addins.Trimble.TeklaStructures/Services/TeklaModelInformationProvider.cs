@@ -94,12 +94,12 @@ namespace PriraTix.JalsaBex.Addins.Trimble.TeklaStructures.Services
 		private ViewpointViewModel UpdateViewpointFromView(ModelViewInformationRequested infoRequested, ViewpointViewModel viewpointVm, TeklaView view)
 		{
 			string modelName = this.teklaClient.Model.GetInfo().ModelName;
-			viewpointVm.ViewName = view.Name;
+			viewpointVm.ViewName = view?.Name;
 			viewpointVm.ModelName = modelName;
 			ViewpointPendingUpdateData updatedData = viewpointVm.BeginEdit();
 			updatedData.ViewName = viewpointVm.ViewName;
 			updatedData.ModelName = viewpointVm.ModelName;
-			if (infoRequested.CameraInformationRequested)
+			if (infoRequested.CameraInformationRequested && view != null)
 			{
 				viewpointVm.Viewpoint.CameraInformation = this.GetCameraInformation(view);
 				updatedData.OrthogonalCamera = viewpointVm.Viewpoint.CameraInformation.ToWebApiOrthogonalCamera();
