@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Windows;
+using System.Windows.Threading;
 using WinForms = System.Windows.Forms;
 using PriraTix.JalsaBex.Addins.Common.Utils;
 using JalsaBex.Common.WebAPI.Models.Model.v2.Enums;
@@ -52,7 +53,7 @@ public partial class MainWindow : Window
             case StatusType.Cancelled:
             case StatusType.Error:
                 ShowBalloonTipInfo(WinForms.ToolTipIcon.Error, publishSchedulerEventArgs.MessageStr);
-                ExitApplication();
+                ExitAfterBalloonTip();
                 break;
             case StatusType.Waiting:
                 ShowBalloonTipInfo(WinForms.ToolTipIcon.None, publishSchedulerEventArgs.MessageStr);
@@ -62,7 +63,7 @@ public partial class MainWindow : Window
                 break;
             case StatusType.Completed:
                 ShowBalloonTipInfo(WinForms.ToolTipIcon.None, publishSchedulerEventArgs.MessageStr);
-                ExitApplication();
+                ExitAfterBalloonTip();
                 break;
             default:
                 throw new ArgumentOutOfRangeException(nameof(publishSchedulerEventArgs), publishSchedulerEventArgs.JobStatus, "Unexpected job status.");
@@ -88,6 +89,17 @@ public partial class MainWindow : Window
             notifyIcon.Dispose();
             notifyIcon = null;
         }
+    }
+
+    private void ExitAfterBalloonTip()
+    {
+        var timer = new DispatcherTimer(DispatcherPriority.Normal, Dispatcher) { Interval = TimeSpan.FromMilliseconds(2000) };
+        timer.Tick += (s, e) =>
+        {
+            timer.Stop();
+            ExitApplication();
+        };
+        timer.Start();
     }
 
     private void HideMainWindow(object sender, CancelEventArgs e)
