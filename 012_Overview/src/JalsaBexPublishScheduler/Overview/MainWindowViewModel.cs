@@ -50,10 +50,11 @@ internal class MainWindowViewModel
             }
 
             process.StartInfo.WindowStyle = ProcessWindowStyle.Minimized;
+            Dispatcher dispatcher = Dispatcher.CurrentDispatcher;
+            process.EnableRaisingEvents = true;
+            process.Exited += (sender, args) => dispatcher.BeginInvoke(DispatcherPriority.Normal, (Action)(() =>
+                OnJobStateChanged(new PublishSchedulerEventArgs(StatusType.Completed, Resource.PublishScheduler_Publish + " (" + options.TaskName + ") " + Resource.PublishScheduler_Done))));
             process.Start();
-
-            process.WaitForExit();
-            OnJobStateChanged(new PublishSchedulerEventArgs(StatusType.Completed, Resource.PublishScheduler_Publish + " (" + options.TaskName + ") " + Resource.PublishScheduler_Done));
         }
         catch (Exception)
         {
