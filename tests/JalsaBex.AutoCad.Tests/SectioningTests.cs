@@ -30,17 +30,19 @@ namespace JalsaBex.AutoCad.Tests
             Assert.Equal(30, ((readBack.Rotation.Z.Value % 180) + 180) % 180, 9); // a box turned half a turn is the same box
         }
 
-        [Fact]
-        public void A_section_box_around_the_selected_elements_spans_their_extents()
+        [Theory]
+        [InlineData(0)]
+        [InlineData(-8)] // below zero
+        public void A_section_box_around_the_selected_elements_spans_their_extents(double shift)
         {
             var document = Drawing.Open(UnitsValue.Millimeters);
-            var first = document.AddLine(new Point3d(0, 0, 1), new Point3d(2, 3, 1));
-            var second = document.AddLine(new Point3d(1, 1, 5), new Point3d(5, 2, 7));
+            var first = document.AddLine(new Point3d(0, 0, 1 + shift), new Point3d(2, 3, 1 + shift));
+            var second = document.AddLine(new Point3d(1, 1, 5 + shift), new Point3d(5, 2, 7 + shift));
 
             SectioningHelper.RestoreSectionBoxIntoActiveView(Selection(first, second));
             var box = SectioningHelper.ExportSectionBox();
 
-            AssertClose(new Point3D(0.0025, 0.0015, 0.004), box.Center);
+            AssertClose(new Point3D(0.0025, 0.0015, (4 + shift) / 1000), box.Center);
             AssertClose(new Point3D(0.003, 0.005, 0.006), box.Size); // turned a quarter turn
             Assert.Equal(90, box.Rotation.Z.Value, 9);
         }

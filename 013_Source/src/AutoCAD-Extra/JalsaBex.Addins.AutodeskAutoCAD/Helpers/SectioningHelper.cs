@@ -87,8 +87,8 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.AutoCAD.Helpers
                     var visibleIds = PriraTix.JalsaBex.Addins.Autodesk.AutoCAD.Helpers.ModelObjectsHelper.GetObjectIdFromSelectedElements(selectedElements);
                     var extents = CameraInformationHelper.GetExtentsOfSelectedElements(transaction, visibleIds);
 
-                    var halfHeight = (Math.Abs(extents.MaxPoint.Z) - Math.Abs(extents.MinPoint.Z)) / 2;
-                    var center = (Math.Abs(extents.MaxPoint.Z) + Math.Abs(extents.MinPoint.Z)) / 2;
+                    var halfHeight = (extents.MaxPoint.Z - extents.MinPoint.Z) / 2;
+                    var center = (extents.MaxPoint.Z + extents.MinPoint.Z) / 2;
 
                     var minMin = new Point3d(extents.MinPoint.X, extents.MinPoint.Y, center);
                     var minMax = new Point3d(extents.MinPoint.X, extents.MaxPoint.Y, center);
@@ -225,26 +225,30 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.AutoCAD.Helpers
             var clippingPlanes = GetClippingPlanes();
             var document = DocumentHelper.GetActiveDocument();
             var unitConversionFactor = UnitsConverter.GetConversionFactor(document.Database.Insunits, UnitsValue.Meters);
-            foreach (Section section in clippingPlanes)
+            using (var transaction = document.Database.TransactionManager.StartTransaction())
             {
-                if (section.Boundary.Count != 2)
+                foreach (Section clippingPlane in clippingPlanes)
                 {
-                    MessageBox.Show(Resources.ClippingPlaneNot2VerticesError, Resources.Warning, MessageBoxButton.OK, MessageBoxImage.Warning);
-                    continue;
+                    var section = (Section)transaction.GetObject(clippingPlane.ObjectId, OpenMode.ForRead);
+                    if (section.Boundary.Count != 2)
+                    {
+                        MessageBox.Show(Resources.ClippingPlaneNot2VerticesError, Resources.Warning, MessageBoxButton.OK, MessageBoxImage.Warning);
+                        continue;
+                    }
+
+                    var direction = section.ViewingDirection.Negate();
+                    var point1 = section.Boundary[0];
+                    var point2 = section.Boundary[1];
+                    var out1 = new Point3D((point1.X + point2.X) / 2, (point1.Y + point2.Y) / 2, (point1.Z + point2.Z) / 2);
+                    var exportClippinPlane = new ClipPlane()
+                    {
+                        Direction = new Point3D(direction.X, direction.Y, direction.Z),
+                        Location = out1 * unitConversionFactor,
+                        Enabled = true
+                    };
+
+                    yield return exportClippinPlane;
                 }
-
-                var direction = section.ViewingDirection.Negate();
-                var point1 = section.Boundary[0];
-                var point2 = section.Boundary[1];
-                var out1 = new Point3D((point1.X + point2.X) / 2, (point1.Y + point2.Y) / 2, (point1.Z + point2.Z) / 2);
-                var exportClippinPlane = new ClipPlane()
-                {
-                    Direction = new Point3D(direction.X, direction.Y, direction.Z),
-                    Location = out1 * unitConversionFactor,
-                    Enabled = true
-                };
-
-                yield return exportClippinPlane;
             }
         }
 
@@ -261,7 +265,9 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.AutoCAD.Helpers
 
             var unitConversionFactor = UnitsConverter.GetConversionFactor(document.Database.Insunits, UnitsValue.Meters);
             using (document.LockDocument())
+            using (var transaction = document.Database.TransactionManager.StartTransaction())
             {
+                autocadSectionbox = (Section)transaction.GetObject(autocadSectionbox.ObjectId, OpenMode.ForRead);
                 var rotationDirectionVector = autocadSectionbox.ViewingDirection;
                 var directionWidth = autocadSectionbox.Boundary[0].GetVectorTo(autocadSectionbox.Boundary[1]).GetNormal();
                 var verticalDirectionVector = autocadSectionbox.VerticalDirection;
