@@ -17,6 +17,7 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.AutoCAD.Helpers
 				return layerTable.Cast<ObjectId>()
 					.Select(id => (LayerTableRecord)transaction.GetObject(id, OpenMode.ForRead))
 					.Where(layer => layerProperties == LayerProperties.Frozen ? layer.IsFrozen : layer.IsOff)
+					.Select(layer => (LayerTableRecord)layer.Clone())
 					.ToList();
 			}
 		}
