@@ -66,7 +66,7 @@ namespace JalsaBex.Common.WebAPI.Models.Model.v2.Serializers
         {
             if(value is DateTime dateTimeValue)
             {
-                return dateTimeValue.ToString("R");
+                return dateTimeValue.ToUniversalTime().ToString("R");
             }
 
             return value.ToString();
