@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.Runtime.ExceptionServices;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Threading;
@@ -174,10 +175,18 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Revit
             return await Task.Run(() =>
             {
                 TResult? result = default;
+                ExceptionDispatchInfo? error = null;
 
                 var operationCompleted = EnqueueOperation((_) =>
                 {
-                    result = func(_, argValue);
+                    try
+                    {
+                        result = func(_, argValue);
+                    }
+                    catch (Exception ex)
+                    {
+                        error = ExceptionDispatchInfo.Capture(ex);
+                    }
                 });
 
                 if (!operationCompleted.WaitOne(TimeSpan.FromMinutes(10)))
@@ -185,6 +194,7 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Revit
                     throw new TimeoutException();
                 }
 
+                error?.Throw();
                 return result;
             });
         }
