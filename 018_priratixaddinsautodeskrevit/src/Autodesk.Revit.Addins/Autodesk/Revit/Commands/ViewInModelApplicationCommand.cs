@@ -170,7 +170,11 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Revit.Commands
                 return null;
             }
 
-            var initialBoundXYZ = doc.GetElement(selectedElementIds.FirstOrDefault()).get_BoundingBox(view);
+            var initialBoundXYZ = selectedElementIds.Select(id => doc.GetElement(id)?.get_BoundingBox(view)).FirstOrDefault(b => b is not null);
+            if (initialBoundXYZ is null)
+            {
+                return null;
+            }
             //Set default values
             var minX = initialBoundXYZ.Min.X;
             var minY = initialBoundXYZ.Min.Y;
@@ -181,7 +185,11 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Revit.Commands
 
             foreach (var id in selectedElementIds)
             {
-                var boundingBox = doc.GetElement(id).get_BoundingBox(view);
+                var boundingBox = doc.GetElement(id)?.get_BoundingBox(view);
+                if (boundingBox is null)
+                {
+                    continue;
+                }
 
                 if (boundingBox.Max.X > maxX)
                 {
@@ -397,12 +405,13 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Revit.Commands
             }
 
 
-            using (doc.StartTransaction("Set cropbox to active and visible"))
+            using (var cropTransaction = doc.StartTransaction("Set cropbox to active and visible"))
             {
                 revitViewPoint.CropBoxActive = true;
                 revitViewPoint.CropBoxVisible = true;
+                revitViewPoint.SetOrientation(orientation3D);
+                cropTransaction.Commit();
             }
-            revitViewPoint.SetOrientation(orientation3D);
 
             return revitViewPoint;
         }
@@ -555,7 +564,10 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Revit.Commands
             }
 
             var view3D = this.NavigateToViewPoint(uiApp, viewpoint, null);
-            ZoomAndCenterViewRectangle(uiApp.ActiveUIDocument, view3D, viewpoint.CameraInformation);
+            if (view3D is not null)
+            {
+                ZoomAndCenterViewRectangle(uiApp.ActiveUIDocument, view3D, viewpoint.CameraInformation);
+            }
 
             var shouldClip = viewpoint.ViewState?.ClipMode == ViewpointClipMode.SectionBox || (viewpoint.ViewState?.SectionBox is not null && viewpoint.ViewState.SectionBox.Size.X.GetValueOrDefault() > 0.001);
 
