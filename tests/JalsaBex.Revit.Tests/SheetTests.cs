@@ -71,6 +71,21 @@ public class SheetTests
     }
 
     [Fact]
+    public void A_plan_whose_view_range_has_an_unlimited_top_lies_on_the_top_of_its_box()
+    {
+        var uiDocument = Model(out var document, out var sheet);
+        var viewport = PlacePlan(document, sheet, new XYZ(2, 1, 0));
+        var viewRange = ((ViewPlan)document.GetElement(viewport.ViewId)).ViewRange;
+        viewRange.LevelIds.Remove(PlanViewPlane.TopClipPlane);
+        viewRange.Offsets[PlanViewPlane.TopClipPlane] = 30; // with no level, an elevation
+
+        var instance = new SheetCoordinateConverter(uiDocument, sheet).GetSheetInstances().Single();
+
+        AssertClose(100 * Feet, 30 * Feet, 30 * Feet, instance.Position);
+        Assert.Equal(instance.CropBoxCenter.Z.Value + instance.CropBoxSize.Z.Value / 2, instance.Position.Z.Value, 9);
+    }
+
+    [Fact]
     public void The_biggest_viewport_is_the_default_and_rotated_or_unsupported_views_are_left_out()
     {
         var uiDocument = Model(out var document, out var sheet);

@@ -202,7 +202,7 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Revit.SheetsHandling
                 Level topLevel = (Level)document.GetElement(viewRange.GetLevelId(PlanViewPlane.TopClipPlane));
 
                 double topOffset = viewRange.GetOffset(PlanViewPlane.TopClipPlane);
-                double elevation = topLevel.ProjectElevation + topOffset;
+                double elevation = (topLevel?.ProjectElevation ?? 0) + topOffset;
 
                 XYZ projectedOrigin = viewportWorldPoint.SetZ(elevation);
                 viewPoint = projectedOrigin.ToWorldCoords(document);
