@@ -26,7 +26,7 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Revit.Utils
         public static BoundingBoxXYZ Scale(this BoundingBoxXYZ boundingBox, double scaleBy)
         {
             var g3BoundingBox = new AxisAlignedBox3d(boundingBox.Min.ToVectorG3(), boundingBox.Max.ToVectorG3());
-            g3BoundingBox.Scale(scaleBy, scaleBy, 0);
+            g3BoundingBox.Scale(scaleBy, scaleBy, scaleBy);
             return g3BoundingBox.ToRevitBoundingBox();
         }
 
