@@ -56,6 +56,8 @@ public static class IfcExportHelpers
                 throw new IfcExporterException("The export failed. Take a look at the Revit logs for more info.");
             }
 
+            transaction.Commit();
+
             transactionGroup.RollBack();
 
             return failurePreprocessor.WarningMessages;
