@@ -35,7 +35,7 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Revit.ViewModels
         public ICollectionView AllSheetsView { get; }
         public Dictionary<SheetRenderMode, string> ExportFormats { get; }
 
-        private SheetRenderMode SelectedSheetFormat
+        public SheetRenderMode SelectedSheetFormat
         {
             get => selectedSheetFormat;
             set
