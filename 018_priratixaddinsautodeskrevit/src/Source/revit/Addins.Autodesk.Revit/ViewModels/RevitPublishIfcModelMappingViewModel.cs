@@ -191,7 +191,7 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Revit.ViewModels
                 {
                     reasonMessage = Resources.PublishWindow_Label_Summary_IfcRevisionWillNotBePublished_BecauseNoModelSelected;
                 }
-                else
+                else if (reasonMessage == null)
                 {
                     status = Resources.PublishWindow_Label_Summary_IfcRevisionWillBePublished;
                 }
