@@ -50,6 +50,7 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Revit.PdfPrinting
         private string currentProfileId;
         private bool isInitialized;
         private static bool _isRevitPrintManagerInitialized;
+        private static Document _revitPrintManagerInitializedDocument;
         private static string _ourPdfPrinterName = null;
         private readonly Dictionary<int, string> novaPdfApiLicenceKeysByVersion = new Dictionary<int, string>
         {
@@ -266,7 +267,7 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Revit.PdfPrinting
 
         public static PrintManager InitializeRevitPrintManager(Document document)
         {
-            if (_isRevitPrintManagerInitialized)
+            if (_isRevitPrintManagerInitialized && document.Equals(_revitPrintManagerInitializedDocument))
                 return document.PrintManager;
 
             var changedSystemDefaultPrinter = false;
@@ -287,6 +288,7 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Revit.PdfPrinting
                 printManager.SelectNewPrintDriver(pdfPrinterName);
 
                 _isRevitPrintManagerInitialized = true;
+                _revitPrintManagerInitializedDocument = document;
                 return printManager;
             }
             finally
