@@ -18,7 +18,7 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Navisworks.Commands
 
         private void ExecuteCommand()
         {
-            if (!System.Windows.Threading.Dispatcher.CurrentDispatcher.CheckAccess())
+            if (!this.UiDispatcher.CheckAccess())
             {
                 ThreadPool.QueueUserWorkItem(
                 (o) =>

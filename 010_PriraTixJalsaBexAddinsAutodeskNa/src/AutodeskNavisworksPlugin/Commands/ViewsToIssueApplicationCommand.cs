@@ -11,7 +11,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Input;
-using System.Windows.Threading;
 using Unity;
 
 namespace PriraTix.JalsaBex.Addins.Autodesk.Navisworks.Commands
@@ -25,7 +24,7 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Navisworks.Commands
 
         private void CreateIssueFromExistingViews()
         {
-            if (!Dispatcher.CurrentDispatcher.CheckAccess())
+            if (!UiDispatcher.CheckAccess())
             {
                 OperationQueueManager.EnqueueOperation(CreateIssueFromExistingViews);
                 return;

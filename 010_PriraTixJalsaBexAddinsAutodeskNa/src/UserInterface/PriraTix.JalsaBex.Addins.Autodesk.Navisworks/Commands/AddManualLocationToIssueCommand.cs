@@ -1,5 +1,4 @@
 using System;
-using System.Windows.Threading;
 using PriraTix.JalsaBex.Addins.Autodesk.Navisworks.Utils;
 using PriraTix.JalsaBex.Addins.Common.Extensions;
 using PriraTix.JalsaBex.Addins.Common.Interfaces;
@@ -27,7 +26,7 @@ public class AddManualLocationToIssueCommand : NavisworksApplicationCommand
 
     private void Execute(IssueViewModel issueViewModel)
     {
-        if (!Dispatcher.CurrentDispatcher.CheckAccess())
+        if (!UiDispatcher.CheckAccess())
         {
             throw new InvalidOperationException("This method must be called on the main thread.");
         }

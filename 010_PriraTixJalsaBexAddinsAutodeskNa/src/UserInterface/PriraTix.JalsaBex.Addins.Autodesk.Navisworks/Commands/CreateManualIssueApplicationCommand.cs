@@ -1,5 +1,4 @@
 using System.Threading;
-using System.Windows.Threading;
 using PriraTix.JalsaBex.Addins.Autodesk.Navisworks.ViewModels;
 using PriraTix.JalsaBex.Addins.Common;
 using PriraTix.JalsaBex.Addins.Common.Commands;
@@ -46,7 +45,7 @@ public class CreateManualIssueApplicationCommand : NavisworksApplicationCommand
 
     private void CreateManualIssueFromActiveView()
     {
-        if (!Dispatcher.CurrentDispatcher.CheckAccess())
+        if (!UiDispatcher.CheckAccess())
         {
             ThreadPool.QueueUserWorkItem(a =>
             {

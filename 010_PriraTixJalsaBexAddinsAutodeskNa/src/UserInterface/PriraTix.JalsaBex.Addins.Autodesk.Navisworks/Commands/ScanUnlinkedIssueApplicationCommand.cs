@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Windows;
-using System.Windows.Threading;
 using PriraTix.JalsaBex.Addins.Autodesk.Navisworks.Synchronizing;
 using PriraTix.JalsaBex.Addins.Autodesk.Navisworks.ViewModels;
 using PriraTix.JalsaBex.Addins.Autodesk.Navisworks.Views;
@@ -30,9 +29,9 @@ public class ScanUnlinkedIssueApplicationCommand : NavisworksApplicationCommand
 
     private async void ScanUnlinkedIssue()
     {
-        if (!Dispatcher.CurrentDispatcher.CheckAccess())
+        if (!UiDispatcher.CheckAccess())
         {
-            Dispatcher.CurrentDispatcher.Invoke(ScanUnlinkedIssue);
+            UiDispatcher.Invoke(ScanUnlinkedIssue);
 
             return;
         }

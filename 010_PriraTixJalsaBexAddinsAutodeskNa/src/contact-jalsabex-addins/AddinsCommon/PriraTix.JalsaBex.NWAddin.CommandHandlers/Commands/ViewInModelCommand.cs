@@ -6,7 +6,6 @@ using PriraTix.JalsaBex.Addins.Common.Utils;
 using PriraTix.JalsaBex.Addins.Common.ViewModels;
 using PriraTix.JalsaBex.Addins.Autodesk.Navisworks.Utils;
 using System;
-using System.Windows.Threading;
 
 namespace PriraTix.JalsaBex.Addins.Autodesk.Navisworks.Commands
 {
@@ -52,7 +51,7 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Navisworks.Commands
 
       private void NavigateToIssue(IssueViewModel issueVm)
       {
-         if (!Dispatcher.CurrentDispatcher.CheckAccess())
+         if (!UiDispatcher.CheckAccess())
          {
             throw new InvalidOperationException("This method must be called on the main thread.");
          }
