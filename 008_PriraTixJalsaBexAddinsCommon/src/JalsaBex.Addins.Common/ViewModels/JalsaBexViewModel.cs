@@ -1749,6 +1749,7 @@ namespace PriraTix.JalsaBex.Addins.Common.ViewModels
         {
             var previouslySelectedValues = filterSelectedItems.ToList();
 
+            filterSelectedItems.Clear();
             filterItemsSource.Clear();
             filterItemsSource.AddRange(newValues);
 
@@ -1761,6 +1762,7 @@ namespace PriraTix.JalsaBex.Addins.Common.ViewModels
 
             Project.ProjectDetail.IssuesGroups.Sort();
 
+            FilterOptions.SelectedGroup.Clear();
             FilterOptions.ProjectIssuesGroups.Clear();
             FilterOptions.ProjectIssuesGroups.AddRange(Project.ProjectDetail.IssuesGroups);
 
@@ -1773,6 +1775,8 @@ namespace PriraTix.JalsaBex.Addins.Common.ViewModels
             {
                 var previouslySelectedAuthors = FilterOptions.SelectedAuthor.ToList();
                 var previouslySelectedAssignedTo = FilterOptions.SelectedAssignedTo.ToList();
+                FilterOptions.SelectedAuthor.Clear();
+                FilterOptions.SelectedAssignedTo.Clear();
                 FilterOptions.ProjectUsers.Clear();
                 if (SelectedProject != null)
                 {
@@ -1924,6 +1928,10 @@ namespace PriraTix.JalsaBex.Addins.Common.ViewModels
             catch (Exception exception)
             {
                 OnAsyncException(new ExceptionEventArgs(exception));
+            }
+            finally
+            {
+                HubsLoading = false;
             }
         }
 
