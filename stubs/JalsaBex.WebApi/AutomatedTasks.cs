@@ -5,7 +5,7 @@ namespace JalsaBex.WebApi;
 
 public static class AutomatedTasks
 {
-    // StatusType numbers of 017's enum.
+    // StatusType numbers of the Web API models' enum.
     private const int Upcoming = 0, InProgress = 2, Done = 3, Error = 4;
 
     public static void Map(IEndpointRouteBuilder app)

@@ -1,4 +1,4 @@
-// Stand-in for the JalsaBex cloud service (not available here): the issue list's filters (the "filters.*" query parameters of 017's IssueFilterSerializer) and its sort expressions ("+Field", "-Field", "+custom:{id}").
+// Stand-in for the JalsaBex cloud service (not available here): the issue list's filters (the "filters.*" query parameters of the Web API models' IssueFilterSerializer) and its sort expressions ("+Field", "-Field", "+custom:{id}").
 using System.Text.Json.Nodes;
 
 namespace JalsaBex.WebApi;

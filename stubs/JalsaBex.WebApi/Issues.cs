@@ -6,7 +6,7 @@ namespace JalsaBex.WebApi;
 
 public static class Issues
 {
-    // ChangeType numbers of 017's enum.
+    // ChangeType numbers of the Web API models' enum.
     public const int ArchiveIssue = 0, CreateIssue = 2, AddComment = 3, AddAttachment = 4, UpdateIssue = 8, DeleteAttachment = 11,
         UpdateIssueViewpoint = 13, CreateIssueViewpoint = 14, DeleteIssueViewpoint = 15;
 

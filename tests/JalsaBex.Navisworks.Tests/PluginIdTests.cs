@@ -8,13 +8,13 @@ namespace JalsaBex.Navisworks.Tests
 {
     public class PluginIdTests
     {
-        /// <summary>The ids the add-in and the publish scheduler (012) look plug-ins up by reach the plug-ins Navisworks loads.</summary>
+        /// <summary>The ids the add-in and the publish scheduler look plug-ins up by reach the plug-ins Navisworks loads.</summary>
         [Fact]
         public void PluginIds_FindThePlugins()
         {
             // The toolbar's pane (JalsaBexToolbarPlugin only takes a dock pane record).
             Assert.IsType<DockPanePluginRecord>(Application.Plugins.FindPlugin("PriraTix.JalsaBexPlugin.BIMO"));
-            // 012's "-ExecuteAddInPlugin PriraTix.JalsaBexAutomatedPlugin.BIMO".
+            // The publish scheduler's "-ExecuteAddInPlugin PriraTix.JalsaBexAutomatedPlugin.BIMO".
             Assert.IsType<AutomatedExecutionPlugin>(Application.Plugins.FindPlugin("PriraTix.JalsaBexAutomatedPlugin.BIMO").LoadPlugin());
             // UserPointPicker's tool.
             Assert.IsType<ItemPickerPlugin>(Application.Plugins.FindPlugin("PriraTix.ItemPickerPlugin.BIMO").LoadPlugin());

@@ -17,8 +17,8 @@ namespace JalsaBex.Navisworks.Tests
 {
     /// <summary>
     /// The unattended publish that AutomatedExecutionPlugin runs: the task the schedule window saved (NavisworksSchedulerJob)
-    /// is fetched back by NavisworksScheduleJobManager from the hub, project and task ids of 012's command line.
-    /// The rest of the run (start, publish, complete or fail) goes through 008's PublishViewModelBase and ProgressViewModel,
+    /// is fetched back by NavisworksScheduleJobManager from the hub, project and task ids of the publish scheduler's command line.
+    /// The rest of the run (start, publish, complete or fail) goes through the shared library's PublishViewModelBase and ProgressViewModel,
     /// WPF types that do not load under Mono.
     /// </summary>
     [Collection(AddinSettingsCollection.Name)]

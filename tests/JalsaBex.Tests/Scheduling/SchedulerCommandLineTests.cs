@@ -14,7 +14,7 @@ namespace JalsaBex.Tests.Scheduling
 {
     /// <summary>
     /// The command line of an unattended publish: written into the Windows task by the add-ins' job manager, parsed by
-    /// the publish scheduler (012), handed on to the host, and parsed back there.
+    /// the publish scheduler, handed on to the host, and parsed back there.
     /// </summary>
     public class SchedulerCommandLineTests
     {
@@ -49,7 +49,7 @@ namespace JalsaBex.Tests.Scheduling
             Assert.Equal((42, "Nightly IFC", Options.ExecutablePath, "staging", "jalsabex-demo", 7, 12, "ada@example.com"),
                 (parsed.TaskId, parsed.TaskName, parsed.ExecutablePath, parsed.EnvironmentId, parsed.HubKey, parsed.ProjectId, parsed.UserId, parsed.UserName));
 
-            // As 012 starts Revit.
+            // As the publish scheduler starts Revit.
             var hostArguments = $"{Parser(true).BuildCommandLineArguments(parsed)} /nosplash";
             var common = Parser(true, Arguments("Revit.exe", hostArguments)).ParseCommonOptions();
             Assert.Equal((42, "staging", "jalsabex-demo", 7, "ada@example.com"), (common.TaskId, common.EnvironmentId, common.HubKey, common.ProjectId, common.UserName));
