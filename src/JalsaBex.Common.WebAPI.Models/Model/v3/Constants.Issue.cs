@@ -16,27 +16,27 @@ namespace JalsaBex.Common.WebAPI.Models.Model.v3
             public static class HighlightableAttributes
             {
                 /// <summary>
-                /// Number attribute to search in elced query string.
+                /// Number attribute to search in elasticsearch query string.
                 /// </summary>
                 public const string Number = "Number";
 
                 /// <summary>
-                /// Title attribute to search in elced query string.
+                /// Title attribute to search in elasticsearch query string.
                 /// </summary>
                 public const string Title = "Title";
 
                 /// <summary>
-                /// Description attribute to search in elced query string.
+                /// Description attribute to search in elasticsearch query string.
                 /// </summary>
                 public const string Description = "Description";
 
                 /// <summary>
-                /// Comments attribute to search in elced query string.
+                /// Comments attribute to search in elasticsearch query string.
                 /// </summary>
                 public const string Comments = "Comments";
 
                 /// <summary>
-                /// Attachments attribute to search in elced query string.
+                /// Attachments attribute to search in elasticsearch query string.
                 /// </summary>
                 public const string Attachments = "Attachments";
             }
