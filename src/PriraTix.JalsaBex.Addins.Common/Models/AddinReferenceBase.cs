@@ -58,8 +58,8 @@ namespace PriraTix.JalsaBex.Addins.Common.Models
                 "ApplicationPlugins");
 
             var allUsersLocation = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
-            var allUsersx64Location = Environment.GetFolderPath(Environment.SpecialFolder.ProgramFilesX86);
-            var allUsersx86Location = Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles);
+            var allUsersx86Location = Environment.GetFolderPath(Environment.SpecialFolder.ProgramFilesX86);
+            var allUsersx64Location = Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles);
 
             if (PathUtils.IsPathSubfolderOf(assemblyDirectory, allUsersLocation) ||
                 PathUtils.IsPathSubfolderOf(assemblyDirectory, allUsersx64Location) ||
