@@ -41,8 +41,7 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Revit
 
         private static double ToMeters(this double value, JalsaBexLengthUnit unit)
         {
-            var xyz = UnitUtils.ConvertFromInternalUnits(value, GetNativeLengthUnit(unit));
-            return xyz;
+            return UnitUtils.ConvertFromInternalUnits(value, GetNativeLengthUnit(unit));
         }
 
         public static double ToFeet(this double meters)
@@ -52,14 +51,12 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Revit
 
         public static double ToFeet(this double value, JalsaBexLengthUnit unit)
         {
-            var xyz = UnitUtils.ConvertToInternalUnits(value, GetNativeLengthUnit(unit));
-            return xyz;
+            return UnitUtils.ConvertToInternalUnits(value, GetNativeLengthUnit(unit));
         }
 
         private static XYZ ToFeet(this Point3D point)
         {
-            var xyz = new XYZ(point.X.Value.ToFeet(), point.Y.Value.ToFeet(), point.Z.Value.ToFeet());
-            return xyz;
+            return new XYZ(point.X.Value.ToFeet(), point.Y.Value.ToFeet(), point.Z.Value.ToFeet());
         }
 
         private static ForgeTypeId GetNativeLengthUnit(JalsaBexLengthUnit unit)
@@ -162,8 +159,7 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Revit
         }
         private static XYZ ToRadians(this Point3D degrees)
         {
-            var radians = new XYZ(degrees.X.Value.ToRadians(), degrees.Y.Value.ToRadians(), degrees.Z.Value.ToRadians());
-            return radians;
+            return new XYZ(degrees.X.Value.ToRadians(), degrees.Y.Value.ToRadians(), degrees.Z.Value.ToRadians());
         }
 
         public static BoundingBoxXYZ ToRevitBoundingBox(this SectionBox sectionBox, Document document)
