@@ -354,15 +354,15 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Revit.Commands
             if (v.CameraViewType != CameraViewType.Orthographic)
                 return;
 
-            var widthInMeters = (v.OrthoWidth ?? v.ViewToWorldScale).ToFeet();
-            var heightInMeters = (v.OrthoHeight ?? v.ViewToWorldScale).ToFeet();
+            var widthInFeet = (v.OrthoWidth ?? v.ViewToWorldScale).ToFeet();
+            var heightInFeet = (v.OrthoHeight ?? v.ViewToWorldScale).ToFeet();
 
             var xyzTL = activeView.Origin
-                .Add(activeView.UpDirection.Multiply(heightInMeters))
-                .Subtract(activeView.RightDirection.Multiply(widthInMeters));
+                .Add(activeView.UpDirection.Multiply(heightInFeet))
+                .Subtract(activeView.RightDirection.Multiply(widthInFeet));
             var xyzBR = activeView.Origin
-                .Subtract(activeView.UpDirection.Multiply(heightInMeters))
-                .Add(activeView.RightDirection.Multiply(widthInMeters));
+                .Subtract(activeView.UpDirection.Multiply(heightInFeet))
+                .Add(activeView.RightDirection.Multiply(widthInFeet));
 
             var view = uidoc.GetOpenUIViews().First(view => view.ViewId == activeView.Id);
 
