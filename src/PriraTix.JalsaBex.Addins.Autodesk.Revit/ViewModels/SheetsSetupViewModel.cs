@@ -107,9 +107,9 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Revit.ViewModels
 
             foreach (SheetViewModel sheetViewModel in AllSheets)
             {
-                var matchingSheetSummaryWithFileSetsList = sheetSummaryWithFileSetsList.FirstOrDefault(sheetSummary =>
+                var matchingSheetSummary = sheetSummaryWithFileSetsList.FirstOrDefault(sheetSummary =>
                     sheetSummary.UniqueId == sheetViewModel.Sheet.UniqueId);
-                sheetViewModel.AssociatedFileSets = matchingSheetSummaryWithFileSetsList?.FileSets.ToList() ?? new List<int>();
+                sheetViewModel.AssociatedFileSets = matchingSheetSummary?.FileSets.ToList() ?? new List<int>();
             }
 
             RefreshAllSheetsToFileSetAssociationStatuses();
