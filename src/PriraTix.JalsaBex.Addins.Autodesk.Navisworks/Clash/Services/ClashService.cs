@@ -521,10 +521,10 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Navisworks.Clash.Services
         {
             if (idItem == null) { return; }
 
-            string researchItemUniqueId = ItemUniqueIdExtractor.GetRevitElementId(idItem);
-            if (!string.IsNullOrEmpty(researchItemUniqueId))
+            string revitElementId = ItemUniqueIdExtractor.GetRevitElementId(idItem);
+            if (!string.IsNullOrEmpty(revitElementId))
             {
-                sb.AppendLine("  " + GetReportPropertyLabel(ClashPropertyField.ElementId) + ": " + researchItemUniqueId);
+                sb.AppendLine("  " + GetReportPropertyLabel(ClashPropertyField.ElementId) + ": " + revitElementId);
             }
         }
 
