@@ -86,7 +86,7 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Navisworks.ViewModels
             clashTestsSelector.RefreshClashTests(this.PublishGroupViewpointAndFirstClash);
             PopulateClashWarning();
 
-            OnWindowActivatedCommand = new RelayCommand(OnWindowActivatedAsync);
+            OnWindowActivatedCommand = new RelayCommand(OnWindowActivated);
             PublishCommand = new RelayCommand(async () => await OnPublishAsync(), o => SelectedTests.Any()
                                                      && ClashStatusToExport.Any(s => s.Selected)
                                                      && IsValid);
@@ -779,7 +779,7 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Navisworks.ViewModels
             for (int i = 0; i < LcClClashReport.NumStatusFlags(); i++)
             {
                 LcClStatusFlag statusFlag = LcClClashReport.GetStatusFlag(i);
-                if ((LcClStatusFlag)statusFlag != null)
+                if (statusFlag != null)
                 {
                     ClashStatusToExport.Add(new ClashStatusModel(i, statusFlag)
                     {
@@ -874,7 +874,7 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Navisworks.ViewModels
             return new Version(fileVersionInfo.FileMajorPart, fileVersionInfo.FileMinorPart, fileVersionInfo.FileBuildPart);
         }
 
-        private void OnWindowActivatedAsync()
+        private void OnWindowActivated()
         {
             ClashTestSelector.RefreshClashTests(this.PublishGroupViewpointAndFirstClash);
             PopulateClashWarning();
