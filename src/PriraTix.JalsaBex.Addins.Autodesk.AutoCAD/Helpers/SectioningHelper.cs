@@ -140,8 +140,8 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.AutoCAD.Helpers
 
                         var q = p.CrossProduct(normalVector).GetNormal();
                         var len = p.MultiplyBy(activeView.Height / 2);
-                        var clippingPlaneSise = new Point3dCollection(new[] { new Point3d((plane.Location.X ?? 0) * unitConversionFactor - len.X, (plane.Location.Y ?? 0) * unitConversionFactor - len.Y, (plane.Location.Z ?? 0) * unitConversionFactor - len.Z), new Point3d((plane.Location.X ?? 0) * unitConversionFactor + len.X, (plane.Location.Y ?? 0) * unitConversionFactor + len.Y, (plane.Location.Z ?? 0) * unitConversionFactor + len.Z) });
-                        var section = new Section(clippingPlaneSise, q, normalVector);
+                        var clippingPlanePoints = new Point3dCollection(new[] { new Point3d((plane.Location.X ?? 0) * unitConversionFactor - len.X, (plane.Location.Y ?? 0) * unitConversionFactor - len.Y, (plane.Location.Z ?? 0) * unitConversionFactor - len.Z), new Point3d((plane.Location.X ?? 0) * unitConversionFactor + len.X, (plane.Location.Y ?? 0) * unitConversionFactor + len.Y, (plane.Location.Z ?? 0) * unitConversionFactor + len.Z) });
+                        var section = new Section(clippingPlanePoints, q, normalVector);
                         section.SetHeight(SectionHeight.HeightBelowSectionLine, section.BottomPlane * unitConversionFactor);
                         section.SetHeight(SectionHeight.HeightAboveSectionLine, section.TopPlane * unitConversionFactor);
                         space?.AppendEntity(section);
