@@ -6,7 +6,7 @@ using Autodesk.Revit.DB;
 namespace PriraTix.JalsaBex.Addins.Autodesk.Revit.Models
 {
     /// <summary>
-    /// Stores data info relevant to JIRA-1192.
+    /// Where a view placed on a sheet lies in the model: its position, rotation, crop box and scale.
     /// </summary>
     public class SheetInstance
     {
