@@ -188,8 +188,7 @@ public class ItemUniqueIdExtractor
     /// <returns>The value of the "IfcGUID" property as a string, or <see langword="null"/> if the property is not found.</returns>
     private string GetIfcGuid()
     {
-        var ifcGuid = this.revitElementCategory?.Properties?.FindPropertyByDisplayName("IfcGUID")?.GetValueAsString();
-        return ifcGuid;
+        return this.revitElementCategory?.Properties?.FindPropertyByDisplayName("IfcGUID")?.GetValueAsString();
     }
 
     /// <summary>

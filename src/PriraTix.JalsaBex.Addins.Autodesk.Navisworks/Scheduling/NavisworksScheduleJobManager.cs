@@ -28,7 +28,6 @@ public class NavisworksScheduleJobManager : ScheduleJobManagerBase
 
     protected override IfcSchedulerJobBase MapWebApiAutomatedTaskV2(PublishAutomatedTask automatedTask)
     {
-        var scheduleJob = automatedTask.ToSchedulerJob<NavisworksSchedulerJob>();
-        return scheduleJob;
+        return automatedTask.ToSchedulerJob<NavisworksSchedulerJob>();
     }
 }

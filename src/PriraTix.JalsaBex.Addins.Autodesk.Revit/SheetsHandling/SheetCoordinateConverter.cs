@@ -124,8 +124,7 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Revit.SheetsHandling
 
             ElementId biggestViewportId = GetBiggestViewport()?.Id;
 
-            List<Project2DSheetInstanceInput> sheetInstances = viewports.Select(viewport => GetSheetInstance(viewport, viewport.Id == biggestViewportId)).ToList();
-            return sheetInstances;
+            return viewports.Select(viewport => GetSheetInstance(viewport, viewport.Id == biggestViewportId)).ToList();
         }
         
         public Project2DSheetInstanceInput GetSheetInstance(Viewport viewport, bool isDefault)
@@ -134,9 +133,7 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Revit.SheetsHandling
 
             View sheetView = (View)document.GetElement(viewport.ViewId);
 
-            var sheetInstance = GetSheetInstanceInternal(sheetView, viewport, isDefault);
-            
-            return sheetInstance;
+            return GetSheetInstanceInternal(sheetView, viewport, isDefault);
         }
 
         public XYZ GetVectorFromCameraToViewportCenter(Viewport viewport)
@@ -259,8 +256,7 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Revit.SheetsHandling
             Quaterniond cameraProjectionRotationQuat = cameraProjectionRotationMatrix.ToQuaternion();
             Quaterniond fullCameraProjectionRotation = sheetRotationQuat * cameraProjectionRotationQuat;
 
-            XYZ vectorToReturn = RotationMatrixToEulerXYZ(fullCameraProjectionRotation.ToRotationMatrix());
-            return vectorToReturn;
+            return RotationMatrixToEulerXYZ(fullCameraProjectionRotation.ToRotationMatrix());
         }
         
         private static XYZ RotationMatrixToEulerXYZ(Matrix3d r)

@@ -62,8 +62,7 @@ namespace PriraTix.JalsaBex.Addins.Common.Providers
 
             var handler = new JwtSecurityTokenHandler();
             var jsonWebToken = handler.ReadJwtToken(identityToken);
-            var username = jsonWebToken.Claims.FirstOrDefault(claim => claim.Type == "sub")?.Value;
-            return username;
+            return jsonWebToken.Claims.FirstOrDefault(claim => claim.Type == "sub")?.Value;
         }
 
         public void Clear()

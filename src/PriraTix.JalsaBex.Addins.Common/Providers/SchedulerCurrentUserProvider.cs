@@ -60,8 +60,7 @@ namespace PriraTix.JalsaBex.Addins.Common.Providers
             {
                 JsonSerializerSettings jsonSerializerSettings = new JsonSerializerSettings() { Formatting = Formatting.Indented };
                 var json = File.ReadAllText(this.schedulerPathProvider.PublishSchedulerLegacyConfigFilePath);
-                SchedulerUser user = JsonConvert.DeserializeObject<SchedulerUser>(json, jsonSerializerSettings);
-                return user;
+                return JsonConvert.DeserializeObject<SchedulerUser>(json, jsonSerializerSettings);
             }
             catch (Exception e)
             {

@@ -103,8 +103,7 @@ namespace PriraTix.JalsaBex.Addins.Common.ViewModels
 
         protected override int GetIssuesToCreateCount()
         {
-            var issueCounter = 1;
-            return issueCounter;
+            return 1;
         }
 
         public void AddNewViewpoint(ViewpointViewModel viewpointVm)

@@ -22,8 +22,7 @@ public class NavisworksSchedulerJob : IfcSchedulerJobBase
             ProjectId = ProjectId
         };
 
-        var serializeObject = JsonConvert.SerializeObject(generalConfigWithRevitPath);
-        return serializeObject;
+        return JsonConvert.SerializeObject(generalConfigWithRevitPath);
     }
 
     public override CreateIfcPublishTask ToApiCreateAutomatedTask()

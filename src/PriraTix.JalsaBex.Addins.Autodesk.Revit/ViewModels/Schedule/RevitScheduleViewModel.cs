@@ -92,8 +92,7 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Revit.ViewModels.Schedule
                 contentBuilder.Append($"{Resources.ScheduleWindow_Message_PublishTaskWillReplaceFileSetVersion}");
             }
 
-            string contentMessage = contentBuilder.ToString();
-            return contentMessage;
+            return contentBuilder.ToString();
         }
         
         private void AssignPublishSheetsConfigurationToJob(RevitSchedulerJob job)
