@@ -83,6 +83,7 @@ namespace PriraTix.JalsaBex.Addins.Common.ViewModels
 
             IssueHeaderViewModel = new IssueHeaderViewModel(jalsaBexViewModel.AddinReference);
             IssueHeaderViewModel.Viewpoints.AddRange(issue.Viewpoints.Select(vp => new ViewpointViewModel(vp, issue)));
+            IssueHeaderViewModel.CurrentViewpointDeleteRequested += OnCurrentViewpointDelete;
             IssueCommentsViewModel = new IssueCommentsViewModel(jalsaBexViewModel, issue, EditMode);
             IssueCommentsViewModel.ViewpointWithCommentCreated += OnNewViewpointCreated;
             IssueCommentsViewModel.UpdateIssuesHistory += OnUpdateIssuesHistory;

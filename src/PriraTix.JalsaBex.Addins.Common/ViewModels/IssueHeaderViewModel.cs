@@ -1,5 +1,6 @@
 using System.Collections.ObjectModel;
 using System.ComponentModel.DataAnnotations;
+using System.Windows.Input;
 using PriraTix.JalsaBex.Addins.Common.Attributes;
 using PriraTix.JalsaBex.Addins.Common.Models;
 
@@ -23,7 +24,15 @@ namespace PriraTix.JalsaBex.Addins.Common.ViewModels
         {
             Viewpoints = [];
             viewpointsViewer = new ViewpointsViewerViewModel(addinReference, Viewpoints);
+            DeleteViewpointCommand = new RelayCommand(
+                () => CurrentViewpointDeleteRequested?.Invoke(this, new ViewpointUpdateRequestedEventArgs { ViewpointViewModel = viewpointsViewer.CurrentViewpoint }),
+                _ => viewpointsViewer.CurrentViewpoint != null);
         }
+
+        /// <summary>Raised when the user asks to delete the current viewpoint; the view model decides whether it goes.</summary>
+        public event EventHandler<ViewpointUpdateRequestedEventArgs> CurrentViewpointDeleteRequested;
+
+        public ICommand DeleteViewpointCommand { get; }
 
         public ObservableCollection<ViewpointViewModel> Viewpoints { get; }
 
