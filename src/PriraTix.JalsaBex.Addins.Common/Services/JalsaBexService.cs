@@ -294,9 +294,9 @@ namespace PriraTix.JalsaBex.Addins.Common.Services
             }
         }
 
-        public IssueNotificationList GetIssueNotificationList(int issueId)
+        public IssueNotificationList GetIssueNotificationList(int projectId, int issueId)
         {
-            using (new ExternalServiceOperationContext(issueId, InnerChannel))
+            using (new ExternalServiceOperationContext(projectId, InnerChannel))
             {
                 return (IssueNotificationList)Channel.GetIssueNotificationList(issueId);
             }

@@ -443,7 +443,7 @@ namespace PriraTix.JalsaBex.Addins.Common.ViewModels
         {
             using (var client = GetClient())
             {
-                return client.GetIssueNotificationList(issueId);
+                return client.GetIssueNotificationList(projectId, issueId);
             }
         }
 
