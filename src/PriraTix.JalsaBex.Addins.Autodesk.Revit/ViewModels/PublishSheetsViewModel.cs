@@ -108,17 +108,26 @@ namespace PriraTix.JalsaBex.Addins.Autodesk.Revit.ViewModels
                 EnableModifySetupButton = true;
                 return;
             }
-            var projectSheets = await apiClient.GetSheetsWithFileSetAssociations(apiContext);
-            var projectFileSets = await apiClient.GetFileSets(apiContext);
-
-            var sheetsSetupViewModel = new SheetsSetupViewModel(document, PublishSheetsSetup, projectFileSets, projectSheets);
-            var diagnosticsResult = DisplayModalView<PublishSheetsSetupWindow>(sheetsSetupViewModel);
-            if (diagnosticsResult)
+            try
             {
-                PublishSheetsSetup = sheetsSetupViewModel.BuildSheetsSetupModel();
-            }
+                var projectSheets = await apiClient.GetSheetsWithFileSetAssociations(apiContext);
+                var projectFileSets = await apiClient.GetFileSets(apiContext);
 
-            EnableModifySetupButton = true;
+                var sheetsSetupViewModel = new SheetsSetupViewModel(document, PublishSheetsSetup, projectFileSets, projectSheets);
+                var diagnosticsResult = DisplayModalView<PublishSheetsSetupWindow>(sheetsSetupViewModel);
+                if (diagnosticsResult)
+                {
+                    PublishSheetsSetup = sheetsSetupViewModel.BuildSheetsSetupModel();
+                }
+            }
+            catch (Exception ex)
+            {
+                DisplayUnhandledException(Resources.Error_Unexpected, ex);
+            }
+            finally
+            {
+                EnableModifySetupButton = true;
+            }
         }
 
         public void SetSelectedSheets(List<SheetViewModel> selectedSheets)
