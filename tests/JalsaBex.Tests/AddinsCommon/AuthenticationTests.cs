@@ -1,5 +1,8 @@
 using System.Linq;
+using System.Net;
+using System.Net.Security;
 using System.Threading.Tasks;
+using Microsoft.Win32;
 using PriraTix.JalsaBex.Addins.Common.Authentication;
 using PriraTix.JalsaBex.Addins.Common.Utils;
 using Xunit;
@@ -58,6 +61,34 @@ namespace JalsaBex.Tests.AddinsCommon
             Assert.Equal(3, addin.Configuration.MaxNbRetriesOn429);
             Assert.Same(EnvironmentHelper.StagingEnvironment, EnvironmentHelper.GetEnvironmentById("staging"));
             Assert.Throws<System.ArgumentException>(() => EnvironmentHelper.GetEnvironmentById("Nowhere"));
+        }
+
+        [Fact]
+        public void InternalMode_AcceptsAnUntrustedCertificateChainFromTheInternalEnvironmentsOnly()
+        {
+            using (var key = Registry.CurrentUser.CreateSubKey(@"Software\PriraTix\JalsaBex\"))
+            {
+                key.SetValue("InternalMode", "True");
+            }
+            try
+            {
+                CertificateHelper.ConfigureServerCertificateValidationCallback();
+                bool Accepts(string address) =>
+                    ServicePointManager.ServerCertificateValidationCallback(WebRequest.Create(address), null, null, SslPolicyErrors.RemoteCertificateChainErrors);
+
+                Assert.True(Accepts("https://api.staging.jalsabex.example/v2/hubs"));
+                Assert.True(Accepts("https://core-eu.staging.jalsabex.example/permissions"));
+                Assert.False(Accepts("https://api.jalsabex.example/v2/hubs"));
+                Assert.False(Accepts("https://elsewhere.example/"));
+            }
+            finally
+            {
+                ServicePointManager.ServerCertificateValidationCallback = null;
+                using (var key = Registry.CurrentUser.CreateSubKey(@"Software\PriraTix\JalsaBex\"))
+                {
+                    key.DeleteValue("InternalMode", false);
+                }
+            }
         }
     }
 }
